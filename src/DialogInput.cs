@@ -1,0 +1,51 @@
+using UnityEngine;
+using Boo.Lang.Runtime;
+
+[System.Serializable]
+public class DialogInput : MonoBehaviour
+{
+	public SpawnDialog dialog;
+	private TextMesh input;
+	public Transform inputCursor;
+	public float blinkInterval;
+	private Vector3 originalCursorPosition;
+	
+	private float count;
+	bool state;
+	
+	public DialogInput(){ blinkInterval = 0.4f; }
+	//{{--
+	//Constructor
+	//--}}
+	
+	public virtual void Start()
+	{
+		input = ((TextMesh) GetComponent(typeof(TextMesh)));
+		originalCursorPosition = inputCursor.position;
+		DefaultText();
+	}
+	
+	/// <summary>
+	/// When the dialog has default text, shows it and moves the cursor right by the rendered text
+	/// width so it sits after the last character.
+	/// </summary>
+	public virtual void DefaultText(){
+		string def = dialog.inputDefaultText;
+		
+		if(def.Length > 0){
+			print(RuntimeServices.op_Addition("input text = ", def));
+			input.text = def;
+			float width = (float) (((float) originalCursorPosition.x) + input.renderer.bounds.size.x);
+			inputCursor.position = new Vector3(width, ((float) inputCursor.position.y), ((float) inputCursor.position.z));
+		}
+	}
+
+	/// <summary>
+	/// Whitespace-only input is ignored, and surrounding spaces are stripped from the reply.
+	/// </summary>
+	public virtual void Accept()
+	{
+		if(input.text.Trim() != string.Empty)
+			dialog.Respond(input.text.Trim());
+	}
+}

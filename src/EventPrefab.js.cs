@@ -1,0 +1,29 @@
+using System;
+using Boo.Lang;
+using UnityEngine;
+using UnityScript.Lang;
+using System.Runtime.CompilerServices;
+
+[Serializable]
+public class ep : MonoBehaviour
+{
+	public string textFile;
+
+	public virtual void ClickDown()
+	{
+		// The dialog is told to call back a method named after this component's own type.
+		ProjectInfo.SpawnEventDialog(textFile, gameObject, GetType().ToString(), false);
+	}
+
+	public virtual void ClickDownEvent(SpawnDialog dialog)
+	{
+		// Only this component is removed; the game object stays, and the dialog is then told to
+		// continue.
+		UnityEngine.Object.Destroy(this);
+		dialog.RendezVous();
+	}
+
+	public virtual void Main()
+	{
+	}
+}

@@ -1,0 +1,46 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Fires once, on the first layer-9 object named "collider", then offers the checkpoint dialog that
+/// leads to GideonCheckpoint.
+/// </summary>
+[Serializable]
+public class GideonCheckpointTrigger : MonoBehaviour
+{
+    public string titleName;
+    public bool alreadyTriggered;
+    
+    
+    #region Methods
+    
+    public virtual void OnTriggerEnter(Collider target)
+    {
+        if (this.alreadyTriggered)
+        {
+            return;
+        }
+        if ((target && target.transform.gameObject.layer == 9) && target.transform.gameObject.name == "collider")
+        {
+            // Set before the tag test, so a first entry by a ship not tagged "provenance" spends
+            // the trigger and no later entry can fire it.
+            this.alreadyTriggered = true;
+            if (target.transform.parent.gameObject.tag != "provenance")
+            {
+                return;
+            }
+            ProjectInfo.SpawnEventDialog(this.titleName, this.gameObject, "GideonCheckpoint", true);
+        }
+    }
+    
+    public virtual void GideonCheckpoint()
+    {
+        ProjectInfo.FadeToLevel("space_level_2");
+    }
+
+    public virtual void Main()
+    {
+        
+    }
+    #endregion
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SaveChildren : MonoBehaviour
+{
+	public bool preventImmediate = true;
+
+	public virtual void Start()
+	{
+        // Survives the level load so its child ships can be handed to the next level's fleet.
+        DontDestroyOnLoad(this);
+	}
+
+	public virtual void OnLevelWasLoaded()
+	{
+		// Do not exec injection if in shipyard scene
+		if(Application.loadedLevelName.StartsWith("shipyard"))
+			return;
+		// OnLevelWasLoaded can fire for the load that created this object; the first call is
+		// skipped so the transfer happens only on the following level.
+		if(preventImmediate)
+		{
+            print(gameObject.name+" Preventing immediate destruction! "+Time.time);
+			preventImmediate = false;
+		}
+		else
+		{
+			GameObject destination = null;
+			// Destination is the last top-level player-tagged object other than this one; if none
+			// exists, the loop below fails on null.
+			foreach(GameObject gob in GameObject.FindGameObjectsWithTag(ProjectInfo.playerFaction.ToString()))
+			{
+				if(!gob.transform.parent && gob != gameObject)
+				{
+					destination = gob;
+				}
+			}
+            print(gameObject.name+" identified "+destination+" as destination fleet for incoming ships "+Time.time);
+			foreach(Transform child in destination.transform)
+			{
+				foreach(Transform child_ in transform)
+				{
+					// Ships are matched to placeholders by name; the carried ship takes the
+					// placeholder's pose and has its motion zeroed.
+					if(child_.gameObject.name == child.gameObject.name)
+					{
+						Transform hull = child_.transform.Find("hull");
+						if(!hull)
+						{
+							print("no hull on "+child_.name);
+							continue;
+						}
+							
+						hull.position = child.position;
+						hull.rotation = child.rotation;
+						hull.rigidbody.velocity = new Vector3(0,0,0);
+                        hull.rigidbody.angularVelocity = new Vector3(0,0,0);
+
+						child_.parent = destination.transform;
+                        print(child_.name+" assigned to be a part of "+destination.name);
+						child_.gameObject.SetActiveRecursively(true);
+                        // Re-runs Start on the hull's scripts so they initialise in the new scene.
+                        hull.BroadcastMessage("Start",SendMessageOptions.DontRequireReceiver);
+                        ShipAI childShipAI = (ShipAI)child_.GetComponent(typeof(ShipAI));
+						child_.BroadcastMessage("ToggleVisibility",false,SendMessageOptions.DontRequireReceiver);
+						// The placeholder is removed once replaced, and this carrier is destroyed
+						// after all transfers.
+						Destroy(child.gameObject);
+					}
+				}
+			}
+
+			Destroy(gameObject);
+		}
+	}
+
+}

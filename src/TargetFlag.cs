@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Target marker. Its members have no behaviour yet.
+/// </summary>
+[Serializable]
+public class TargetFlag : MonoBehaviour
+{
+	private object originatingSystem;
+
+	private GameObject actualTarget;
+
+	public TargetFlag()
+	{
+	}
+
+	public override void Initialize(object targetingSystem)
+	{
+	}
+
+	public override void OnDisable()
+	{
+	}
+
+	public override void Main()
+	{
+	}
+}

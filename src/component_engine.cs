@@ -1,0 +1,142 @@
+using UnityEngine;
+using System.Collections;
+
+//This is the engine component. It handles sending forward motion information to the navhandler.
+[System.Serializable]
+public class component_engine : ship_component 
+{
+	public NavlineManager navTarget;
+	//A multipler calculated from the amount of power received over the requested amount.
+	private float efficiency = 1;
+	private float throttle = 1;
+	public float thrust;
+	public float powerUse = 50;
+	public float powerDrainRate = 1;
+	public float afterburnMultiplier = 1;
+	
+	//So that this behaves differently on AI castes.
+	private bool thrusting;
+	//So that afterburners can be limited to a certain amount of time.
+	private bool afterburning;
+	private float afterburnLevel = 1;
+
+	public override IEnumerator Start()
+	{
+		yield return null;
+		yield return null;
+		if(ship)
+		{
+			navTarget = ship.navline;
+			// Fighter hulls start with thrust on; other ships wait for SetStatus.
+			if(ship.GetType().ToString() == "FighterInfo") thrusting = true;
+		}
+		if(navTarget)
+			PowerUp();
+	}
+
+	//This has to be in lateupdate so that it gets set after the navline's update cycle, and has to be reset each frame.
+	public override void LateUpdate()
+	{
+		// navTarget must be fed every frame after its own update, because it resets the thrust
+		// potential each cycle.
+		if(navTarget && transform.parent && thrusting == true)
+		{
+			navTarget.AddThrustPotential(thrust * efficiency * throttle * afterburnLevel);
+		}
+	}
+	
+	//Register to navline.
+	public override void PowerUp()
+	{
+		base.PowerUp();
+		if(navTarget)
+			navTarget.RegisterNewEngine(this);
+		if(powerUse > 0)
+		{
+			// Stopping first keeps a repeated PowerUp from running two drain loops at once.
+			StopCoroutine("DrawPower");
+			StartCoroutine("DrawPower");
+		}
+	}
+	
+	//Turn off.
+	public override void PowerDown()
+	{
+		base.PowerDown();
+		if(navTarget)
+			navTarget.UnregisterEngine(this);
+		navTarget = null;
+		StopCoroutine("DrawPower");
+	}
+	
+	//Draw power from generators.
+	public override IEnumerator DrawPower()
+	{
+		while(true)
+		{
+			//If we're going anywhere...
+			if(thrusting == true)
+			{
+				//Record how much was commanded at the end of the close...
+				float receivedPower = ship.RequestPower(powerUse * throttle * afterburnLevel);
+				//And save a ratio between that and what we actually wanted, for use in the voidengine.
+				efficiency = receivedPower/(powerUse * throttle * afterburnLevel);
+				// Power is drawn powerDrainRate times per second.
+				yield return new WaitForSeconds(1/powerDrainRate);
+			}
+			else
+				yield return null;
+		}
+	}
+	
+	//Throttles.
+	public override void SetThrottle(float level)
+	{
+		throttle = level;
+	}
+	
+	public override float GetThrottle()
+	{
+		return throttle;
+	}
+	
+	public override float GetThrust()
+	{
+		return thrust;
+	}
+	
+	//This is for actually turning a motor ONLY on or off, now change throttle. Instead, you should be calling the voidengine.
+	public override void SetStatus(bool onoff)
+	{
+		thrusting = onoff;
+	}
+	
+	public override void ReverseThrust()
+	{
+		thrust *= -1;
+	}
+	
+	public override void Afterburn(bool status)
+	{
+		bool on = true;
+		afterburning = status;
+		if (status == on){
+			afterburnLevel = afterburnMultiplier;
+			// Afterburn doubles power use and turning it off halves it again, so a repeated call
+			// with the same status compounds the change.
+			powerUse *= 2;
+		}
+		if(!status){
+			print ("turning off afterburner " + Time.time);
+			afterburnLevel = 1;
+			powerUse /= 2;
+		}
+	}
+	
+	public override bool IsAfterburning()
+	{
+		return afterburning;
+	}
+	
+	public override void Main(){}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[System.Serializable]
+public class component_flakturret : MonoBehaviour 
+{	
+	
+	
+	/// <summary>
+	/// Empty hook kept for the scripting runtime.
+	/// </summary>
+	public virtual void Main () {}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Differs from Countermeasure only by letter case and holds no members.
+/// </summary>
+public class countermeasure : MonoBehaviour
+{
+}
