@@ -17,4 +17,43 @@ public class ComponentManager : MonoBehaviour
 	{
 		return attached;
 	}
+
+	public virtual void Start()
+	{
+	}
+
+	public virtual void OnEnable()
+	{
+	}
+
+	public virtual void Update()
+	{
+	}
+
+	public virtual void ClickDown()
+	{
+	}
+
+	public virtual void ClickUp()
+	{
+	}
+
+	public virtual Transform TestBelow()
+	{
+		return null;
+	}
+
+	public virtual System.Collections.IEnumerator ClickTimer()
+	{
+		yield break;
+	}
+
+	public virtual System.Collections.IEnumerator DoubleClick()
+	{
+		yield break;
+	}
+
+	public virtual void Main()
+	{
+	}
 }

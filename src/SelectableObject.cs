@@ -61,6 +61,108 @@ public class SelectableObject : MonoBehaviour
 		return selected;
 	}
 
+	public virtual void Start()
+	{
+	}
+
+	public virtual void OnEnable()
+	{
+	}
+
+	public virtual void OnDisable()
+	{
+	}
+
+	public virtual void Update()
+	{
+	}
+
+	public virtual void FixedUpdate()
+	{
+	}
+
+	public virtual System.Collections.IEnumerator DoubleClick()
+	{
+		yield break;
+	}
+
+	public virtual void PowerUp()
+	{
+	}
+
+	public virtual void PowerDown()
+	{
+	}
+
+	public virtual void DrawRegularPower()
+	{
+	}
+
+	public virtual void CheckForDamage()
+	{
+	}
+
+	public virtual void ZeroHealth()
+	{
+	}
+
+	public virtual void ResetHealth()
+	{
+	}
+
+	public virtual bool Place()
+	{
+		return false;
+	}
+
+	public virtual bool Controllable()
+	{
+		return false;
+	}
+
+	public virtual ComponentManager GetManager()
+	{
+		return null;
+	}
+
+	public virtual ShipInfo GetShipInfo()
+	{
+		return null;
+	}
+
+	public virtual string GetAlertStatus()
+	{
+		return null;
+	}
+
+	public virtual Color GetAlertLevel()
+	{
+		return Color.clear;
+	}
+
+	public virtual void SetAlertLevel(Color level)
+	{
+	}
+
+	public virtual void SetAlertStatus(string status)
+	{
+	}
+
+	public virtual GameObject GetControls()
+	{
+		return null;
+	}
+
+	public virtual FleetAI GetAI()
+	{
+		return null;
+	}
+
+	public virtual ShipAI GetShipAI()
+	{
+		return null;
+	}
+
 	public virtual void Main()
 	{
 	}

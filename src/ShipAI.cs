@@ -320,6 +320,23 @@ if( goal && Vector3.Distance(hull.position, goal.transform.position) < 40 )
 
 	public virtual bool IsControlledByPlayer() => controlledByPlayer  ;
 
+	public virtual IEnumerator Initialize(component_fighterbay bay)
+	{
+		yield break;
+	}
+
+	public virtual void Dock()
+	{
+	}
+
+	public virtual void Update()
+	{
+	}
+
+	public virtual void OnDisable()
+	{
+	}
+
 	/// <summary>
 	/// Returns "component_weapon" only for the four listed weapon types, otherwise an empty string;
 	/// subclasses of these don't match.

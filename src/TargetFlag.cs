@@ -17,15 +17,15 @@ public class TargetFlag : MonoBehaviour
 	{
 	}
 
-	public override void Initialize(object targetingSystem)
+	public virtual void Initialize(object targetingSystem)
 	{
 	}
 
-	public override void OnDisable()
+	public virtual void OnDisable()
 	{
 	}
 
-	public override void Main()
+	public virtual void Main()
 	{
 	}
 }

@@ -13,7 +13,7 @@ public class component_charger : ship_component
 	private float adjustedAddRate;
 	private float adjustedAdd;
 	
-	public override IEnumerator Start () 
+	public new IEnumerator Start () 
 	{
 		yield return null;
 		if(transform.parent)
@@ -34,6 +34,7 @@ public class component_charger : ship_component
 			adjustedAdd = energyAdd * adjustedAddRate;
 			
 			generator.energyRefresh = generator.energyRefresh + adjustedAdd;
+			generator.RefreshRates();
 		}
 	}
 	
@@ -44,6 +45,7 @@ public class component_charger : ship_component
 		{
 			//Return the energy refresh to normal.
 			generator.energyRefresh = generator.energyRefresh - adjustedAdd;
+			generator.RefreshRates();
 		}
 	}
 	

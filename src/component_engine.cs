@@ -20,7 +20,7 @@ public class component_engine : ship_component
 	private bool afterburning;
 	private float afterburnLevel = 1;
 
-	public override IEnumerator Start()
+	public new IEnumerator Start()
 	{
 		yield return null;
 		yield return null;

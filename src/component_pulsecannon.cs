@@ -69,4 +69,7 @@ public class component_pulsecannon : component_weapon {
 		// Random.value gives a delay between 0 and 1 second before the next volley.
 		randomness = Random.value;
 	}
+	
+	public virtual void SeekTarget () {
+	}
 }

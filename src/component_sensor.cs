@@ -7,7 +7,7 @@ public class component_sensor : ship_component {
 	public SensorField sensorField;
 	public ArrayList detectedObjects = new ArrayList();
 	
-	public override IEnumerator Start () {
+	public new IEnumerator Start () {
 		// Waiting one frame lets the module be parented before the root and parent are read.
 		yield return null;
 		

@@ -11,7 +11,7 @@ public class component_thruster : ship_component {
 	public NavlineManager navTarget;
 	private float efficiency = 1;
 	
-	public override IEnumerator Start () {
+	public new IEnumerator Start () {
 		// Two frames pass so the parent and the ship's navline exist before they are read.
 		yield return null; //to make sure transform.parent is defined...
 		yield return null;

@@ -45,4 +45,23 @@ public class component_weapon : ship_component {
 		
 		modifiedAccuracy = (1-accuracy) * 360;
 	}
+	
+	public virtual System.Collections.IEnumerator Fire () { yield break; }
+	public new virtual float DrawPower () { return 0; }
+	public virtual float DrawPower (float request) { return 0; }
+	
+	//laser battery
+	public virtual void FindEndPosition () {}
+	public virtual void ResumeFiringSound () {}
+	public virtual void DealDamage (Vector3 fromPoint) {}
+	
+	//laser turret
+	public virtual System.Collections.IEnumerator BeamTravel (LineRenderer beam, Vector3 direction, float distance, Damageable[] damageables, Vector3 hitPoint) { yield break; }
+	public virtual void CeaseFire () {}
+	
+	//fighter bay
+	public virtual System.Collections.IEnumerator Launch () { yield break; }
+	public virtual void Dock (FighterAI fighter) {}
+	public virtual System.Collections.IEnumerator RepairFighter () { yield break; }
+	public virtual System.Collections.IEnumerator FighterDown () { yield break; }
 }

@@ -180,4 +180,40 @@ public class ship_component : SelectableObject {
 	/// Throws when no ShipInfo was found.
 	/// </summary>
 	public override bool Controllable () {return ship.controllable;}
+	
+	//Virtuals for weapons
+	public virtual bool IsFiring () {return false;}
+	public virtual void ToggleFiring (bool status) {}
+	public virtual void ForceFire (bool state) {}
+	public virtual bool ForcingFire () {return false;}
+	public virtual void SetTarget (GameObject target) {}
+	public virtual void RemoveTarget () {}
+	public virtual GameObject GetTarget () {return null;}
+	public virtual void AdjustAccuracy (float addedAccuracy) {}
+	
+	//Virtuals for engines, thrusters and enhancers
+	public virtual void LateUpdate () {}
+	public virtual System.Collections.IEnumerator DrawPower () {yield break;}
+	public virtual void SetThrottle (float level) {}
+	public virtual float GetThrottle () {return 0;}
+	public virtual float GetThrust () {return 0;}
+	public virtual void SetStatus (bool onoff) {}
+	public virtual void ReverseThrust () {}
+	public virtual void Afterburn (bool status) {}
+	public virtual bool IsAfterburning () {return false;}
+	
+	//Virtuals for generators
+	public virtual System.Collections.IEnumerator Recharge () {yield break;}
+	public virtual float RequestPower (float powerRequest) {return 0;}
+	public virtual void RefreshRates () {}
+	public virtual float EnergyLevel () {return 0;}
+	
+	//Virtuals for sensors
+	public virtual void Contact (Collider detectedCollider) {}
+	public virtual void LostContact (Collider lostCollider) {}
+	public virtual void SortTargetType (GameObject target) {}
+	public virtual void RemoveTargetType (GameObject target) {}
+	
+	//Virtuals for shields
+	public virtual float ModifyDamage (float damage) {return 0;}
 }

@@ -1,0 +1,6 @@
+public enum CombatPreferences {
+	right,
+	left,
+	infront,
+	behind
+}

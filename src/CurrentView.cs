@@ -1,0 +1,5 @@
+public enum CurrentView {
+	ships,
+	components,
+	shipComponents
+}

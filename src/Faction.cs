@@ -1,0 +1,6 @@
+public enum Faction {
+	provenance,
+	providence,
+	rebels,
+	astrel
+}

@@ -1,0 +1,11 @@
+public enum PresetColor {
+	none,
+	gray,
+	black,
+	translucentBlack,
+	salmon,
+	green,
+	yellow,
+	player,
+	halfPlayer
+}

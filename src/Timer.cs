@@ -1,0 +1,22 @@
+using UnityEngine;
+
+/// <summary>
+/// The real time of the last frame, unaffected by Time.timeScale, so that the interface, the camera and
+/// the fades keep moving while the game is paused. It is measured once per frame, from the frame before.
+/// </summary>
+public class Timer {
+	static int lastFrame = -1;
+	static float lastRealtime;
+	static float frameDelta;
+	
+	public static float deltaTime {
+		get {
+			if (Time.frameCount != lastFrame) {
+				frameDelta = lastFrame == Time.frameCount - 1 ? Time.realtimeSinceStartup - lastRealtime : 0f;
+				lastFrame = Time.frameCount;
+				lastRealtime = Time.realtimeSinceStartup;
+			}
+			return frameDelta;
+		}
+	}
+}

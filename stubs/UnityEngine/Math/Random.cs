@@ -1,0 +1,86 @@
+// Stand-in for UnityEngine.Random (Unity 3 semantics, seeded and repeatable), part of the engine stand-in: see README.md.
+namespace UnityEngine
+{
+	public static class Random
+	{
+		private static int currentSeed;
+		private static System.Random generator = new System.Random(0);
+
+		public static int seed
+		{
+			get { return currentSeed; }
+			set
+			{
+				currentSeed = value;
+				generator = new System.Random(value);
+			}
+		}
+
+		// Inclusive of both 0 and 1.
+		public static float value
+		{
+			get { return (float)(generator.Next(int.MaxValue) / (double)(int.MaxValue - 1)); }
+		}
+
+		public static float Range(float min, float max)
+		{
+			return min + (max - min) * value;
+		}
+
+		public static int Range(int min, int max)
+		{
+			if (min < max)
+				return generator.Next(min, max);
+			if (min > max)
+				return (int)(min - (long)(generator.NextDouble() * ((long)min - max)));
+			return min;
+		}
+
+		public static Vector3 insideUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do
+					v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
+				while (v.sqrMagnitude > 1f);
+				return v;
+			}
+		}
+
+		public static Vector2 insideUnitCircle
+		{
+			get
+			{
+				Vector2 v;
+				do
+					v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
+				while (v.x * v.x + v.y * v.y > 1f);
+				return v;
+			}
+		}
+
+		public static Vector3 onUnitSphere
+		{
+			get
+			{
+				Vector3 v;
+				do
+					v = insideUnitSphere;
+				while (v.sqrMagnitude < 1E-04f);
+				return v.normalized;
+			}
+		}
+
+		// Uniform over all rotations (Shoemake's method).
+		public static Quaternion rotation
+		{
+			get
+			{
+				float u1 = value, u2 = value * 2f * Mathf.PI, u3 = value * 2f * Mathf.PI;
+				float a = Mathf.Sqrt(1f - u1), b = Mathf.Sqrt(u1);
+				return new Quaternion(a * Mathf.Sin(u2), a * Mathf.Cos(u2), b * Mathf.Sin(u3), b * Mathf.Cos(u3));
+			}
+		}
+	}
+}
