@@ -5,28 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Camera : Behaviour
-	{
-		public bool orthographic = true;
-		public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-		public int cullingMask = -1;
-		public Rect rect = new Rect(0f, 0f, 1f, 1f);
-
-		public static Camera main { get { GameObject go = GameObject.FindWithTag("MainCamera"); return go != null ? go.camera : null; } }
-
-		public static Camera[] allCameras
-		{
-			get { return Array.FindAll((Camera[])FindObjectsOfType(typeof(Camera)), delegate (Camera c) { return c.enabled; }); }
-		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position) { throw new NotSupportedException(); }
-		public Vector3 WorldToScreenPoint(Vector3 position) { throw new NotSupportedException(); }
-		public Vector3 ViewportToWorldPoint(Vector3 position) { throw new NotSupportedException(); }
-		public Vector3 WorldToViewportPoint(Vector3 position) { throw new NotSupportedException(); }
-		public Vector3 ScreenToViewportPoint(Vector3 position) { throw new NotSupportedException(); }
-		public Ray ScreenPointToRay(Vector3 position) { throw new NotSupportedException(); }
-	}
-
 	public class Renderer : Component
 	{
 		bool isEnabled = true;
@@ -42,7 +20,27 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; }
 		}
-		public virtual Bounds bounds { get { throw new NotSupportedException(); } }
+		// The world bounds of what it draws: its mesh, or its line, through the transform.
+		public virtual Bounds bounds
+		{
+			get
+			{
+				MeshFilter filter = (MeshFilter)GetComponent(typeof(MeshFilter));
+				if (filter != null && filter.sharedMesh != null) return Transformed(filter.sharedMesh.bounds, transform.localToWorldMatrix);
+				return new Bounds(transform.position, Vector3.zero);
+			}
+		}
+
+		internal static Bounds Transformed(Bounds local, Matrix4x4 matrix)
+		{
+			Bounds world = new Bounds(matrix.MultiplyPoint3x4(local.min), Vector3.zero);
+			for (int i = 0; i < 8; i++)
+			{
+				Vector3 corner = new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z);
+				world.Encapsulate(matrix.MultiplyPoint3x4(corner));
+			}
+			return world;
+		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -58,6 +56,16 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Bounds b = new Bounds(useWorldSpace ? positions[0] : transform.TransformPoint(positions[0]), Vector3.zero);
+				foreach (Vector3 p in positions) b.Encapsulate(useWorldSpace ? p : transform.TransformPoint(p));
+				return b;
+			}
+		}
 	}
 
 	public class TrailRenderer : Renderer
@@ -93,7 +101,7 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		internal bool instance;
-		Vector3[] meshVertices = new Vector3[0];
+		internal Vector3[] meshVertices = new Vector3[0];
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
 		public Color[] colors = new Color[0];
@@ -115,7 +123,29 @@ namespace UnityEngine
 		}
 		public void RecalculateNormals() { }
 		public void Clear() { meshVertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; colors = new Color[0]; bounds = new Bounds(); }
-		public void CombineMeshes(CombineInstance[] combine) { throw new NotSupportedException(); }
+		// One mesh of all the instances' vertices (through their matrices), triangles and colours.
+		public void CombineMeshes(CombineInstance[] combine)
+		{
+			List<Vector3> v = new List<Vector3>();
+			List<int> t = new List<int>();
+			List<Color> c = new List<Color>();
+			List<Vector2> u = new List<Vector2>();
+			foreach (CombineInstance instance in combine)
+			{
+				if (instance.mesh == null) continue;
+				foreach (int index in instance.mesh.triangles) t.Add(index + v.Count);
+				foreach (Vector3 vertex in instance.mesh.meshVertices) v.Add(instance.transform.MultiplyPoint3x4(vertex));
+				for (int i = 0; i < instance.mesh.meshVertices.Length; i++)
+				{
+					c.Add(i < instance.mesh.colors.Length ? instance.mesh.colors[i] : Color.white);
+					u.Add(i < instance.mesh.uv.Length ? instance.mesh.uv[i] : new Vector2(0f, 0f));
+				}
+			}
+			vertices = v.ToArray();
+			triangles = t.ToArray();
+			colors = c.ToArray();
+			uv = u.ToArray();
+		}
 	}
 
 	public struct CombineInstance
@@ -186,25 +216,30 @@ namespace UnityEngine
 
 	public class Font : Object { }
 
-	public class GUIElement : Behaviour
-	{
-		public Rect GetScreenRect() { throw new NotSupportedException(); }
-		public bool HitTest(Vector3 screenPosition) { return GetScreenRect().Contains(screenPosition); }
-	}
+	public class GUIElement : Behaviour { }
 
 	public class GUIText : GUIElement
 	{
 		public string text = "";
 		public Material material;
 		public Font font;
-		public Vector2 pixelOffset;
+		const float FontSize = 16f;
+
+		// Measured from the text: its transform's x and y are viewport coordinates, a character is half the font size
+		// wide and a line the font size high.
+		public Rect GetScreenRect()
+		{
+			string[] lines = text.Split('\n');
+			int longest = 0;
+			foreach (string line in lines) longest = Math.Max(longest, line.Replace("\t", "    ").Length);
+			return new Rect(transform.position.x * Screen.width, transform.position.y * Screen.height - lines.Length * FontSize, longest * FontSize * 0.5f, lines.Length * FontSize);
+		}
 	}
 
 	public class GUITexture : GUIElement
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
 		public Texture texture;
-		public Rect pixelInset;
 	}
 
 	public class GUILayer : Behaviour { }
