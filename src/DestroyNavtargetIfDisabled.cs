@@ -3,11 +3,11 @@ using UnityEngine;
 public class DestroyNavtargetIfDisabled : MonoBehaviour {
 	
 	/// <summary>
-	/// Only the child named navTarget is destroyed; the object itself stays.
+	/// Only the nav line child, named navTarget(Clone) as instantiated, is destroyed; the object itself stays.
 	/// </summary>
 	public void OnDisable () {
 		
-		Transform child = transform.Find("navTarget");
+		Transform child = transform.Find("navTarget(Clone)");
 		if(child) Destroy (child.gameObject);
 	}
 

@@ -8,8 +8,8 @@ public class EnergyBar : MonoBehaviour {
 	private	float		originalScale = 1.0f;
 	private	float		originalTextScale = 1.0f;
 	
-	public void Initialize (component_generator selectedGenerator) {
-		generator = selectedGenerator;
+	public void Initialize (ship_component[] selectedGenerators) {
+		generator = selectedGenerators[0] as component_generator;
 		originalScale = transform.localScale.y;
 		originalTextScale = subText.transform.localScale.y;
 		InvokeRepeating("PowerChange", 0, updateInterval);

@@ -11,8 +11,8 @@ public class ep : MonoBehaviour
 
 	public virtual void ClickDown()
 	{
-		// The dialog is told to call back a method named after this component's own type.
-		ProjectInfo.SpawnEventDialog(textFile, gameObject, GetType().ToString(), false);
+		// The dialog is told to call back ClickDownEvent.
+		ProjectInfo.SpawnEventDialog(textFile, gameObject, "ClickDownEvent", false);
 	}
 
 	public virtual void ClickDownEvent(SpawnDialog dialog)

@@ -7,8 +7,8 @@ public class GenericButton : MonoBehaviour {
 	public	TextMesh	info;
 	private	ship_component	component;
 
-	public void Initialize (ship_component selectedComponent) {
-		component = selectedComponent;
+	public void Initialize (ship_component[] selectedComponents) {
+		component = selectedComponents[0];
 		info.text = text;
 	}
 	

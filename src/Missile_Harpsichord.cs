@@ -5,13 +5,13 @@ public class Missile_Harpsichord : Missile
 	protected Transform target;
 	private float originalSpeed;
 
-	public void Initialize(Transform originalTarget, Transform originatingHull)
+	public override void Initialize(Transform originatingHull, GameObject originalTarget)
 	{
 		// Calls Munition.Initialize, which copies the hull velocity; originalSpeed is read from
 		// that afterwards.
 		base.Initialize(originatingHull);
 
-		target = originalTarget;
+		target = originalTarget.transform;
 		originalSpeed = rigidbody.velocity.magnitude;
 	}
 

@@ -5,8 +5,8 @@ public class PowerButtonForText : MonoBehaviour {
 	private	ship_component	component;
 	public	TextMesh		textReadout;
 
-	public void Initialize (ship_component selectedComponent) {
-		component = selectedComponent;
+	public void Initialize (ship_component[] selectedComponents) {
+		component = selectedComponents[0];
 		CheckPoweredStatus();
 	}
 	

@@ -28,9 +28,9 @@ public class SelectShip : SelectableObject
     {
         if (!ProjectInfo.docked)
         {
-            // A click while the selector is forcing selection deselects instead of selecting this
-            // ship.
-            if (!selector.IsForcingSelection())
+            // A click the selector forces (target camera, markers, scanner, shelf) first clears
+            // the current selection, then selects this ship afresh.
+            if (selector.IsForcingSelection()) selector.ForceDeselection();
             {
                 if (!ProjectInfo.docked)
                 {
@@ -47,7 +47,6 @@ public class SelectShip : SelectableObject
                     ProjectInfo.targetCamera.NewTarget(transform.parent.gameObject);
                 }
             }
-            else selector.ForceDeselection();
         }
 
         else

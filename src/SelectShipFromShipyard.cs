@@ -12,11 +12,10 @@ public class SelectShipFromShipyard : MonoBehaviour {
 	
 	public virtual void ClickDown (){
 		GameObject currentShip = GameObject.FindWithTag("current_ship");
-		GameObject newShip = (GameObject)Instantiate(ShipyardInfo.shipsAvailableAtThisShipyard[this.thisShipIndex], new Vector3(0, 0, 0), Quaternion.identity);
-		// Strips the "(Clone)" suffix Unity appends to instantiated copies; Remove needs 7
-		// characters from the "(" or it throws, and a name without "(" makes IndexOf return -1,
-		// which Remove also rejects.
-		newShip.name = newShip.name.Remove(newShip.name.IndexOf("("), 7);
+		GameObject newShip = (GameObject)Instantiate(ShipyardInfo.shipsAvailableAtThisShipyard[this.thisShipIndex].gameObject, new Vector3(0, 0, 0), Quaternion.identity);
+		// Strips the "(Clone)" suffix Unity appends to instantiated copies, where ShipInfo.Awake
+		// has not already done so.
+		newShip.name = newShip.name.Replace("(Clone)", "");
 		Transform hull = newShip.transform.Find("hull");
 		hull.localScale = Vector3.one;
 		newShip.tag = "current_ship";

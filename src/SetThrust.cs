@@ -8,8 +8,8 @@ public class SetThrust : MonoBehaviour {
 	private	Color		passiveColor;
 
 	// Use this for initialization
-	public void Initialize (component_engine component) {
-		shipComponent = component;
+	public void Initialize (ship_component[] components) {
+		shipComponent = components[0] as component_engine;
 	}
 	
 	public void ClickDown () {

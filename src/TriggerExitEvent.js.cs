@@ -29,8 +29,8 @@ public class TriggerExitEvent : MonoBehaviour
 				return;
 			}
 			agent = target.attachedRigidbody.gameObject;
-			// The dialog calls back a method named after this type plus "Event".
-			ProjectInfo.SpawnEventDialog(titleName, gameObject, GetType().ToString() + "Event", true);
+			// The dialog calls back Wait, which runs after it is dismissed.
+			ProjectInfo.SpawnEventDialog(titleName, gameObject, "Wait", false);
 			alreadyTriggered = true;
 		}
 	}

@@ -32,9 +32,9 @@ public class component_sensor : ship_component {
 	}
 	
 	public override void PowerDown () {
+		sensorField.StartCoroutine(sensorField.FadeOutAndDisable());
 		base.PowerDown();
 		
-		sensorField.StartCoroutine(sensorField.FadeOutAndDisable());
 		enabled = false;
 		
 	}	
@@ -116,7 +116,7 @@ public class component_sensor : ship_component {
 					detectedObject.RemoveWatcher(this);
 					detectedObjects.Remove(target);
 				}
-		}else if(target.layer == 11) {
+		}else if(target.layer == 14) {
 			target.SendMessage("RemoveWatcher", this, SendMessageOptions.DontRequireReceiver);
 			detectedObjects.Remove(target);
 		}

@@ -362,6 +362,7 @@ public class ShipInfo : MonoBehaviour
     public virtual void OnDisable()
     {
         SpaceInfo.RemoveShipFromScene(this);
+        ShipyardInfo.RemoveShipFromShipyard(this);
     }
 
     public virtual component_generator[] Generators()

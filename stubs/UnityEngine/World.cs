@@ -117,6 +117,7 @@ namespace UnityEngine
 			if (go == null && obj is Transform) go = ((Transform)obj).gameObject;
 			if (go != null)
 			{
+				DisableTree(go);
 				foreach (Transform child in go.transform.ChildrenSnapshot()) DestroyNow(child.gameObject);
 				foreach (Component c in go.components.ToArray()) DestroyComponent(c);
 				if (go.transform.parentTransform != null) go.transform.parentTransform.children.Remove(go.transform);
@@ -131,6 +132,13 @@ namespace UnityEngine
 				return;
 			}
 			obj.destroyed = true;
+		}
+
+		// OnDisable reaches the whole hierarchy before any of its components is destroyed, as in Unity.
+		static void DisableTree(GameObject go)
+		{
+			foreach (Transform child in go.transform.ChildrenSnapshot()) DisableTree(child.gameObject);
+			if (!go.isAsset) foreach (Component c in go.components.ToArray()) if (c is MonoBehaviour) Deactivate(c);
 		}
 
 		static void DestroyComponent(Component c)
@@ -193,7 +201,7 @@ namespace UnityEngine
 			foreach (GameObject go in Live())
 				if (go.active)
 					foreach (Component c in go.components.ToArray())
-						if (c is MonoBehaviour && !c.destroyed) Messages.Call((MonoBehaviour)c, "OnLevelWasLoaded", Application.loadedLevel, false);
+						if (c is MonoBehaviour && !c.destroyed) Messages.Call((MonoBehaviour)c, "OnLevelWasLoaded", Application.loadedLevel, true); // it may be a coroutine
 		}
 
 		internal static void Clear()
