@@ -165,8 +165,6 @@ namespace UnityEngine
 			return all.Length > 0 ? all[0] : null;
 		}
 
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			List<GameObject> found = new List<GameObject>();

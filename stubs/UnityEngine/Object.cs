@@ -42,8 +42,6 @@ namespace UnityEngine
 			World.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
 		}
 
-		public static void DestroyImmediate(Object obj) { World.DestroyNow(obj); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -18,7 +18,7 @@ namespace UnityEngine
 	{
 		public Vector3 velocity, angularVelocity;
 		public float mass = 1f, drag, angularDrag = 0.05f;
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 		public RigidbodyConstraints constraints;
 		internal Vector3 force, torque, impulse;
 		bool sleeping;

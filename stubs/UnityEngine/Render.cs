@@ -105,7 +105,6 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
 		public Color[] colors = new Color[0];
-		public Vector3[] normals = new Vector3[0];
 		public Bounds bounds;
 
 		public Vector3[] vertices
@@ -151,11 +150,8 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh;
-		public int subMeshIndex;
 		public Matrix4x4 transform;
 	}
-
-	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -163,7 +159,6 @@ namespace UnityEngine
 		public Color color = Color.white;
 		public Texture mainTexture;
 		public Vector2 mainTextureOffset, mainTextureScale = new Vector2(1f, 1f);
-		public Shader shader;
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		public void SetColor(string propertyName, Color value)
@@ -259,7 +254,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float pitch = 1f, volume = 1f;
-		public bool loop, playOnAwake = true;
+		public bool loop;
 		internal float playingUntil = -1f;
 		internal AudioClip lastPlayed;
 

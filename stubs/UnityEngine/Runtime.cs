@@ -65,10 +65,7 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return held.Contains(name); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(KeyName(key)); }
 		public static bool GetKeyDown(string name) { return down.Contains(name); }
-		public static bool GetKeyUp(KeyCode key) { return up.Contains(KeyName(key)); }
-		public static bool GetMouseButton(int button) { return held.Contains("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return down.Contains("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return up.Contains("mouse " + button); }
 
 		public static float GetAxis(string name)
 		{
@@ -160,7 +157,6 @@ namespace UnityEngine
 			object value;
 			return values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
 		}
-		public static bool HasKey(string key) { return values.ContainsKey(key); }
 	}
 
 	public class TextAsset : Object
@@ -198,7 +194,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) { Host.Write(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Host.Write(message == null ? "Null" : message.ToString()); }
 		public static void LogError(object message)
 		{
 			Host.errors.Add(message == null ? "Null" : message.ToString());

@@ -86,15 +86,11 @@ namespace UnityEngine
 			return t;
 		}
 
-		public Transform FindChild(string name) { return Find(name); }
-
 		public bool IsChildOf(Transform parent)
 		{
 			for (Transform t = this; t != null; t = t.parentTransform) if (t == parent) return true;
 			return false;
 		}
-
-		public void DetachChildren() { foreach (Transform child in ChildrenSnapshot()) child.parent = null; }
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }

@@ -26,10 +26,6 @@ namespace UnityEngine
 		public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static float Floor(float f) { return (float)Math.Floor(f); }
-		public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-		public static int RoundToInt(float f) { return (int)Math.Round(f); }
-		public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 
 		public static float Clamp(float value, float min, float max)
 		{
@@ -68,11 +64,6 @@ namespace UnityEngine
 			return from + (to - from) * Clamp01(t);
 		}
 
-		public static float LerpAngle(float a, float b, float t)
-		{
-			return a + DeltaAngle(a, b) * Clamp01(t);
-		}
-
 		public static float DeltaAngle(float current, float target)
 		{
 			float delta = Repeat(target - current, 360f);
@@ -84,12 +75,6 @@ namespace UnityEngine
 		public static float Repeat(float t, float length)
 		{
 			return t - Floor(t / length) * length;
-		}
-
-		public static float PingPong(float t, float length)
-		{
-			t = Repeat(t, length * 2f);
-			return length - Abs(t - length);
 		}
 
 		public static float MoveTowards(float current, float target, float maxDelta)

@@ -60,18 +60,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				Vector3 v;
-				do
-					v = insideUnitSphere;
-				while (v.sqrMagnitude < 1E-04f);
-				return v.normalized;
-			}
-		}
-
 		// Uniform over all rotations (Shoemake's method).
 		public static Quaternion rotation
 		{
