@@ -18,8 +18,8 @@ static class Program
 
 	static void Main(string[] args)
 	{
-		Host.LevelLoader = Levels.Build;
-		Host.LoadLevel(args.Length > 0 ? args[0] : "empty");
+		Host.LevelLoader = Levels.Load;
+		Host.LoadLevel(args.Length > 0 ? args[0] : "shipyard_level_1");
 		Host.Step();
 		string line;
 		while (!Host.quit && (line = System.Console.ReadLine()) != null)

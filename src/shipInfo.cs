@@ -144,6 +144,8 @@ public class ShipInfo : MonoBehaviour
     {
         if (!hull)
             return;
+        // A ship kept from the last level is not enabled again: it joins this level's registry here.
+        OnEnable();
         StartCoroutine_Auto(Start());
     }
 

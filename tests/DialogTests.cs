@@ -17,19 +17,13 @@ public class DialogTests
 		return hub;
 	}
 
-	// The hub as the level holds it, with its target camera in a space level.
+	// The hub as the level holds it, with its HUD (target camera, scanner) in a space level.
 	internal static ProjectInfo Hub(string level)
 	{
 		using (Host.Scene())
 		{
 			ProjectInfo hub = Build.Hub();
-			if (level.StartsWith("space"))
-			{
-				// The target camera starts where the GUI camera is, so its view rect fits the scanner frame's corner.
-				Camera target = Build.TargetCamera(hub).camera;
-				target.transform.position = hub.guiCameraObject.transform.position;
-				target.orthographicSize = hub.guiCameraObject.orthographicSize;
-			}
+			if (level.StartsWith("space")) Build.Hud(hub);
 			return hub;
 		}
 	}

@@ -17,9 +17,7 @@ public class FleetTests
 		SpaceInfo.numberOfActiveFriendlies = 0;
 		Build.NavTargetPrefabs();
 		Build.JumpFlarePrefabs();
-		GameObject explosion;
-		using (Host.Prefabs())
-			explosion = Quad(Build.Object("Ship Explosion", null, typeof(MeshFilter), typeof(MeshRenderer), typeof(EnergyImpact)), 1f);
+		GameObject explosion = Build.ShipExplosion();
 		using (Host.Scene())
 		{
 			hub = Build.Hub();
@@ -37,26 +35,9 @@ public class FleetTests
 
 	static void NoErrors() { Assert.True(Host.errors.Count == 0, string.Join("\n", Host.errors)); }
 
-	static GameObject Fleet(string name, string faction)
-	{
-		GameObject fleet = Build.Object(name, null, typeof(FleetAI));
-		fleet.tag = faction;
-		return fleet;
-	}
+	static GameObject Fleet(string name, string faction) { return Build.Fleet(name, faction); }
 
-	// A fleet's ship: ShipInfo and its AI at the root, the hull handled by SelectShip, parts added by the caller.
-	static ShipAI Ship(string name, GameObject fleet, Vector3 position)
-	{
-		ShipInfo info = Build.Ship(name, fleet.tag, position);
-		info.transform.parent = fleet.transform;
-		info.turnRate = 5;
-		GameObject hull = info.transform.Find("hull").gameObject;
-		hull.transform.localPosition = Vector3.zero;
-		hull.rigidbody.drag = 1;
-		hull.rigidbody.angularDrag = 2;
-		hull.AddComponent(typeof(SelectShip));
-		return (ShipAI)info.gameObject.AddComponent(typeof(ShipAI));
-	}
+	static ShipAI Ship(string name, GameObject fleet, Vector3 position) { return Build.FleetShip(name, fleet, position); }
 
 	// A part under the hull, at the hull (Build.Part leaves it at the world's origin).
 	static T Part<T>(ShipAI ship, string name) where T : Component
@@ -135,18 +116,7 @@ public class FleetTests
 		((Damageable)hull.GetComponent(typeof(Damageable))).ApplyDirectedDamage(damage, 0, hull.position, Vector3.right, hub.gameObject);
 	}
 
-	// A sensor part with its field: a trigger sphere of that radius (SensorField) under it.
-	static component_sensor Sensor(ShipAI ship, float radius)
-	{
-		component_sensor sensor = Part<component_sensor>(ship, "sensor");
-		GameObject field = Quad(Build.Object("sensor field", sensor.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(SphereCollider), typeof(SensorField)), 2 * radius);
-		field.transform.localPosition = Vector3.zero;
-		((SphereCollider)field.collider).radius = radius;
-		field.collider.isTrigger = true;
-		sensor.sensorField = (SensorField)field.GetComponent(typeof(SensorField));
-		sensor.sensorField.sensor = sensor;
-		return sensor;
-	}
+	static component_sensor Sensor(ShipAI ship, float radius) { return Build.SensorField(Part<component_sensor>(ship, "sensor"), radius); }
 
 	static FighterAI[] Fighters() { return (FighterAI[])Object.FindObjectsOfType(typeof(FighterAI)); }
 

@@ -12,73 +12,17 @@ public class HudTests
 	static TargetCamera targetCamera;
 	static Camera gui;
 
-	// A GUI piece on layer 8 at a local position; a MeshFilter gets a unit quad.
-	static GameObject Gui(Transform parent, string name, float x, float y, params Type[] types)
-	{
-		GameObject go = Build.Object(name, parent, types);
-		go.layer = 8;
-		go.transform.localPosition = new Vector3(x, y, 0);
-		MeshFilter filter = go.GetComponent<MeshFilter>();
-		if (filter) { filter.sharedMesh = Build.Quad(1f); VERTEXCOLORSET.Set(filter, Color.white); }
-		return go;
-	}
-
-	static T Button<T>(Transform parent, string name, float x, float y) where T : Component
-	{
-		return Gui(parent, name, x, y, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider), typeof(T)).GetComponent<T>();
-	}
-
-	static TextMesh Text(Transform parent, string name, float x, float y) { return Gui(parent, name, x, y, typeof(TextMesh)).GetComponent<TextMesh>(); }
-
-	// The hub plus the HUD of a space level (Build.TargetCamera's scanner and target camera, placed in the GUI camera's
-	// view): selection corners, the scanner's rows and scroll buttons, the info button, the shelf of the player's ships.
-	// Call inside Host.Scene().
+	// The hub plus the HUD (Build.Hud) with a scanner of two rows a page, and the shelf of the player's ships. Call inside
+	// Host.Scene().
 	static ProjectInfo Hud()
 	{
 		ProjectInfo hub = Build.Hub();
 		gui = hub.guiCameraObject;
 		selector = hub.selectorObject;
-		targetCamera = Build.TargetCamera(hub);
-		targetCamera.transform.position = gui.transform.position;
-		targetCamera.camera.orthographicSize = gui.orthographicSize;
-		Transform time = hub.timeButtons.transform;
-		time.localPosition += Vector3.forward * 10;
-		time.gameObject.layer = 8;
-		((BoxCollider)time.gameObject.AddComponent(typeof(BoxCollider))).size = new Vector3(1, 1, 2);
+		targetCamera = Build.Hud(hub);
 		scanner = selector.detailScanner;
-		scanner.transform.localPosition = new Vector3(-9, -2, 10);
 		scanner.maxNumberOfRows = 2;
-		scanner.verticalSeparation = 1.5f;
-		foreach (ScrollButton button in new[] { scanner.upButton, scanner.downButton })
-		{
-			button.gameObject.AddComponent(typeof(BoxCollider));
-			button.gameObject.layer = 8;
-			button.scrollableObject = scanner.gameObject;
-		}
-		scanner.upButton.transform.localPosition = new Vector3(6, 3, 0);
-		scanner.downButton.transform.localPosition = new Vector3(6, -5, 0);
-		scanner.upButton.scrollBackward = scanner.downButton.scrollForward = true;
-		GameObject info = targetCamera.scannerFrame.Find("TopScanner/Info Button").gameObject;
-		((ShipInfoButton)info.AddComponent(typeof(ShipInfoButton))).targetCamera = targetCamera;
-		info.layer = 8;
-		info.transform.position = new Vector3(5005, 5003, 10);
-		using (Host.Prefabs())
-		{
-			selector.selectionShape = Build.Object("selection", null, typeof(MeshFilter));
-			RowControls row = Gui(null, "row", 0, 0, typeof(MeshFilter), typeof(RowControls)).GetComponent<RowControls>();
-			row.background = row.GetComponent<MeshFilter>();
-			row.leftColumn = Button<TextMesh>(row.transform, "name", 0, 0);
-			row.rightColumn = Button<TextMesh>(row.transform, "status", 3, 0);
-			row.leftColumn.gameObject.AddComponent<SendMessageUp>().message = "SelectThisComponent";
-			row.rightColumn.gameObject.AddComponent<SendMessageUp>().message = "ToggleThisComponent";
-			scanner.defaultRowControls = row;
-		}
-		ShipyardShelf shelf = Gui(gui.transform, "Shelf", 0, -8, typeof(ShipyardShelf)).GetComponent<ShipyardShelf>();
-		for (int i = 1; i <= 6; i++) Gui(shelf.transform, "Frame" + i, i * 2 - 7, 0, typeof(MeshFilter), typeof(MeshRenderer));
-		shelf.nextButton = Gui(shelf.transform, "next", 6, 0);
-		shelf.prevButton = Gui(shelf.transform, "previous", -6, 0);
-		using (Host.Prefabs()) shelf.labelPrefab = Build.Object("label", null, typeof(TextMesh));
-		hub.shipyardShelfObject = shelf;
+		Build.Shelf(hub, false);
 		return hub;
 	}
 
@@ -108,8 +52,8 @@ public class HudTests
 		using (Host.Prefabs())
 		{
 			GenericControls controls = Build.Object(name, null, typeof(T)).GetComponent<T>();
-			controls.componentTitle = Text(controls.transform, "title", 0, 4);
-			controls.armorStatus = Text(controls.transform, "armor", 4, 4);
+			controls.componentTitle = Build.Text(controls.transform, "title", 0, 4);
+			controls.armorStatus = Build.Text(controls.transform, "armor", 4, 4);
 			controls.buttonsToHide = new GameObject[0];
 			return controls;
 		}
@@ -120,16 +64,16 @@ public class HudTests
 		GenericControls controls = Controls<GenericControls>("engine controls");
 		using (Host.Prefabs())
 		{
-			PowerButton power = Button<PowerButton>(controls.transform, "power", -2, -2);
+			PowerButton power = Build.Button<PowerButton>(controls.transform, "power", -2, -2);
 			power.controls = controls;
 			power.meshFilter = power.GetComponent<MeshFilter>();
 			power.disableOtherScripts = new MonoBehaviour[0];
-			Button<SetThrust>(controls.transform, "half", 0, -2).percentThrust = 50;
-			ReverseThrust reverse = Button<ReverseThrust>(controls.transform, "reverse", 2, -2);
+			Build.Button<SetThrust>(controls.transform, "half", 0, -2).percentThrust = 50;
+			ReverseThrust reverse = Build.Button<ReverseThrust>(controls.transform, "reverse", 2, -2);
 			reverse.controls = controls;
 			reverse.filter = reverse.GetComponent<MeshFilter>();
 			reverse.activeColor = Color.green;
-			AfterburnerControl burner = Button<AfterburnerControl>(controls.transform, "afterburner", 4, -2);
+			AfterburnerControl burner = Build.Button<AfterburnerControl>(controls.transform, "afterburner", 4, -2);
 			burner.controls = controls;
 			burner.filter = burner.GetComponent<MeshFilter>();
 			burner.activeColor = Color.green;
@@ -142,17 +86,17 @@ public class HudTests
 		GeneratorControls controls = (GeneratorControls)Controls<GeneratorControls>("generator controls");
 		using (Host.Prefabs())
 		{
-			controls.healthBar = Gui(controls.transform, "health", -4, 0).transform;
-			controls.energyBar = Gui(controls.transform, "energy", -3, 0).transform;
-			controls.energyText = Text(controls.energyBar, "percent", 0, 0);
-			EnergyBar bar = Gui(controls.transform, "bar", -1, 0, typeof(EnergyBar)).GetComponent<EnergyBar>();
-			bar.subText = Text(bar.transform, "percent", 0, 0);
-			PowerButtonForText installed = Gui(controls.transform, "installed", 1, 0, typeof(PowerButtonForText)).GetComponent<PowerButtonForText>();
-			installed.textReadout = Text(installed.transform, "readout", 0, 0);
-			GenericButton off = Button<GenericButton>(controls.transform, "off", 3, 0);
+			controls.healthBar = Build.Gui(controls.transform, "health", -4, 0).transform;
+			controls.energyBar = Build.Gui(controls.transform, "energy", -3, 0).transform;
+			controls.energyText = Build.Text(controls.energyBar, "percent", 0, 0);
+			EnergyBar bar = Build.Gui(controls.transform, "bar", -1, 0, typeof(EnergyBar)).GetComponent<EnergyBar>();
+			bar.subText = Build.Text(bar.transform, "percent", 0, 0);
+			PowerButtonForText installed = Build.Gui(controls.transform, "installed", 1, 0, typeof(PowerButtonForText)).GetComponent<PowerButtonForText>();
+			installed.textReadout = Build.Text(installed.transform, "readout", 0, 0);
+			GenericButton off = Build.Button<GenericButton>(controls.transform, "off", 3, 0);
 			off.message = "PowerDown";
-			off.info = Text(off.transform, "label", 0, 0);
-			Button<ComponentInfoButton>(controls.transform, "info", 5, 0).controls = controls;
+			off.info = Build.Text(off.transform, "label", 0, 0);
+			Build.Button<ComponentInfoButton>(controls.transform, "info", 5, 0).controls = controls;
 		}
 		return controls.gameObject;
 	}
@@ -162,7 +106,7 @@ public class HudTests
 		GenericControls controls = Controls<GenericControls>("weapon controls");
 		using (Host.Prefabs())
 		{
-			FireButton fire = Button<FireButton>(controls.transform, "fire", 0, -2);
+			FireButton fire = Build.Button<FireButton>(controls.transform, "fire", 0, -2);
 			fire.controls = controls;
 			fire.meshFilter = fire.GetComponent<MeshFilter>();
 		}
@@ -335,17 +279,17 @@ public class HudTests
 			generator.energyRefresh = 5;
 			Ship("Raider", "providence", 40, 20);
 			Ship("Autumn", "provenance", 0, -40);
-			panel = Gui(hub.guiCameraObject.transform, "Fleet", 8, 8, typeof(MeshFilter), typeof(FleetManager)).GetComponent<FleetManager>();
-			panel.leftColumn = Text(panel.transform, "ships", 0, 0);
-			panel.centerColumn = Text(panel.transform, "energy", 2, 0);
-			panel.rightColumn = Text(panel.transform, "status", 4, 0);
+			panel = Build.Gui(hub.guiCameraObject.transform, "Fleet", 8, 8, typeof(MeshFilter), typeof(FleetManager)).GetComponent<FleetManager>();
+			panel.leftColumn = Build.Text(panel.transform, "ships", 0, 0);
+			panel.centerColumn = Build.Text(panel.transform, "energy", 2, 0);
+			panel.rightColumn = Build.Text(panel.transform, "status", 4, 0);
 			using (Host.Prefabs())
 			{
-				ShipStatus row = Gui(null, "row", 0, 0, typeof(MeshFilter), typeof(ShipStatus)).GetComponent<ShipStatus>();
+				ShipStatus row = Build.Gui(null, "row", 0, 0, typeof(MeshFilter), typeof(ShipStatus)).GetComponent<ShipStatus>();
 				row.background = row.GetComponent<MeshFilter>();
-				row.leftColumn = Text(row.transform, "name", 0, 0);
-				row.centerColumn = Text(row.transform, "energy", 2, 0);
-				row.rightColumn = Text(row.transform, "status", 4, 0);
+				row.leftColumn = Build.Text(row.transform, "name", 0, 0);
+				row.centerColumn = Build.Text(row.transform, "energy", 2, 0);
+				row.rightColumn = Build.Text(row.transform, "status", 4, 0);
 				panel.shipStatusObject = row;
 			}
 		}
@@ -440,10 +384,10 @@ public class HudTests
 		using (Host.Scene())
 		{
 			ProjectInfo hub = Build.Hub();
-			pointer = Gui(hub.guiCameraObject.transform, "pointer", 0, 0, typeof(MeshFilter), typeof(TooltipPointer)).GetComponent<TooltipPointer>();
+			pointer = Build.Gui(hub.guiCameraObject.transform, "pointer", 0, 0, typeof(MeshFilter), typeof(TooltipPointer)).GetComponent<TooltipPointer>();
 			pointer.filter = pointer.GetComponent<MeshFilter>();
-			pointer.arrowfilter = Gui(pointer.transform, "arrow", 1, 0, typeof(MeshFilter)).GetComponent<MeshFilter>();
-			pointer.tooltip = Text(pointer.transform, "tip", 0, 1);
+			pointer.arrowfilter = Build.Gui(pointer.transform, "arrow", 1, 0, typeof(MeshFilter)).GetComponent<MeshFilter>();
+			pointer.tooltip = Build.Text(pointer.transform, "tip", 0, 1);
 			pointer.tooltip.text = "Drag the line";
 		}
 		Host.Step();
@@ -479,8 +423,8 @@ public class HudTests
 			mine = Ship("Winter", "provenance", -40, -20);
 			theirs = Ship("Raider", "providence", 40, 20);
 			part = Part<component_engine>(theirs, "supsystem_engine", 0, 2.5f, EngineControls());
-			friendly = Gui(mine.transform.Find("hull"), "friendly", 0, 6, typeof(BoxCollider), typeof(FriendlySelect)).transform;
-			hostile = Gui(theirs.transform.Find("hull"), "hostile", 0, -6, typeof(BoxCollider), typeof(HostileSelect)).transform;
+			friendly = Build.Gui(mine.transform.Find("hull"), "friendly", 0, 6, typeof(BoxCollider), typeof(FriendlySelect)).transform;
+			hostile = Build.Gui(theirs.transform.Find("hull"), "hostile", 0, -6, typeof(BoxCollider), typeof(HostileSelect)).transform;
 			friendly.gameObject.layer = hostile.gameObject.layer = 0;
 		}
 		Host.Run(0.1f);
@@ -535,11 +479,11 @@ public class HudTests
 		{
 			ProjectInfo hub = Build.Hub();
 			ship = Ship("Winter", "provenance", -40, -20);
-			button = Button<SendMessageToTarget>(hub.guiCameraObject.transform, "stop", 0, 0);
+			button = Build.Button<SendMessageToTarget>(hub.guiCameraObject.transform, "stop", 0, 0);
 			button.transform.localPosition += Vector3.forward * 10;
 			button.target = Part<component_engine>(ship, "supsystem_engine", 0, 2.5f).gameObject;
 			button.message = "PowerDown";
-			field = Gui(ship.transform.Find("hull"), "field", 0, 0, typeof(ToggleVis)).GetComponent<ToggleVis>();
+			field = Build.Gui(ship.transform.Find("hull"), "field", 0, 0, typeof(ToggleVis)).GetComponent<ToggleVis>();
 			field.gameObject.layer = 12;
 			Build.Object("rock", null, typeof(BoxCollider)).transform.position = new Vector3(-38, -22, 0);
 			box = Build.Object("selection box", null, typeof(BoxCollider), typeof(SelectionBox)).GetComponent<SelectionBox>();

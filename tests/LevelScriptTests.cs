@@ -208,8 +208,7 @@ public class LevelScriptTests
 	// A fleet (FleetAI) of that faction holding ships of those names, each AI ship with a weapon (unarmed, it jumps out).
 	internal static Transform Fleet(string name, string tag, params string[] ships)
 	{
-		GameObject fleet = Build.Object(name, null, typeof(FleetAI));
-		fleet.tag = tag;
+		GameObject fleet = Build.Fleet(name, tag);
 		for (int i = 0; i < ships.Length; i++)
 		{
 			ShipInfo ship = Ship(ships[i], tag, new Vector3(20 * i, -20, 0));

@@ -16,10 +16,7 @@ public class ShipSystemsTests
 		Build.NavTargetPrefabs();
 		System.IDisposable scene = Host.Scene();
 		ProjectInfo hub = Build.Hub(Faction.providence);
-		// The target camera sees the GUI as the GUI camera does, so its view is the scanner's corner of the screen.
-		Camera target = Build.TargetCamera(hub).camera;
-		target.transform.position = hub.guiCameraObject.transform.position;
-		target.orthographicSize = hub.guiCameraObject.orthographicSize;
+		Build.Hud(hub);
 		Build.Object("SpaceInfo", null, typeof(SpaceInfo));
 		return scene;
 	}
@@ -177,17 +174,7 @@ public class ShipSystemsTests
 	}
 
 	// A sensor part and its field: a trigger sphere of radius 50 under it, tinted by faction.
-	static component_sensor Sensor(ShipInfo ship)
-	{
-		component_sensor sensor = Build.Part<component_sensor>(ship, "supsystem_sensor");
-		GameObject field = Build.Object("sensorField", sensor.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(SphereCollider), typeof(SensorField));
-		((MeshFilter)field.GetComponent(typeof(MeshFilter))).sharedMesh = Build.Quad(100f);
-		((SphereCollider)field.collider).radius = 50;
-		field.collider.isTrigger = true;
-		sensor.sensorField = (SensorField)field.GetComponent(typeof(SensorField));
-		sensor.sensorField.sensor = sensor;
-		return sensor;
-	}
+	static component_sensor Sensor(ShipInfo ship) { return Build.Sensor(ship, "supsystem_sensor", 50); }
 
 	[Fact]
 	public void SensorFieldWatchesOtherShipsAndAsteroidsWhileTheyAreInIt()

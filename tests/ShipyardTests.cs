@@ -15,18 +15,6 @@ public class ShipyardTests
 	GameObject engine, generator;
 	Camera gui;
 
-	// A quad with a box collider of its size, on a layer, at a local position.
-	static GameObject Solid(string name, Transform parent, float x, float y, float size, int layer, params System.Type[] types)
-	{
-		GameObject go = Build.Object(name, parent, typeof(MeshFilter), typeof(MeshRenderer), typeof(BoxCollider));
-		foreach (System.Type t in types) go.AddComponent(t);
-		go.GetComponent<MeshFilter>().sharedMesh = Build.Quad(size);
-		go.GetComponent<BoxCollider>().size = new Vector3(size, size, 1);
-		go.transform.localPosition = new Vector3(x, y, 0);
-		go.layer = layer;
-		return go;
-	}
-
 	ShipInfo Ship(string name, string tag, float x, bool idle)
 	{
 		ShipInfo ship = Build.Ship(name, tag, new Vector3(x, 0, 0));
@@ -37,10 +25,7 @@ public class ShipyardTests
 		return ship;
 	}
 
-	Socket SocketAt(float x)
-	{
-		return Solid("socket", aster.transform.Find("hull"), x, 0, 1, 9, typeof(AudioSource), typeof(Socket)).GetComponent<Socket>();
-	}
+	Socket SocketAt(float x) { return Build.Socket(aster, x); }
 
 	// A level with the hub, target camera and shelf; a shipyard also holds its stock (two light engines that fit only on
 	// the left, a generator, an armour plate, spares needing big sockets: six fill the shelf) and its ships: Brant idle,
@@ -55,40 +40,15 @@ public class ShipyardTests
 		if (!docked)
 		{
 			Build.NavTargetPrefabs();
-			using (Host.Prefabs())
-			{
-				foreach (string flare in new string[] { "Jump Flare 1", "Jump Flare 2" })
-					Host.RegisterPrefab(flare, Build.Object(flare, null, typeof(MeshFilter), typeof(MeshRenderer), typeof(ScaleAtRate)));
-				GameObject heading = Build.Object("ghostTarget", null, typeof(MeshFilter), typeof(LineRenderer), typeof(GhostlineManager));
-				heading.GetComponent<MeshFilter>().sharedMesh = Build.Quad(1);
-				Host.RegisterPrefab("ghostTarget", heading);
-			}
+			Build.JumpFlarePrefabs();
+			Build.GhostTargetPrefab();
 		}
 		using (Host.Scene())
 		{
 			hub = Build.Hub();
 			gui = hub.guiCameraObject;
-			// The target camera over the GUI camera, as wide: its viewport (up to the scanner frame) then keeps to the
-			// screen's top left and leaves clicks elsewhere to the Selector.
-			TargetCamera view = Build.TargetCamera(hub);
-			view.transform.position = gui.transform.position;
-			view.camera.orthographicSize = 10;
-			using (Host.Prefabs()) hub.selectorObject.selectionShape = Build.Object("selection");
-			shelf = Build.Object("Shelf", gui.transform, typeof(ShipyardShelf)).GetComponent<ShipyardShelf>();
-			shelf.transform.localPosition = new Vector3(0, -6, 10);
-			hub.shipyardShelfObject = shelf;
-			for (int i = 1; i <= 6; i++) Solid("Frame" + i, shelf.transform, 2 * i - 7, 0, 2, 8, typeof(ShelfLoader));
-			using (Host.Prefabs()) shelf.labelPrefab = Build.Object("label", null, typeof(TextMesh));
-			shelf.labelLineLength = 12;
-			shelf.nextButton = Solid("next", shelf.transform, 8, 0, 1, 8, typeof(ScrollButton));
-			shelf.prevButton = Solid("prev", shelf.transform, -8, 0, 1, 8, typeof(ScrollButton));
-			shelf.nextButton.GetComponent<ScrollButton>().scrollableObject = shelf.gameObject;
-			shelf.nextButton.GetComponent<ScrollButton>().scrollForward = true;
-			shelf.prevButton.GetComponent<ScrollButton>().scrollableObject = shelf.gameObject;
-			shelf.prevButton.GetComponent<ScrollButton>().scrollBackward = true;
-			Solid("Ship Selection Button", shelf.transform, -10, 3, 1, 8, typeof(ToggleButton));
-			Solid("Component Button", shelf.transform, -8, 3, 1, 8, typeof(ToggleButton));
-			shelf.saveButton = Solid("Save Button", shelf.transform, 10, 3, 1, 8, typeof(ToggleButton)).GetComponent<ToggleButton>();
+			Build.Hud(hub);
+			shelf = Build.Shelf(hub, docked);
 			if (docked)
 			{
 				ShipyardInfo yard = Build.Object("Shipyard", null, typeof(ShipyardInfo)).GetComponent<ShipyardInfo>();
@@ -96,26 +56,21 @@ public class ShipyardTests
 				List<GameObject> stock = new List<GameObject>();
 				using (Host.Prefabs())
 				{
-					stock.Add(engine = Solid("supsystem_Light Engine", null, 0, 0, 1, 0, typeof(Damageable), typeof(component_engine), typeof(Supersystem)));
+					stock.Add(engine = Build.Solid("supsystem_Light Engine", null, 0, 0, 1, 0, typeof(Damageable), typeof(component_engine), typeof(Supersystem)));
 					engine.GetComponent<Supersystem>().onlyAttachesOnLeft = true;
-					stock.Add(generator = Solid("supsystem_Generator", null, 0, 0, 1, 0, typeof(Damageable), typeof(component_generator), typeof(Supersystem)));
-					stock.Add(Solid("Armor Plate", null, 0, 0, 1, 0, typeof(Subsystem)));
-					for (int i = 1; i <= spares; i++) stock.Add(Solid("supsystem_Spare " + i, null, 0, 0, 1, 0, typeof(ship_component), typeof(Supersystem)));
+					stock.Add(generator = Build.Solid("supsystem_Generator", null, 0, 0, 1, 0, typeof(Damageable), typeof(component_generator), typeof(Supersystem)));
+					stock.Add(Build.Solid("Armor Plate", null, 0, 0, 1, 0, typeof(Subsystem)));
+					for (int i = 1; i <= spares; i++) stock.Add(Build.Solid("supsystem_Spare " + i, null, 0, 0, 1, 0, typeof(ship_component), typeof(Supersystem)));
 					foreach (GameObject spare in stock.GetRange(3, spares)) spare.GetComponent<Supersystem>().socketSize = 2;
 				}
 				yard.startingComponents = stock.ToArray();
 				yard.startingQuantities = new int[] { 2, 1, 1, 1, 1, 1, 1 };
 			}
-			if (!docked)
-			{
-				shelf.saveButton.messageToSendUp = "JumpInAll";
-				shelf.saveButton.gameObject.active = false;
-			}
 			brant = Ship("Brant", "provenance", 30, true);
 			aster = Ship("Aster", docked ? "current_ship" : "provenance", 0, false);
 			if (docked)
 			{
-				Solid("Ship Choice", shelf.transform, 10, 5, 1, 8, typeof(SelectShipFromShipyard));
+				Build.Solid("Ship Choice", shelf.transform, 10, 5, 1, 8, typeof(SelectShipFromShipyard));
 				left = SocketAt(-1.5f);
 				right = SocketAt(1.5f);
 			}
@@ -123,7 +78,7 @@ public class ShipyardTests
 		Host.Run(0.1f);
 	}
 
-	static Vector3 At(Camera camera, Vector3 world)
+	internal static Vector3 At(Camera camera, Vector3 world)
 	{
 		Vector3 p = camera.WorldToScreenPoint(world);
 		return new Vector3(p.x, p.y, 0);
@@ -151,7 +106,7 @@ public class ShipyardTests
 	}
 
 	// Pressed at one screen point, held, moved to another over ten frames and released there.
-	static void Drag(Vector3 from, Vector3 to)
+	internal static void Drag(Vector3 from, Vector3 to)
 	{
 		Host.SetMousePosition(from);
 		Host.SetButton("Primary", true);
@@ -350,10 +305,10 @@ public class ShipyardTests
 		PreExitMessage message;
 		using (Host.Scene())
 		{
-			exit = Solid("Launch", shelf.transform, 12, 5, 1, 8, typeof(ShipyardLoadLevel)).GetComponent<ShipyardLoadLevel>();
+			exit = Build.Solid("Launch", shelf.transform, 12, 5, 1, 8, typeof(ShipyardLoadLevel)).GetComponent<ShipyardLoadLevel>();
 			exit.level = "shipyard_at_Calendula";
 			exit.guiCamera = gui;
-			message = Solid("Exit Message", shelf.transform, 12, 3, 1, 8, typeof(PreExitMessage)).GetComponent<PreExitMessage>();
+			message = Build.Solid("Exit Message", shelf.transform, 12, 3, 1, 8, typeof(PreExitMessage)).GetComponent<PreExitMessage>();
 			message.exitButton = exit;
 		}
 		Click(Entry("Component Button"));
@@ -403,7 +358,7 @@ public class ShipyardTests
 		ShipyardTutorial tutorial;
 		using (Host.Scene())
 		{
-			tutorial = Solid("Tutorial", shelf.transform, 0, 5, 1, 8, typeof(ShipyardTutorial)).GetComponent<ShipyardTutorial>();
+			tutorial = Build.Solid("Tutorial", shelf.transform, 0, 5, 1, 8, typeof(ShipyardTutorial)).GetComponent<ShipyardTutorial>();
 			tutorial.gearButton = shelf.transform.Find("Component Button").GetComponent<ToggleButton>();
 			tutorial.componentFrame = shelf.transform;
 			tutorial.panePointer = Pointer(true);

@@ -21,27 +21,15 @@ public class StoryTests
 		}
 	}
 
-	// Loads the space level and opens its scene scope with the hub and target camera, the selection corners, the shelf
-	// of the player's ships (six frames, labels, scroll buttons) and SpaceInfo; the caller adds the rest and closes it.
+	// Loads the space level and opens its scene scope with the hub and its HUD, the shelf of the player's ships and
+	// SpaceInfo; the caller adds the rest and closes it.
 	static IDisposable Space(string level)
 	{
 		Build.NewLevel(level);
 		Prefabs();
 		IDisposable scene = Host.Scene();
 		ProjectInfo hub = DialogTests.Hub(level);
-		using (Host.Prefabs()) hub.selectorObject.selectionShape = Build.Object("selection", null, typeof(MeshFilter));
-		ShipyardShelf shelf = (ShipyardShelf)Build.Object("Shelf", hub.guiCameraObject.transform, typeof(ShipyardShelf)).GetComponent(typeof(ShipyardShelf));
-		shelf.transform.localPosition = new Vector3(0, -8, 10);
-		for (int i = 1; i <= 6; i++)
-		{
-			GameObject frame = Build.Object("Frame" + i, shelf.transform, typeof(MeshFilter), typeof(MeshRenderer));
-			frame.transform.localPosition = new Vector3(2 * i - 7, 0, 0);
-			frame.GetComponent<MeshFilter>().sharedMesh = Build.Quad(2f);
-		}
-		using (Host.Prefabs()) shelf.labelPrefab = Build.Object("label", null, typeof(TextMesh));
-		shelf.nextButton = Build.Object("next", shelf.transform);
-		shelf.prevButton = Build.Object("prev", shelf.transform);
-		hub.shipyardShelfObject = shelf;
+		Build.Shelf(hub, false);
 		Build.Object("SpaceInfo", null, typeof(SpaceInfo));
 		return scene;
 	}

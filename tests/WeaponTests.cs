@@ -7,12 +7,7 @@ using Object = UnityEngine.Object;
 // provenance, the enemy's providence.
 public class WeaponTests
 {
-	static FleetAI Fleet(Faction faction)
-	{
-		GameObject fleet = Build.Object(faction + " fleet", null, typeof(FleetAI));
-		fleet.tag = faction.ToString();
-		return (FleetAI)fleet.GetComponent(typeof(FleetAI));
-	}
+	static FleetAI Fleet(Faction faction) { return (FleetAI)Build.Fleet(faction + " fleet", faction.ToString()).GetComponent(typeof(FleetAI)); }
 
 	// ShipInfo and ShipAI on the root under its fleet, SelectShip on a hull of 50 mass (its collider fitted to its mesh),
 	// a generator holding that energy.
@@ -29,15 +24,6 @@ public class WeaponTests
 		return ship;
 	}
 
-	// A child at its parent's origin, as the prefab holds it.
-	static GameObject Child(string name, Component parent, params Type[] components)
-	{
-		GameObject child = Build.Object(name, parent.transform, components);
-		child.transform.localPosition = Vector3.zero;
-		child.transform.localRotation = Quaternion.identity;
-		return child;
-	}
-
 	static Transform Hull(ShipInfo ship) { return ship.transform.Find("hull"); }
 
 	// A weapon on the hull at a local point, with its targeting system child (one target line).
@@ -45,12 +31,7 @@ public class WeaponTests
 	{
 		T weapon = Build.Part<T>(ship, name);
 		weapon.transform.localPosition = local;
-		if (targeting != null)
-		{
-			GameObject system = Child("targeting", weapon, targeting);
-			LineRenderer line = (LineRenderer)Child("target line", system.transform, typeof(LineRenderer)).GetComponent(typeof(LineRenderer));
-			((TargetingSystem)system.GetComponent(targeting)).targetEmitters = new LineRenderer[] { line };
-		}
+		if (targeting != null) Build.Targeting(weapon, targeting);
 		return weapon;
 	}
 
@@ -59,16 +40,6 @@ public class WeaponTests
 	{
 		fleet.RegisterEnemyShip(enemy.shipAI);
 		enemy.gameObject.BroadcastMessage("ToggleVisibility", true, SendMessageOptions.DontRequireReceiver);
-	}
-
-	static GameObject Prefab(string name, int layer, params Type[] components)
-	{
-		using (Host.Prefabs())
-		{
-			GameObject prefab = Build.Object(name, null, components);
-			prefab.layer = layer;
-			return prefab;
-		}
 	}
 
 	// What the selector's click leaves on the part the player picked (the click path itself is the HUD's job).
@@ -87,52 +58,25 @@ public class WeaponTests
 		Host.Step();
 	}
 
-	// The pulse munition prefab: a trigger sphere on the munitions layer (11), flying on its rigidbody.
-	static Pulse PulsePrefab()
-	{
-		GameObject prefab = Prefab("pulse", 11, typeof(Rigidbody), typeof(SphereCollider), typeof(Pulse));
-		prefab.collider.isTrigger = true;
-		Pulse pulse = (Pulse)prefab.GetComponent(typeof(Pulse));
-		pulse.explosion = Prefab("pulse explosion", 0, typeof(ParticleEmitter));
-		pulse.startingSpeed = 20;
-		pulse.speed = 0;
-		pulse.volatility = pulse.countervolatility = 1;
-		return pulse;
-	}
-
 	// A missile munition prefab of that kind, with its trail child.
 	static GameObject MissilePrefab(Type kind)
 	{
-		GameObject prefab = Prefab("missile", 11, typeof(Rigidbody), typeof(SphereCollider), kind);
+		GameObject prefab = Build.Prefab("missile", 11, typeof(Rigidbody), typeof(SphereCollider), kind);
 		prefab.collider.isTrigger = true;
 		Missile missile = (Missile)prefab.GetComponent(kind);
-		missile.explosion = Prefab("missile explosion", 0, typeof(ParticleEmitter));
+		missile.explosion = Build.Prefab("missile explosion", 0, typeof(ParticleEmitter));
 		missile.volatility = 1;
 		missile.speed = 10;
 		missile.rotationSpeed = 4;
 		missile.power = 15;
-		using (Host.Prefabs()) missile.trail = (Trail)Child("trail", missile, typeof(TrailRenderer), typeof(Trail)).GetComponent(typeof(Trail));
+		using (Host.Prefabs()) missile.trail = (Trail)Build.Child("trail", missile, typeof(TrailRenderer), typeof(Trail)).GetComponent(typeof(Trail));
 		missile.trail.GetComponent<TrailRenderer>().time = 0.5f;
 		return prefab;
 	}
 
 	static T Cannon<T>(ShipInfo ship, Vector3 local, Type targeting) where T : component_pulsecannon
 	{
-		T cannon = Weapon<T>(ship, "supsystem_pulsecannon", local, targeting);
-		cannon.pulse = PulsePrefab();
-		cannon.accuracy = 1;
-		cannon.gapBetweenPulses = 0.1f;
-		cannon.gapBetweenBursts = 1;
-		cannon.ports = Ports(cannon);
-		return cannon;
-	}
-
-	static Transform[] Ports(Component weapon)
-	{
-		Transform[] ports = { Child("port", weapon).transform, Child("port", weapon).transform };
-		ports[0].localPosition = new Vector3(0.5f, 0.3f, 0);
-		ports[1].localPosition = new Vector3(0.5f, -0.3f, 0);
-		return ports;
+		return Build.Cannon(Weapon<T>(ship, "supsystem_pulsecannon", local, targeting));
 	}
 
 	static component_missilebank Bank(ShipInfo ship, GameObject missile, int ammunition)
@@ -141,7 +85,7 @@ public class WeaponTests
 		bank.missileType = missile;
 		bank.ammunition = ammunition;
 		bank.launchRate = 0.5f;
-		bank.gunPorts = Ports(bank);
+		bank.gunPorts = Build.Ports(bank);
 		return bank;
 	}
 
@@ -182,7 +126,7 @@ public class WeaponTests
 		Build.NewLevel("battle_test");
 		component_laserbattery battery;
 		ShipInfo lancer, target;
-		GameObject explosion = Prefab("laser explosion", 0, typeof(ParticleEmitter));
+		GameObject explosion = Build.Prefab("laser explosion", 0, typeof(ParticleEmitter));
 		using (Host.Scene())
 		{
 			Build.Hub();
@@ -192,8 +136,8 @@ public class WeaponTests
 			// Behind its own hull: the beam and the cannon's ray must pass it, and the debris on layer 0.
 			battery = Weapon<component_laserbattery>(lancer, "supsystem_laserbattery", new Vector3(-3, 0, 0), typeof(CannonTargetingSystem));
 			battery.gameObject.AddComponent(typeof(AudioSource));
-			battery.flare = Child("flare", battery);
-			battery.laser = (LineRenderer)Child("laser", battery, typeof(LineRenderer)).GetComponent(typeof(LineRenderer));
+			battery.flare = Build.Child("flare", battery);
+			battery.laser = (LineRenderer)Build.Child("laser", battery, typeof(LineRenderer)).GetComponent(typeof(LineRenderer));
 			battery.explosion = explosion;
 			battery.warmUpPeriod = 0.5f;
 			battery.powerUse = 60;
@@ -222,7 +166,7 @@ public class WeaponTests
 		component_laserturret turret;
 		ShipInfo winter, target;
 		component_generator part;
-		GameObject shape = Prefab("targetShape", 0);
+		GameObject shape = Build.Prefab("targetShape", 0);
 		using (Host.Scene())
 		{
 			Build.Hub();
@@ -236,8 +180,8 @@ public class WeaponTests
 			part.transform.localPosition = new Vector3(1.2f, 0, 0);
 			// In front of its hull, as fitting places a part.
 			turret = Weapon<component_laserturret>(winter, "supsystem_laserturret", new Vector3(0, 0, -2), null);
-			((LineRenderer)Child("TargetEmitter", turret, typeof(LineRenderer)).GetComponent(typeof(LineRenderer))).useWorldSpace = false;
-			((LineRenderer)Child("LaserEmitter", turret, typeof(LineRenderer)).GetComponent(typeof(LineRenderer))).useWorldSpace = false;
+			((LineRenderer)Build.Child("TargetEmitter", turret, typeof(LineRenderer)).GetComponent(typeof(LineRenderer))).useWorldSpace = false;
+			((LineRenderer)Build.Child("LaserEmitter", turret, typeof(LineRenderer)).GetComponent(typeof(LineRenderer))).useWorldSpace = false;
 			turret.targetShape = shape;
 			turret.hull = Hull(winter);
 			turret.accuracy = 20;
@@ -335,7 +279,7 @@ public class WeaponTests
 		Build.NewLevel("battle_test");
 		ShipInfo winter, target;
 		Damageable asteroid, hidden, plain;
-		Pulse prefab = PulsePrefab();
+		Pulse prefab = Build.PulsePrefab();
 		prefab.splash = 3;
 		using (Host.Scene())
 		{
@@ -362,7 +306,7 @@ public class WeaponTests
 	{
 		Build.NewLevel("battle_test");
 		ShipInfo winter, enemy;
-		Pulse prefab = PulsePrefab();
+		Pulse prefab = Build.PulsePrefab();
 		prefab.range = 2;
 		GameObject missilePrefab = MissilePrefab(typeof(Missile));
 		using (Host.Scene())
@@ -460,11 +404,11 @@ public class WeaponTests
 		ShipInfo winter, enemy;
 		GameObject missilePrefab = MissilePrefab(typeof(Missile));
 		missilePrefab.GetComponent<Missile>().range = 1;
-		GameObject countermeasure = Prefab("countermeasure", 11, typeof(Rigidbody), typeof(SphereCollider), typeof(Countermeasure));
+		GameObject countermeasure = Build.Prefab("countermeasure", 11, typeof(Rigidbody), typeof(SphereCollider), typeof(Countermeasure));
 		countermeasure.collider.isTrigger = true;
 		countermeasure.GetComponent<Countermeasure>().volatility = 1;
 		countermeasure.GetComponent<Countermeasure>().speed = 0;
-		GameObject flak = Prefab("flak burst", 2, typeof(SphereCollider), typeof(ParticleEmitter), typeof(FlakExplosion));
+		GameObject flak = Build.Prefab("flak burst", 2, typeof(SphereCollider), typeof(ParticleEmitter), typeof(FlakExplosion));
 		flak.collider.isTrigger = true;
 		flak.GetComponent<FlakExplosion>().emitter = flak.GetComponent<ParticleEmitter>();
 		flak.GetComponent<FlakExplosion>().volatility = 1;
@@ -517,7 +461,7 @@ public class WeaponTests
 			mineObject.transform.position = new Vector3(40, 0, 0);
 			mine = (Mine)mineObject.GetComponent(typeof(Mine));
 			mine.volatility = 1;
-			mine.explosion = Prefab("mine explosion", 0, typeof(ParticleEmitter));
+			mine.explosion = Build.Prefab("mine explosion", 0, typeof(ParticleEmitter));
 		}
 		Host.Step();
 		Spot(fleet, target);
@@ -535,7 +479,7 @@ public class WeaponTests
 	public void TargetingPicksTheNearestEnabledEnemyPartInArcAndRangeAndTakesManualTargetsFromClicks()
 	{
 		Build.NewLevel("battle_test");
-		Host.RegisterPrefab("targetX", Prefab("targetX", 0, typeof(MeshFilter), typeof(MeshRenderer)));
+		Build.TargetMarkerPrefab();
 		FleetAI fleet;
 		ShipInfo[] enemies = new ShipInfo[4];
 		component_generator disabled;
@@ -591,7 +535,7 @@ public class WeaponTests
 			cannon = Cannon<component_pulsecannon>(winter, new Vector3(1, 0, 0), typeof(CannonTargetingSystem));
 			bank = Bank(winter, MissilePrefab(typeof(Missile_Guided)), 0);
 			bay = Weapon<component_fighterbay>(winter, "supsystem_fighterbay", new Vector3(1, 1, 0), typeof(FighterTargetingSystem));
-			bay.fighterShape = Child("fighterShape", bay, typeof(MeshFilter), typeof(MeshRenderer)).transform;
+			bay.fighterShape = Build.Child("fighterShape", bay, typeof(MeshFilter), typeof(MeshRenderer)).transform;
 			bay.fighterShape.GetComponent<MeshFilter>().sharedMesh = Build.Quad(0.5f);
 			bay.numberOfFighters = 0; // its hangar empty: launches are the fighters' job
 		}

@@ -23,7 +23,7 @@ namespace UnityEngine
 
 		sealed class Scope : IDisposable
 		{
-			readonly bool assets;
+			readonly bool assets, wasAssets = World.buildingAssets;
 			public Scope(bool assets)
 			{
 				this.assets = assets;
@@ -32,7 +32,7 @@ namespace UnityEngine
 			}
 			public void Dispose()
 			{
-				if (assets) World.buildingAssets = false;
+				if (assets) World.buildingAssets = wasAssets;
 				else World.EndLoading();
 			}
 		}
