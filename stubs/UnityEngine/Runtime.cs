@@ -168,6 +168,7 @@ namespace UnityEngine
 	{
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
+		// Paths are matched without regard to case, as Unity does.
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			GameObject prefab;
@@ -178,8 +179,10 @@ namespace UnityEngine
 			}
 			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 			{
-				string file = Path.Combine(Application.dataPath, "Resources", path + ".txt");
-				if (File.Exists(file))
+				string file = Path.Combine(Application.dataPath, "Resources");
+				foreach (string part in (path + ".txt").Split('/'))
+					file = Directory.Exists(file) ? Array.Find(Directory.GetFileSystemEntries(file), delegate (string e) { return string.Equals(Path.GetFileName(e), part, StringComparison.OrdinalIgnoreCase); }) : null;
+				if (file != null && File.Exists(file))
 				{
 					TextAsset asset = new TextAsset();
 					asset.name = Path.GetFileName(path);
