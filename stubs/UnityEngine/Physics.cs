@@ -275,11 +275,7 @@ namespace UnityEngine
 		// The colliders of active objects in the mask.
 		static List<Collider> Colliders(int layerMask)
 		{
-			List<Collider> found = new List<Collider>();
-			foreach (GameObject go in World.Live())
-				if (go.active && (layerMask & (1 << go.layer)) != 0)
-					foreach (Component c in go.components) if (c is Collider && !c.destroyed) found.Add((Collider)c);
-			return found;
+			return new List<Collider>((Collider[])Object.FindObjectsOfType(typeof(Collider))).FindAll(delegate (Collider c) { return (layerMask & (1 << c.gameObject.layer)) != 0; });
 		}
 
 		static bool Overlap(Collider a, Collider b, Bounds ba, Bounds bb)

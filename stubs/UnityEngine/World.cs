@@ -220,13 +220,13 @@ namespace UnityEngine
 
 	internal static class Messages
 	{
-		static Dictionary<string, System.Reflection.MethodInfo[]> cache = new Dictionary<string, System.Reflection.MethodInfo[]>();
+		static Dictionary<KeyValuePair<Type, string>, System.Reflection.MethodInfo[]> cache = new Dictionary<KeyValuePair<Type, string>, System.Reflection.MethodInfo[]>();
 		const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
 
 		// Every method of that name, most derived level first.
 		static System.Reflection.MethodInfo[] Candidates(Type type, string name)
 		{
-			string key = type.AssemblyQualifiedName + ":" + name;
+			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
 			System.Reflection.MethodInfo[] found;
 			if (cache.TryGetValue(key, out found)) return found;
 			List<System.Reflection.MethodInfo> list = new List<System.Reflection.MethodInfo>();
