@@ -72,14 +72,18 @@ public class EffectsTests
 			((TrailRenderer)trail.GetComponent(typeof(TrailRenderer))).time = 1;
 		}
 		Host.Step();
-		flare.StartCoroutine(flare.Scale(hull.transform, 1));
 		trail.StartCoroutine(trail.FadeOut());
+		// The trail stays its time (1 second) while it fades, then goes.
+		Host.Run(0.9f);
+		Assert.True(trail != null);
+		Host.Run(0.2f);
+		Assert.True(trail == null);
+		flare.StartCoroutine(flare.Scale(hull.transform, 1));
 		float largest = 0;
 		for (int i = 0; i < 200 && flare != null; i++)
 		{
 			largest = Mathf.Max(largest, flare.transform.localScale.x);
 			Host.Step();
-			if (i == 60) Assert.True(trail == null);
 		}
 		// 3.5 times the hull's diagonal of 2.83.
 		Assert.InRange(largest, 9.9f, 10.1f);
@@ -88,7 +92,7 @@ public class EffectsTests
 	}
 
 	[Fact]
-	public void NoiseStaysInItsRangesAndRotatorsTurnEvenWhilePaused()
+	public void NoiseWandersWithinItsRangesAndRotatorsTurnEvenWhilePaused()
 	{
 		NoiseMove mover;
 		NoiseRotation turner;
@@ -112,15 +116,19 @@ public class EffectsTests
 		}
 		Time.timeScale = 0;
 		Host.Step();
+		float[] min = { 9, -2, -20, 0.5f }, max = { 11, 2, 20, 1 }, low = { 99, 99, 99, 99 }, high = { -99, -99, -99, -99 };
 		for (int i = 0; i < 100; i++)
 		{
 			Time.timeScale = 1;
 			Host.Step();
 			Vector3 p = mover.transform.position;
-			Assert.True(Mathf.Abs(p.x - 10) <= 1 && Mathf.Abs(p.y) <= 2 && p.z == 0, p.ToString());
-			Assert.InRange(Mathf.DeltaAngle(0, turner.transform.eulerAngles.z), -20f, 20f);
-			Assert.InRange(glow.light.color.r, 0.5f, 1f);
+			Assert.Equal(0f, p.z);
+			float[] now = { p.x, p.y, Mathf.DeltaAngle(0, turner.transform.eulerAngles.z), glow.light.color.r };
+			for (int k = 0; k < 4; k++) { low[k] = Mathf.Min(low[k], now[k]); high[k] = Mathf.Max(high[k], now[k]); }
 		}
+		// Each wanders over time, over an eighth of its range or more and never past it.
+		for (int k = 0; k < 4; k++)
+			Assert.True(min[k] <= low[k] && high[k] <= max[k] && high[k] - low[k] > (max[k] - min[k]) / 8, k + ": " + low[k] + " to " + high[k]);
 		Time.timeScale = 0;
 		Host.Run(1f);
 		// 3 seconds of real time, the last one paused, at -10 and 30 degrees a second.
