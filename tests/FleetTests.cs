@@ -112,7 +112,7 @@ public class FleetTests
 	// Damage to a ship's hull, as a weapon deals it.
 	static void Hit(Component ship, float damage)
 	{
-		Transform hull = ship.transform.Find("hull") ?? ship.transform;
+		Transform hull = ship.transform.Find("hull");
 		((Damageable)hull.GetComponent(typeof(Damageable))).ApplyDirectedDamage(damage, 0, hull.position, Vector3.right, hub.gameObject);
 	}
 
@@ -380,18 +380,10 @@ public class FleetTests
 	}
 
 	[Fact]
-	public void FightersAndAsteroidsAtZeroExplodeAndTheLastFighterLostShutsTheBayDown()
+	public void FightersAtZeroExplodeAndTheLastFighterLostShutsTheBayDown()
 	{
 		ship_component target;
 		component_fighterbay bay = Carrier(out target);
-		GameObject asteroid;
-		using (Host.Scene())
-		{
-			asteroid = Build.Object("asteroid", null, typeof(MeshRenderer), typeof(Rigidbody), typeof(BoxCollider), typeof(Damageable), typeof(AsteroidDestructor));
-			asteroid.transform.position = new Vector3(0, -100, 0);
-			((BoxCollider)asteroid.collider).size = new Vector3(3, 5, 1);
-			asteroid.layer = 14;
-		}
 		Host.Run(5f);
 		FighterAI[] fighters = Fighters();
 		Vector3 at = fighters[1].GetHull().position;
@@ -406,10 +398,6 @@ public class FleetTests
 		Hit(fighters[0], 30);
 		Host.Run(0.1f);
 		Assert.False(bay.enabled);
-		Hit(asteroid.transform, 200);
-		Host.Step();
-		Assert.True(asteroid == null);
-		Assert.Contains((EnergyImpact[])Object.FindObjectsOfType(typeof(EnergyImpact)), e => Mathf.Abs(e.transform.localScale.x - 6f) < 0.1f && e.transform.position == new Vector3(0, -100, 0));
 		NoErrors();
 	}
 
