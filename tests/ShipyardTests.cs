@@ -78,7 +78,7 @@ public class ShipyardTests
 		Host.Run(0.1f);
 	}
 
-	internal static Vector3 At(Camera camera, Vector3 world)
+	static Vector3 At(Camera camera, Vector3 world)
 	{
 		Vector3 p = camera.WorldToScreenPoint(world);
 		return new Vector3(p.x, p.y, 0);
@@ -106,7 +106,7 @@ public class ShipyardTests
 	}
 
 	// Pressed at one screen point, held, moved to another over ten frames and released there.
-	internal static void Drag(Vector3 from, Vector3 to)
+	static void Drag(Vector3 from, Vector3 to)
 	{
 		Host.SetMousePosition(from);
 		Host.SetButton("Primary", true);
