@@ -130,7 +130,8 @@ static partial class Build
 		return (ShipAI)info.gameObject.AddComponent(typeof(ShipAI));
 	}
 
-	// A sensor part with its field: a trigger sphere of that radius (SensorField) under it, on the layer rays ignore (2).
+	// A sensor part with its field: a trigger sphere of that radius (SensorField) under it, on the layer rays ignore (2),
+	// moving with the ship on a kinematic rigidbody of its own, as a moving trigger does in a prefab.
 	public static component_sensor Sensor(ShipInfo ship, string name, float radius)
 	{
 		return SensorField(Part<component_sensor>(ship, name), radius);
@@ -138,8 +139,9 @@ static partial class Build
 
 	public static component_sensor SensorField(component_sensor sensor, float radius)
 	{
-		GameObject field = Object("sensor field", sensor.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(SphereCollider), typeof(SensorField));
+		GameObject field = Object("sensor field", sensor.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(SphereCollider), typeof(Rigidbody), typeof(SensorField));
 		field.layer = 2;
+		field.rigidbody.isKinematic = true;
 		((MeshFilter)field.GetComponent(typeof(MeshFilter))).sharedMesh = Quad(2 * radius);
 		((SphereCollider)field.collider).radius = radius;
 		field.collider.isTrigger = true;

@@ -64,8 +64,8 @@ public class component_pulseturret : component_pulsecannon {
 		Vector3 targetDirection = (specificTarget.transform.position + anticipateTarget - transform.position).normalized;
 		
 		// The turret only slews while the aim point lies inside its arc around the resting
-		// direction.
-		if(Vector3.Dot(originalLocalDirection, targetDirection) > arcLengthToDot) {
+		// direction, both taken in hull space.
+		if(Vector3.Dot(originalLocalDirection, ship.hull.InverseTransformDirection(targetDirection)) > arcLengthToDot) {
 			float check = this.transform.InverseTransformPoint(specificTarget.transform.position + anticipateTarget).y;
 			// The grace band of 0.5 units to either side stops the turret jittering when the
 			// target is nearly centred.

@@ -180,6 +180,8 @@ public class WeaponTests
 			part.transform.localPosition = new Vector3(1.2f, 0, 0);
 			// In front of its hull, as fitting places a part.
 			turret = Weapon<component_laserturret>(winter, "supsystem_laserturret", new Vector3(0, 0, -2), null);
+			// Its sensor field covers the blast, as every ship's does in a level; the field is not the ship.
+			Build.Sensor(winter, "supsystem_sensor", 40);
 			((LineRenderer)Build.Child("TargetEmitter", turret, typeof(LineRenderer)).GetComponent(typeof(LineRenderer))).useWorldSpace = false;
 			((LineRenderer)Build.Child("LaserEmitter", turret, typeof(LineRenderer)).GetComponent(typeof(LineRenderer))).useWorldSpace = false;
 			turret.targetShape = shape;
@@ -207,6 +209,7 @@ public class WeaponTests
 		Assert.Equal(0, Count("LaserEmission"));
 		Assert.InRange(Health(target), 76f, 82f);
 		Assert.InRange(part.GetComponent<Damageable>().hitPoints, 76f, 82f);
+		Assert.Equal(100f, Health(winter));
 		SecondaryClick(new Vector3(-20, -20, 0));
 		Assert.False(marker);
 		Assert.True(ProjectInfo.selector.enabled);
@@ -253,20 +256,22 @@ public class WeaponTests
 			Build.Hub();
 			fleet = Fleet(Faction.provenance);
 			winter = Ship(fleet, "Winter", Vector3.zero, 100);
-			friend = Ship(fleet, "Friend", new Vector3(9, 4.9f, 0), 0);
-			target = Ship(Fleet(Faction.providence), "Target", new Vector3(17.3f, 10, 0), 10);
+			friend = Ship(fleet, "Friend", new Vector3(-9, -4.9f, 0), 0);
+			target = Ship(Fleet(Faction.providence), "Target", new Vector3(-17.3f, -10, 0), 10);
 			turret = Cannon<component_pulseturret>(winter, new Vector3(1, 0, 0), typeof(TargetingSystem));
 			turret.rotationSpeed = 60;
 			turret.aiFiringRadius = 0.999f;
+			// Turned about: the turret's arc is taken about the hull's heading.
+			winter.transform.rotation = Quaternion.Euler(0, 0, 180);
 		}
 		Host.Step();
 		Spot(fleet, target);
 		Host.Run(2f);
 		Assert.Equal(target.Generators()[0].gameObject, turret.GetTarget());
-		Assert.InRange(Vector3.Angle(turret.transform.right, new Vector3(16.3f, 10, 0)), 0f, 2f);
+		Assert.InRange(Vector3.Angle(turret.transform.right, new Vector3(-16.3f, -10, 0)), 0f, 2f);
 		Assert.Equal(100f, Energy(winter));
 		Assert.False(turret.IsFiring());
-		friend.transform.position = new Vector3(0, -20, 0);
+		friend.transform.position = new Vector3(0, 20, 0);
 		Host.Run(1.2f);
 		Assert.True(turret.IsFiring());
 		Assert.Equal(40f, Energy(winter));
