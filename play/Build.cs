@@ -386,7 +386,8 @@ static partial class Build
 	}
 
 	// The shelf under the GUI camera, on the hub: frames Frame1..Frame6 (ShelfLoader), labels, scroll buttons, the ship and
-	// component view toggles and the save button (in space, sending JumpInAll, shown once a ghost waits).
+	// component view toggles and the save button (in space, sending JumpInAll, shown once a ghost waits); docked, the ship
+	// chooser (SelectShipFromShipyard), which answers the save button's question.
 	public static ShipyardShelf Shelf(ProjectInfo hub, bool docked)
 	{
 		ShipyardShelf shelf = Object("Shelf", hub.guiCameraObject.transform, typeof(ShipyardShelf)).GetComponent<ShipyardShelf>();
@@ -404,7 +405,8 @@ static partial class Build
 		Solid("Ship Selection Button", shelf.transform, -10, 3, 1, 8, typeof(ToggleButton));
 		Solid("Component Button", shelf.transform, -8, 3, 1, 8, typeof(ToggleButton));
 		shelf.saveButton = Solid("Save Button", shelf.transform, 10, 3, 1, 8, typeof(ToggleButton)).GetComponent<ToggleButton>();
-		if (!docked)
+		if (docked) Solid("Ship Choice", shelf.transform, 10, 5, 1, 8, typeof(SelectShipFromShipyard));
+		else
 		{
 			shelf.saveButton.messageToSendUp = "JumpInAll";
 			shelf.saveButton.gameObject.active = false;

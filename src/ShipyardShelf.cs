@@ -338,6 +338,12 @@ public class ShipyardShelf : MonoBehaviour {
 	
 	public void ToggleButton(ToggleButton button) {
 	
+		// The docked save button asks whether to save the current ship; the ship chooser answers.
+		if(button == saveButton) {
+			ProjectInfo.SpawnYesNoDialog("Save Ship", (FindObjectOfType(typeof(SelectShipFromShipyard)) as SelectShipFromShipyard).gameObject, "SaveShip", true);
+			return;
+		}
+		
 		// Pressing the already active button does nothing.
 		if(currentToggleButton != button){
 			

@@ -304,13 +304,14 @@ public class Supersystem : ComponentManager
 		{
 			return null;
 		}
-		this.socket = (Socket)RuntimeServices.Coerce(raycastHit.collider.GetComponent(typeof(Socket)), typeof(Socket));
+		Socket hitSocket = (Socket)RuntimeServices.Coerce(raycastHit.collider.GetComponent(typeof(Socket)), typeof(Socket));
 		// A full socket turns the drop down. Otherwise the socket is claimed by this part.
-		if (this.socket.IsAlreadyFull())
+		if (hitSocket.IsAlreadyFull())
 		{
 			ProjectInfo.console.Log("The socket you are attempting to use is already occupied");
 			return null;
 		}
+		this.socket = hitSocket;
 		this.socket.RegisterSupersystem(this);
 		return raycastHit.transform;
 	}

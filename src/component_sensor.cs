@@ -32,7 +32,9 @@ public class component_sensor : ship_component {
 	}
 	
 	public override void PowerDown () {
-		sensorField.StartCoroutine(sensorField.FadeOutAndDisable());
+		// Docked, the field is already hidden and inactive, so there is nothing to fade.
+		if(sensorField.gameObject.active)
+			sensorField.StartCoroutine(sensorField.FadeOutAndDisable());
 		base.PowerDown();
 		
 		enabled = false;

@@ -70,7 +70,6 @@ public class ShipyardTests
 			aster = Ship("Aster", docked ? "current_ship" : "provenance", 0, false);
 			if (docked)
 			{
-				Build.Solid("Ship Choice", shelf.transform, 10, 5, 1, 8, typeof(SelectShipFromShipyard));
 				left = SocketAt(-1.5f);
 				right = SocketAt(1.5f);
 			}
@@ -200,10 +199,13 @@ public class ShipyardTests
 		Drag(Entry("supsystem_Light Engine"), At(Camera.main, right.transform.position));
 		Drag(Entry("supsystem_Generator"), At(Camera.main, left.transform.position));
 		Drag(Entry("supsystem_Light Engine"), At(Camera.main, left.transform.position + new Vector3(0.3f, 0, 0)));
+		// The refused part leaves the socket full: tried again, it is refused again.
+		Assert.True(left.IsAlreadyFull());
+		Drag(At(Camera.main, GameObject.Find("supsystem_Light Engine(Clone)").transform.position), At(Camera.main, left.transform.position + new Vector3(0.3f, 0, 0)));
 		Drag(Entry("supsystem_Spare 1"), At(Camera.main, right.transform.position));
 		List<string> said = new List<string>();
 		foreach (TimedText line in hub.consoleObject.messages) said.Add(line.GetComponent<TextMesh>().text);
-		Assert.Equal(new string[] { "The Light Engine only fits into sockets on the left", "The socket you are attempting to use is already occupied", "The Spare 1 can't fit into a socket this small" }, said);
+		Assert.Equal(new string[] { "The Light Engine only fits into sockets on the left", "The socket you are attempting to use is already occupied", "The socket you are attempting to use is already occupied", "The Spare 1 can't fit into a socket this small" }, said);
 		foreach (Supersystem part in (Supersystem[])Object.FindObjectsOfType(typeof(Supersystem)))
 			if (!part.name.StartsWith("supsystem_Generator")) Assert.True(!part.IsAttached() && part.transform.parent == null && part.gameObject.layer == 10);
 		Assert.Equal("0", Stock("supsystem_Light Engine"));
@@ -265,11 +267,18 @@ public class ShipyardTests
 		Level("shipyard_at_Levo");
 		List<string> printed = new List<string>();
 		Host.Output = printed.Add;
-		GameObject chooser = shelf.transform.Find("Ship Choice").gameObject;
-		using (Host.Scene()) Build.Part<component_generator>(aster, "supsystem_Generator(Clone)");
-		// Nothing in the game opens this question: it is asked here as a save button would ask it.
-		ProjectInfo.SpawnYesNoDialog("Save Ship", chooser, "SaveShip", true);
+		component_sensor fitted;
+		using (Host.Scene())
+		{
+			Build.Part<component_generator>(aster, "supsystem_Generator(Clone)");
+			fitted = Build.Sensor(aster.hull, new Vector3(0, -1, 0), 10);
+		}
 		Host.Run(0.1f);
+		// Its sensor dragged off the hull, powered down while its field stays hidden.
+		Drag(At(Camera.main, fitted.transform.position), At(Camera.main, new Vector3(20, 20, 0)));
+		Assert.Null(fitted.transform.parent);
+		Click(Entry("Save Button"));
+		Assert.Equal("SaveShip", Asking());
 		Tap("yes");
 		Assert.Contains("This ship doesn't have the necessary components to be spaceworthy.", printed);
 		Assert.Null(Object.FindObjectOfType(typeof(SpawnDialog)));
@@ -281,8 +290,7 @@ public class ShipyardTests
 			sensor.sensorField = Build.Object("field", sensor.transform, typeof(SensorField)).GetComponent<SensorField>();
 			sensor.sensorField.sensor = sensor;
 		}
-		ProjectInfo.SpawnYesNoDialog("Save Ship", chooser, "SaveShip", true);
-		Host.Run(0.1f);
+		Click(Entry("Save Button"));
 		Tap("yes");
 		DialogInput input = (DialogInput)Object.FindObjectOfType(typeof(DialogInput));
 		Assert.Equal("Aster", input.GetComponent<TextMesh>().text);
