@@ -253,7 +253,7 @@ static partial class Build
 	}
 
 	// The scene hub every level holds, the least that the HUD scripts look up: a ProjectInfo (player faction, interface
-	// sound source, materials) pointing at the main camera (tagged, CameraControl and its two grids), the GUI camera (layer 8, far from the
+	// sound source, materials; Escape's UniversalKeystrokes beside it) pointing at the main camera (tagged, CameraControl and its two grids), the GUI camera (layer 8, far from the
 	// world), the Selector, the Console (its message template is a prefab, its objective text in the scene), the time
 	// buttons and the fader. Built in a scene scope of its own (nested in the caller's, if any); set more fields (target
 	// camera, shelf) on the result inside the caller's Host.Scene() before it ends.
@@ -298,7 +298,7 @@ static partial class Build
 			}
 			time.zeroXButton = buttons[0]; time.oneXButton = buttons[1]; time.twoXButton = buttons[2]; time.fourXButton = buttons[3];
 			FadeGUITexture fader = (FadeGUITexture)Object("Fader", null, typeof(GUITexture), typeof(AudioSource), typeof(FadeGUITexture)).GetComponent(typeof(FadeGUITexture));
-			ProjectInfo hub = (ProjectInfo)Object("ProjectInfo", null, typeof(AudioSource), typeof(ProjectInfo)).GetComponent(typeof(ProjectInfo));
+			ProjectInfo hub = (ProjectInfo)Object("ProjectInfo", null, typeof(AudioSource), typeof(ProjectInfo), typeof(UniversalKeystrokes)).GetComponent(typeof(ProjectInfo));
 			hub.faction = faction;
 			hub.selectorObject = selector;
 			hub.guiCameraObject = gui.camera;
@@ -496,6 +496,24 @@ static partial class Build
 			GameObject heading = Object("ghostTarget", null, typeof(MeshFilter), typeof(LineRenderer), typeof(GhostlineManager));
 			heading.GetComponent<MeshFilter>().sharedMesh = Quad(1);
 			Host.RegisterPrefab("ghostTarget", heading);
+		}
+	}
+
+	// The title screen, where leaving a level leads: a main camera, the fader, "Quit" (2 units below the centre) and
+	// "Continue" (2 above, its flare starting the saved level, or the first), each with its label.
+	public static FlareAntifog Title(string firstLevel)
+	{
+		using (Host.Scene())
+		{
+			Object("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+			Camera.main.transform.position = new Vector3(0, 0, -10);
+			Solid("Quit", null, 0, -2, 1, 0, typeof(Quit), typeof(TextMesh)).GetComponent<TextMesh>().text = "QUIT";
+			FlareAntifog flare = Solid("Continue", null, 0, 2, 1, 0, typeof(FlareAntifog), typeof(TextMesh)).GetComponent<FlareAntifog>();
+			flare.GetComponent<TextMesh>().text = "CONTINUE";
+			flare.antiFog = Object("Fog", null, typeof(ParticleAnimator)).GetComponent<ParticleAnimator>();
+			flare.firstLevel = firstLevel;
+			flare.fader = Object("Fader", null, typeof(GUITexture), typeof(FadeGUITexture)).GetComponent<FadeGUITexture>();
+			return flare;
 		}
 	}
 

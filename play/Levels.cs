@@ -10,6 +10,7 @@ static class Levels
 		{
 			case "shipyard_level_1": Shipyard(); return true;
 			case "space_level_1": Space(); return true;
+			case "title": Build.Title("shipyard_level_1"); return true;
 			default: return false;
 		}
 	}
@@ -38,7 +39,7 @@ static class Levels
 		Build.Warship("Aster", fleet, Vector3.zero, 40, false).tag = "current_ship";
 	}
 
-	// A space level: the HUD, the shelf of the player's ships, SpaceInfo, the prefabs its scripts load by name, the
+	// A space level, a checkpoint: the HUD, the shelf of the player's ships, SpaceInfo, the prefabs its scripts load by name, the
 	// player's fleet (Winter, and Aster on standby: the shipyard's Aster takes its place) and the enemy's, a Raider
 	// facing them 80 units off, its sensor shorter than theirs.
 	static void Space()
@@ -53,7 +54,7 @@ static class Levels
 		Camera.main.orthographicSize = 40;
 		hub.shipExplosionObject = Build.ShipExplosion();
 		Build.Shelf(hub, false);
-		Build.Object("SpaceInfo", null, typeof(SpaceInfo));
+		Build.Object("SpaceInfo", null, typeof(SpaceInfo)).GetComponent<SpaceInfo>().checkpointThisLevel = true;
 		GameObject players = Build.Fleet("Active Fleet", "provenance");
 		Build.Warship("Aster", players, new Vector3(-40, -5, 0), 40).transform.Find("hull").gameObject.SetActiveRecursively(false);
 		Build.Warship("Winter", players, new Vector3(-40, -25, 0), 40);

@@ -43,6 +43,7 @@ static class Program
 					Press("Primary", false); Frames(1);
 					break;
 				case "key": Host.SetKey(rest, true); Frames(1); Host.SetKey(rest, false); Frames(1); break;
+				case "type": Host.Type(rest.Replace("\\b", "\b")); Frames(1); break;
 				case "button": Press(rest, true); Frames(1); Press(rest, false); Frames(1); break;
 				case "scroll": Host.SetAxis("Mouse ScrollWheel", F(w[1])); Frames(1); Host.SetAxis("Mouse ScrollWheel", 0); break;
 				case "look": Levels.Look(); break;

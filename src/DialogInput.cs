@@ -41,6 +41,30 @@ public class DialogInput : MonoBehaviour
 	}
 
 	/// <summary>
+	/// Typed characters go into the field and a backspace takes the last one off; the cursor sits
+	/// after the text and blinks every blinkInterval of real time, as dialogs pause the game.
+	/// </summary>
+	public virtual void Update()
+	{
+		foreach(char typed in Input.inputString){
+			if(typed == '\b'){
+				if(input.text.Length > 0)
+					input.text = input.text.Substring(0, input.text.Length - 1);
+			}
+			else
+				input.text += typed;
+		}
+		float width = (float) (((float) originalCursorPosition.x) + input.renderer.bounds.size.x);
+		inputCursor.position = new Vector3(width, ((float) inputCursor.position.y), ((float) inputCursor.position.z));
+		count += Timer.deltaTime;
+		if(count >= blinkInterval){
+			count = 0;
+			state = !state;
+			inputCursor.gameObject.active = state;
+		}
+	}
+
+	/// <summary>
 	/// Whitespace-only input is ignored, and surrounding spaces are stripped from the reply.
 	/// </summary>
 	public virtual void Accept()

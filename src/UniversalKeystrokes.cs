@@ -33,7 +33,8 @@ public class UniversalKeystrokes : MonoBehaviour{
 			if(buns != null)buns.transform.parent = goodbye.transform;
 			Application.LoadLevel("title");
 		}
-		// Called on either answer so the dialog can close.
+		// Called on either answer so the dialog can close; Escape may ask again.
+		tryingToQuit = false;
 		dialog.RendezVous();
 	}
 }

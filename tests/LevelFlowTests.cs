@@ -36,19 +36,7 @@ public class LevelFlowTests
 	public void TitleButtonsQuitLoadAndStartTheSavedLevel()
 	{
 		Build.NewLevel("title");
-		FadeGUITexture fader;
-		FlareAntifog flare;
-		using (Host.Scene())
-		{
-			Build.Object("Main Camera", null, typeof(Camera)).tag = "MainCamera";
-			Camera.main.transform.position = new Vector3(0, 0, -10);
-			fader = (FadeGUITexture)Build.Object("Fader", null, typeof(GUITexture), typeof(FadeGUITexture)).GetComponent(typeof(FadeGUITexture));
-			Clickable<Quit>("Quit", new Vector3(0, -2, 0));
-			flare = Clickable<FlareAntifog>("Continue", new Vector3(0, 2, 0));
-			flare.antiFog = (ParticleAnimator)Build.Object("Fog", null, typeof(ParticleAnimator)).GetComponent(typeof(ParticleAnimator));
-			flare.firstLevel = "space_level_1";
-			flare.fader = fader;
-		}
+		FlareAntifog flare = Build.Title("space_level_1");
 		Host.Run(2f);
 		DialogTests.Click(GameObject.Find("Quit"));
 		Assert.True(Host.quit);
@@ -80,10 +68,9 @@ public class LevelFlowTests
 	[Fact]
 	public void EscapeAsksReallyExitAndOnlyYesGoesToTheTitle()
 	{
+		DialogTests.Level("space_level_1");
 		for (int i = 0; i < 2; i++)
 		{
-			DialogTests.Level("space_level_1");
-			Build.Object("Keystrokes", null, typeof(UniversalKeystrokes));
 			DialogTests.Button("escape", true);
 			SpawnDialog dialog = DialogTests.Open();
 			Assert.Contains("return to the title screen?", DialogTests.Shown(dialog));

@@ -265,10 +265,22 @@ public class LevelScriptTests
 		Assert.Contains("who is giving the orders?", DialogTests.Shown(ask));
 		TextMesh input = (TextMesh)ask.inputField.GetComponent(typeof(TextMesh));
 		Assert.Equal("What is your name?", input.text);
-		input.text = "   ";
+		// Typed over the default: backspaces take it off, the cursor follows the text and blinks.
+		Transform cursor = ask.inputField.inputCursor;
+		float after = cursor.position.x;
+		Host.Type(new string('\b', input.text.Length) + "   ");
+		Host.Step();
+		Assert.Equal("   ", input.text);
+		Assert.True(cursor.position.x < after);
+		after = cursor.position.x;
 		DialogTests.Click(ask.inputField.transform.Find("accept").gameObject);
 		Assert.True(ask.renderer.enabled);
-		input.text = " Ada ";
+		Host.Type(" Ada ");
+		Host.Step();
+		Assert.True(cursor.position.x > after);
+		bool shown = cursor.gameObject.active;
+		Host.Run(0.4f);
+		Assert.NotEqual(shown, cursor.gameObject.active);
 		DialogTests.Click(ask.inputField.transform.Find("accept").gameObject);
 		Assert.Equal("Ada", PlayerPrefs.GetString("Player Name"));
 		Host.Run(0.1f);

@@ -294,7 +294,8 @@ public class ShipyardTests
 		Tap("yes");
 		DialogInput input = (DialogInput)Object.FindObjectOfType(typeof(DialogInput));
 		Assert.Equal("Aster", input.GetComponent<TextMesh>().text);
-		input.GetComponent<TextMesh>().text = "Nimbus";
+		Host.Type("\b\b\b\b\bNimbus");
+		Host.Step();
 		Tap("accept");
 		Host.Run(0.1f);
 		Assert.Equal("Nimbus", aster.name);

@@ -58,6 +58,9 @@ namespace UnityEngine
 
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 
+		/// <summary>Characters typed during the next frame (Input.inputString), a backspace as '\b'.</summary>
+		public static void Type(string text) { Input.typed += text; }
+
 		static void Set(string control, bool pressed)
 		{
 			if (pressed == Input.held.Contains(control)) return;
@@ -123,6 +126,7 @@ namespace UnityEngine
 			Input.pending.Clear();
 			Input.pendingUp.Clear();
 			Input.axes.Clear();
+			Input.typed = Input.inputString = "";
 			Input.mousePosition = Vector3.zero;
 			PlayerPrefs.values.Clear();
 			Time.time = Time.deltaTime = Time.realtimeSinceStartup = Time.timeSinceLevelLoad = 0f;

@@ -20,13 +20,16 @@ namespace UnityEngine
 			}
 			set { sharedMaterial = value; }
 		}
-		// The world bounds of what it draws: its mesh, or its line, through the transform.
+		// The world bounds of what it draws: its mesh, its text (half a unit a character, a unit high, from the upper left
+		// corner, TextMesh's default anchor), or its line, through the transform.
 		public virtual Bounds bounds
 		{
 			get
 			{
 				MeshFilter filter = (MeshFilter)GetComponent(typeof(MeshFilter));
 				if (filter != null && filter.sharedMesh != null) return Transformed(filter.sharedMesh.bounds, transform.localToWorldMatrix);
+				TextMesh text = (TextMesh)GetComponent(typeof(TextMesh));
+				if (text != null) return Transformed(new Bounds(new Vector3(text.text.Length * 0.25f, -0.5f, 0f), new Vector3(text.text.Length * 0.5f, 1f, 0f)), transform.localToWorldMatrix);
 				return new Bounds(transform.position, Vector3.zero);
 			}
 		}

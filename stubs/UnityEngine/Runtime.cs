@@ -45,6 +45,9 @@ namespace UnityEngine
 		internal static readonly HashSet<string> pending = new HashSet<string>(), pendingUp = new HashSet<string>();
 
 		public static Vector3 mousePosition { get; internal set; }
+		// The characters typed during the frame, a backspace as '\b'.
+		public static string inputString { get; internal set; } = "";
+		internal static string typed = "";
 
 		internal static string KeyName(KeyCode key)
 		{
@@ -82,6 +85,8 @@ namespace UnityEngine
 			up.UnionWith(pendingUp);
 			pending.Clear();
 			pendingUp.Clear();
+			inputString = typed;
+			typed = "";
 		}
 	}
 
