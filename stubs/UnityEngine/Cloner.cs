@@ -72,7 +72,7 @@ namespace UnityEngine
 		static bool Serialized(FieldInfo f)
 		{
 			if (f.IsNotSerialized) return false;
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+			return f.IsPublic;
 		}
 
 		static void CopyFields(object source, object target, Dictionary<object, object> map, bool engine)

@@ -22,12 +22,10 @@ namespace UnityEngine
 
 		public override string name { get { return go.name; } set { go.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public Component GetComponent(string type) { return go.GetComponent(type); }
-		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
 		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
 		public Component[] GetComponentsInChildren(Type type) { return go.GetComponentsInChildren(type); }
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return go.GetComponentsInChildren(type, includeInactive); }
@@ -36,11 +34,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void SendMessageUpwards(string methodName) { go.SendMessageUpwards(methodName); }
-		public void SendMessageUpwards(string methodName, object value) { go.SendMessageUpwards(methodName, value); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { go.SendMessageUpwards(methodName, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { go.SendMessageUpwards(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
 		public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
 		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
@@ -82,16 +75,8 @@ namespace UnityEngine
 
 		public void StopAllCoroutines() { Coroutines.Stop(this, null); }
 
-		public void Invoke(string methodName, float time) { Invokes.Add(this, methodName, time, -1f); }
-
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { Invokes.Add(this, methodName, time, repeatRate); }
 
-		public void CancelInvoke() { Invokes.Cancel(this, null); }
-
 		public void CancelInvoke(string methodName) { Invokes.Cancel(this, methodName); }
-
-		public bool IsInvoking(string methodName) { return Invokes.IsInvoking(this, methodName); }
-
-		public bool IsInvoking() { return Invokes.IsInvoking(this, null); }
 	}
 }

@@ -52,15 +52,12 @@ namespace UnityEngine
 			active = state;
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public Component AddComponent(Type componentType)
 		{
 			foreach (object attribute in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
 				RequireComponent r = (RequireComponent)attribute;
-				foreach (Type required in new Type[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (required != null && GetComponent(required) == null) AddComponent(required);
+				if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType);
 			c.gameObject = this;
@@ -68,8 +65,6 @@ namespace UnityEngine
 			World.ComponentAdded(c);
 			return c;
 		}
-
-		public Component AddComponent(string className) { return AddComponent(World.FindType(className)); }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -82,8 +77,6 @@ namespace UnityEngine
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 
 		public Component GetComponent(string type) { return GetComponent(World.FindType(type)); }
-
-		public Component[] GetComponents(Type type) { return World.ToArray(type, Collect(type, false, false)); }
 
 		public Component GetComponentInChildren(Type type)
 		{
@@ -114,16 +107,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			Messages.Require(Messages.Send(this, methodName, value), methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = transform; t != null; t = t.parent) received |= Messages.Send(t.gameObject, methodName, value);
-			Messages.Require(received, methodName, options);
 		}
 
 		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }

@@ -8,11 +8,8 @@ namespace UnityEngine
 	[Flags]
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32,
-		FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32
 	}
-
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
 	public class Rigidbody : Component
 	{
@@ -20,23 +17,12 @@ namespace UnityEngine
 		public float mass = 1f, drag, angularDrag = 0.05f;
 		public bool isKinematic;
 		public RigidbodyConstraints constraints;
-		internal Vector3 force, torque, impulse;
+		internal Vector3 force, torque;
 		bool sleeping;
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-			switch (mode)
-			{
-				case ForceMode.Force: this.force += force; break;
-				case ForceMode.Acceleration: this.force += force * mass; break;
-				case ForceMode.Impulse: impulse += force / mass; break;
-				default: impulse += force; break;
-			}
-		}
+		public void AddForce(Vector3 force) { this.force += force; }
 		public void AddRelativeForce(Vector3 force) { AddForce(transform.TransformDirection(force)); }
 		public void AddTorque(Vector3 torque) { this.torque += torque; }
-		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z)); }
 		public void AddForceAtPosition(Vector3 force, Vector3 position)
 		{
 			AddForce(force);
@@ -71,10 +57,10 @@ namespace UnityEngine
 		// maxAngularVelocity of 7 radians a second. No gravity: the game is flat, seen from above, and never relies on it.
 		internal void Integrate(float dt)
 		{
-			velocity = (velocity + force / mass * dt + impulse) / (1f + drag * dt);
+			velocity = (velocity + force / mass * dt) / (1f + drag * dt);
 			angularVelocity = (angularVelocity + torque / mass * dt) / (1f + angularDrag * dt);
 			if (angularVelocity.magnitude > 7f) angularVelocity = angularVelocity.normalized * 7f;
-			force = torque = impulse = Vector3.zero;
+			force = torque = Vector3.zero;
 			for (int i = 0; i < 3; i++)
 			{
 				if ((constraints & (RigidbodyConstraints)(2 << i)) != 0) velocity[i] = 0f;
@@ -117,13 +103,13 @@ namespace UnityEngine
 			return true;
 		}
 
-		// The entry of the ray into this shape (a ray starting inside misses, as in Unity), with the normal and uv.
+		// The entry of the ray into this shape (a ray starting inside misses, as in Unity), with the uv.
 		internal virtual bool Hit(Ray ray, ref RaycastHit hit, out float t) { t = 0f; return false; }
 
 		// The world bounds of a local box, through all eight corners.
 		internal Bounds Box(Vector3 center, Vector3 size) { return Renderer.Transformed(new Bounds(center, size), transform.localToWorldMatrix); }
 
-		// Ray against a local box: the ray goes into local space, the normal comes back; uv across a local XY face.
+		// Ray against a local box: the ray goes into local space; uv across a local XY face.
 		internal bool HitBox(Ray ray, Vector3 center, Vector3 size, ref RaycastHit hit, out float t)
 		{
 			Matrix4x4 toLocal = transform.worldToLocalMatrix;
@@ -143,9 +129,7 @@ namespace UnityEngine
 			}
 			t = enter;
 			if (enter > exit || enter < 0f) return false;
-			Vector3 n = Vector3.zero, p = o + d * enter;
-			n[axis] = -Mathf.Sign(d[axis]);
-			hit.normal = new Vector3(toLocal.m00 * n.x + toLocal.m10 * n.y + toLocal.m20 * n.z, toLocal.m01 * n.x + toLocal.m11 * n.y + toLocal.m21 * n.z, toLocal.m02 * n.x + toLocal.m12 * n.y + toLocal.m22 * n.z).normalized;
+			Vector3 p = o + d * enter;
 			if (axis == 2) hit.textureCoord = new Vector2((p.x - lo.x) / size.x, (p.y - lo.y) / size.y);
 			return true;
 		}
@@ -178,27 +162,13 @@ namespace UnityEngine
 			Vector3 c = transform.TransformPoint(center), o = ray.origin - c;
 			float r = worldRadius, b = Vector3.Dot(o, ray.direction), disc = b * b - (o.sqrMagnitude - r * r);
 			t = -b - Mathf.Sqrt(Mathf.Max(disc, 0f));
-			if (disc < 0f || o.sqrMagnitude < r * r) return false;
-			hit.normal = (ray.GetPoint(t) - c).normalized;
-			return true;
+			return disc >= 0f && o.sqrMagnitude >= r * r;
 		}
-	}
-
-	// Taken as the box of its MeshFilter's mesh bounds.
-	public class MeshCollider : Collider
-	{
-		Bounds Local()
-		{
-			MeshFilter filter = (MeshFilter)GetComponent(typeof(MeshFilter));
-			return filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds();
-		}
-		public override Bounds bounds { get { Bounds b = Local(); return Box(b.center, b.size); } }
-		internal override bool Hit(Ray ray, ref RaycastHit hit, out float t) { Bounds b = Local(); return HitBox(ray, b.center, b.size, ref hit, out t); }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point, normal;
+		public Vector3 point;
 		public float distance;
 		public Vector2 textureCoord;
 		public Collider collider { get; internal set; }
@@ -209,19 +179,13 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point, normal;
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
+		public Vector3 point;
 	}
 
 	public class Collision
 	{
-		public Vector3 relativeVelocity { get; internal set; }
 		public Collider collider { get; internal set; }
 		public ContactPoint[] contacts { get; internal set; }
-		public Transform transform { get { return collider.transform; } }
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
 	}
 
 	public static class Physics
@@ -233,15 +197,12 @@ namespace UnityEngine
 		static readonly Dictionary<KeyValuePair<Object, Object>, Touch> touching = new Dictionary<KeyValuePair<Object, Object>, Touch>();
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo) { return Raycast(origin, direction, out hitInfo, Mathf.Infinity, -5); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance) { return Raycast(origin, direction, out hitInfo, distance, -5); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
 		{
 			RaycastHit[] hits = RaycastAll(origin, direction, distance, layerMask);
 			hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
 			return hits.Length > 0;
 		}
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray.origin, ray.direction, out hitInfo); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray.origin, ray.direction, out hitInfo, distance); }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, distance, layerMask); }
 		// Triggers are hit too (Unity 3); the hits come nearest first.
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)
@@ -253,7 +214,6 @@ namespace UnityEngine
 			hits.Sort(delegate (RaycastHit a, RaycastHit b) { return a.distance.CompareTo(b.distance); });
 			return hits.ToArray();
 		}
-		public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask) { return RaycastAll(ray.origin, ray.direction, distance, layerMask); }
 		public static Collider[] OverlapSphere(Vector3 position, float radius) { return OverlapSphere(position, radius, -1); }
 		// As Unity 3 documents it: against the colliders' bounds, not their shapes.
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
@@ -293,19 +253,14 @@ namespace UnityEngine
 			if (body != null && body.gameObject != to.gameObject) Messages.Send(body.gameObject, message, value);
 		}
 
-		static Collision Contact(Collider self, Collider other, Bounds bs, Bounds bo)
+		static Collision Contact(Collider other, Bounds bs, Bounds bo)
 		{
 			Collision collision = new Collision();
 			ContactPoint contact = new ContactPoint();
 			Vector3 middle = (bs.center + bo.center) * 0.5f;
 			contact.point = Vector3.Min(Vector3.Max(Vector3.Min(Vector3.Max(middle, bs.min), bs.max), bo.min), bo.max);
-			contact.normal = (bs.center - bo.center).normalized;
-			contact.thisCollider = self;
-			contact.otherCollider = other;
 			collision.collider = other;
 			collision.contacts = new ContactPoint[] { contact };
-			Rigidbody a = self.attachedRigidbody, b = other.attachedRigidbody;
-			collision.relativeVelocity = (a != null ? a.velocity : Vector3.zero) - (b != null ? b.velocity : Vector3.zero);
 			return collision;
 		}
 
@@ -342,7 +297,7 @@ namespace UnityEngine
 					touch.trigger = trigger;
 					touching[key] = touch;
 					if (trigger) { Tell(a, "OnTriggerEnter", b); Tell(b, "OnTriggerEnter", a); }
-					else { Tell(a, "OnCollisionEnter", Contact(a, b, bounds[i], bounds[j])); Tell(b, "OnCollisionEnter", Contact(b, a, bounds[j], bounds[i])); }
+					else { Tell(a, "OnCollisionEnter", Contact(b, bounds[i], bounds[j])); Tell(b, "OnCollisionEnter", Contact(a, bounds[j], bounds[i])); }
 				}
 			foreach (KeyValuePair<KeyValuePair<Object, Object>, Touch> gone in new List<KeyValuePair<KeyValuePair<Object, Object>, Touch>>(touching))
 			{

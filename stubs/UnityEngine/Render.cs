@@ -49,13 +49,11 @@ namespace UnityEngine
 	{
 		public bool useWorldSpace = true;
 		internal Vector3[] positions = new Vector3[2];
-		internal float startWidth = 1f, endWidth = 1f;
-		internal Color startColor = Color.white, endColor = Color.white;
 
 		public void SetVertexCount(int count) { Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+		public void SetWidth(float start, float end) { }
+		public void SetColors(Color start, Color end) { }
 
 		public override Bounds bounds
 		{
@@ -70,7 +68,7 @@ namespace UnityEngine
 
 	public class TrailRenderer : Renderer
 	{
-		public float time = 5f, startWidth = 1f, endWidth = 1f;
+		public float time = 5f;
 	}
 
 	public class ParticleEmitter : Component
@@ -201,23 +199,14 @@ namespace UnityEngine
 		public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
 	}
 
-	public class Flare : Object { }
-
 	public class TextMesh : Component
 	{
 		public string text = "";
-		public Font font;
 	}
 
-	public class Font : Object { }
-
-	public class GUIElement : Behaviour { }
-
-	public class GUIText : GUIElement
+	public class GUIText : Behaviour
 	{
 		public string text = "";
-		public Material material;
-		public Font font;
 		const float FontSize = 16f;
 
 		// Measured from the text: its transform's x and y are viewport coordinates, a character is half the font size
@@ -231,18 +220,14 @@ namespace UnityEngine
 		}
 	}
 
-	public class GUITexture : GUIElement
+	public class GUITexture : Behaviour
 	{
 		public Color color = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Texture texture;
 	}
-
-	public class GUILayer : Behaviour { }
 
 	public class Light : Behaviour
 	{
 		public Color color = Color.white;
-		public float intensity = 0.5f, range = 10f;
 	}
 
 	public class AudioClip : Object
@@ -253,23 +238,15 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float pitch = 1f, volume = 1f;
+		public float pitch = 1f;
 		public bool loop;
 		internal float playingUntil = -1f;
-		internal AudioClip lastPlayed;
 
 		public bool isPlaying { get { return playingUntil >= 0f && (loop || Time.time < playingUntil); } }
 
-		public void Play() { Begin(clip); }
+		public void Play() { playingUntil = clip == null ? -1f : Time.time + clip.length / Mathf.Max(Mathf.Abs(pitch), 0.01f); }
 		public void Stop() { playingUntil = -1f; }
-		public void PlayOneShot(AudioClip oneShot) { lastPlayed = oneShot; }
-		public void PlayOneShot(AudioClip oneShot, float volumeScale) { lastPlayed = oneShot; }
-
-		void Begin(AudioClip played)
-		{
-			lastPlayed = played;
-			playingUntil = played == null ? -1f : Time.time + played.length / Mathf.Max(Mathf.Abs(pitch), 0.01f);
-		}
+		public void PlayOneShot(AudioClip oneShot) { }
 	}
 
 	public static class Gizmos

@@ -13,16 +13,12 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class HideInInspector : Attribute { }
@@ -87,7 +83,7 @@ namespace UnityEngine
 
 	public struct Resolution
 	{
-		public int width, height, refreshRate;
+		public int width, height;
 	}
 
 	public static class Screen
@@ -101,7 +97,7 @@ namespace UnityEngine
 			{
 				Resolution[] list = new Resolution[] { new Resolution(), new Resolution(), new Resolution() };
 				int[,] sizes = { { 800, 600 }, { 1024, 768 }, { 1280, 800 } };
-				for (int i = 0; i < list.Length; i++) { list[i].width = sizes[i, 0]; list[i].height = sizes[i, 1]; list[i].refreshRate = 60; }
+				for (int i = 0; i < list.Length; i++) { list[i].width = sizes[i, 0]; list[i].height = sizes[i, 1]; }
 				return list;
 			}
 		}

@@ -348,7 +348,6 @@ namespace UnityEngine
 
 		static bool Ready(Coroutine c, bool fixedStep)
 		{
-			if (c.wait is WaitForFixedUpdate) return fixedStep;
 			if (fixedStep) return false;
 			if (c.wait is Coroutine) return ((Coroutine)c.wait).done;
 			if (Time.frameCount <= c.frame) return false;
@@ -392,11 +391,6 @@ namespace UnityEngine
 			entries.RemoveAll(delegate (Entry e) { return e.owner == (object)owner && (method == null || e.method == method); });
 		}
 
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return entries.Exists(delegate (Entry e) { return e.owner == (object)owner && (method == null || e.method == method); });
-		}
-
 		internal static void Run()
 		{
 			foreach (Entry e in entries.ToArray())
@@ -428,6 +422,4 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 }

@@ -31,18 +31,6 @@ namespace UnityEngine
 			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
 		}
 
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.center - bounds.extents);
-			Encapsulate(bounds.center + bounds.extents);
-		}
-
-		public bool Contains(Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-		}
-
 		public bool Intersects(Bounds bounds)
 		{
 			Vector3 lo = min, hi = max, otherLo = bounds.min, otherHi = bounds.max;
@@ -59,44 +47,6 @@ namespace UnityEngine
 					sqr += d * d;
 			}
 			return sqr;
-		}
-
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
-		// Slab test; a ray starting inside gets a negative distance (the entry point behind it), like Unity.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			distance = 0f;
-			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
-			Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-			for (int i = 0; i < 3; i++)
-			{
-				if (Math.Abs(d[i]) < 1E-06f)
-				{
-					if (o[i] < lo[i] || o[i] > hi[i])
-						return false;
-					continue;
-				}
-				float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-				if (t1 > t2)
-				{
-					float swap = t1;
-					t1 = t2;
-					t2 = swap;
-				}
-				tMin = Math.Max(tMin, t1);
-				tMax = Math.Min(tMax, t2);
-				if (tMin > tMax)
-					return false;
-			}
-			if (tMax < 0f)
-				return false;
-			distance = tMin;
-			return true;
 		}
 	}
 }

@@ -10,16 +10,6 @@ namespace UnityEngine
 		public float m20, m21, m22, m23;
 		public float m30, m31, m32, m33;
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = m.m11 = m.m22 = m.m33 = 1f;
-				return m;
-			}
-		}
-
 		public float this[int row, int column]
 		{
 			get

@@ -194,19 +194,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(k0 * from.x + k1 * to.x, k0 * from.y + k1 * to.y, k0 * from.z + k1 * to.z, k0 * from.w + k1 * to.w));
 		}
 
-		public static Quaternion Lerp(Quaternion from, Quaternion to, float t)
-		{
-			t = Mathf.Clamp01(t);
-			if (Dot(from, to) < 0f)
-				to = new Quaternion(-to.x, -to.y, -to.z, -to.w);
-			return Normalize(new Quaternion(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t, from.z + (to.z - from.z) * t, from.w + (to.w - from.w) * t));
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			return (float)Math.Acos(Mathf.Min(Mathf.Abs(Dot(a, b)), 1f)) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
 		{
 			return new Quaternion(

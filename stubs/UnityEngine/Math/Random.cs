@@ -36,30 +36,6 @@ namespace UnityEngine
 			return min;
 		}
 
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				Vector3 v;
-				do
-					v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-				while (v.sqrMagnitude > 1f);
-				return v;
-			}
-		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				Vector2 v;
-				do
-					v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-				while (v.x * v.x + v.y * v.y > 1f);
-				return v;
-			}
-		}
-
 		// Uniform over all rotations (Shoemake's method).
 		public static Quaternion rotation
 		{
