@@ -31,21 +31,19 @@ public class SelectShip : SelectableObject
             // A click the selector forces (target camera, markers, scanner, shelf) first clears
             // the current selection, then selects this ship afresh.
             if (selector.IsForcingSelection()) selector.ForceDeselection();
+            if (!ProjectInfo.docked)
             {
-                if (!ProjectInfo.docked)
+                selector.SelectNewObject(transform, transform);
+                selector.detailScanner.GenerateShipStatus(GetComponentsInChildren(typeof(Supersystem)));
+
+                if (controlledByPlayer)
                 {
-                    selector.SelectNewObject(transform, transform);
-                    selector.detailScanner.GenerateShipStatus(GetComponentsInChildren(typeof(Supersystem)));
-
-                    if (controlledByPlayer)
-                    {
-                        selector.superSelectionActive = true;
-                        // Only player ships list their components in the shipyard shelf.
-                        ProjectInfo.shipyardShelf.ListShipComponents(shipInfo);
-                    }
-
-                    ProjectInfo.targetCamera.NewTarget(transform.parent.gameObject);
+                    selector.superSelectionActive = true;
+                    // Only player ships list their components in the shipyard shelf.
+                    ProjectInfo.shipyardShelf.ListShipComponents(shipInfo);
                 }
+
+                ProjectInfo.targetCamera.NewTarget(transform.parent.gameObject);
             }
         }
 
