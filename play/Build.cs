@@ -192,16 +192,88 @@ static partial class Build
 		return ports;
 	}
 
-	// A part as the shipyard stocks and fits it, a Supersystem named "supsystem_<kind>": under a hull at a local point
-	// (layer 9), or with no hull a stock prefab (call inside Host.Prefabs()).
-	public static T Fitting<T>(Transform hull, string kind, Vector3 at) where T : ship_component
+	// A part's controls prefab, which the detail scanner shows for the selected part: its title and hull status; the
+	// engine's power, half-thrust, reverse and afterburner buttons; the generator's health and energy bars, installed
+	// readout, off and info buttons; a weapon's fire button.
+	public static GenericControls Controls<T>(string name) where T : GenericControls
 	{
-		return Solid("supsystem_" + kind, hull, at.x, at.y, 1, hull != null ? 9 : 0, typeof(Damageable), typeof(T), typeof(Supersystem)).GetComponent<T>();
+		using (Host.Prefabs())
+		{
+			GenericControls controls = Object(name, null, typeof(T)).GetComponent<T>();
+			controls.componentTitle = Text(controls.transform, "title", 0, 4);
+			controls.armorStatus = Text(controls.transform, "armor", 4, 4);
+			controls.buttonsToHide = new GameObject[0];
+			return controls;
+		}
+	}
+
+	public static GameObject EngineControls()
+	{
+		GenericControls controls = Controls<GenericControls>("engine controls");
+		using (Host.Prefabs())
+		{
+			PowerButton power = Button<PowerButton>(controls.transform, "power", -2, -2);
+			power.controls = controls;
+			power.meshFilter = power.GetComponent<MeshFilter>();
+			power.disableOtherScripts = new MonoBehaviour[0];
+			Button<SetThrust>(controls.transform, "half", 0, -2).percentThrust = 50;
+			ReverseThrust reverse = Button<ReverseThrust>(controls.transform, "reverse", 2, -2);
+			reverse.controls = controls;
+			reverse.filter = reverse.GetComponent<MeshFilter>();
+			reverse.activeColor = Color.green;
+			AfterburnerControl burner = Button<AfterburnerControl>(controls.transform, "afterburner", 4, -2);
+			burner.controls = controls;
+			burner.filter = burner.GetComponent<MeshFilter>();
+			burner.activeColor = Color.green;
+		}
+		return controls.gameObject;
+	}
+
+	public static GameObject GeneratorControls()
+	{
+		GeneratorControls controls = (GeneratorControls)Controls<GeneratorControls>("generator controls");
+		using (Host.Prefabs())
+		{
+			controls.healthBar = Gui(controls.transform, "health", -4, 0).transform;
+			controls.energyBar = Gui(controls.transform, "energy", -3, 0).transform;
+			controls.energyText = Text(controls.energyBar, "percent", 0, 0);
+			EnergyBar bar = Gui(controls.transform, "bar", -1, 0, typeof(EnergyBar)).GetComponent<EnergyBar>();
+			bar.subText = Text(bar.transform, "percent", 0, 0);
+			PowerButtonForText installed = Gui(controls.transform, "installed", 1, 0, typeof(PowerButtonForText)).GetComponent<PowerButtonForText>();
+			installed.textReadout = Text(installed.transform, "readout", 0, 0);
+			GenericButton off = Button<GenericButton>(controls.transform, "off", 3, 0);
+			off.message = "PowerDown";
+			off.info = Text(off.transform, "label", 0, 0);
+			Button<ComponentInfoButton>(controls.transform, "info", 5, 0).controls = controls;
+		}
+		return controls.gameObject;
+	}
+
+	public static GameObject WeaponControls()
+	{
+		GenericControls controls = Controls<GenericControls>("weapon controls");
+		using (Host.Prefabs())
+		{
+			FireButton fire = Button<FireButton>(controls.transform, "fire", 0, -2);
+			fire.controls = controls;
+			fire.meshFilter = fire.GetComponent<MeshFilter>();
+		}
+		return controls.gameObject;
+	}
+
+	// A part as the shipyard stocks and fits it, a Supersystem named "supsystem_<kind>" (its Supersystem first, as the
+	// prefab holds it) with its controls: under a hull at a local point (layer 9), or with no hull a stock prefab (call
+	// inside Host.Prefabs()).
+	public static T Fitting<T>(Transform hull, string kind, Vector3 at, GameObject controls) where T : ship_component
+	{
+		T part = Solid("supsystem_" + kind, hull, at.x, at.y, 1, hull != null ? 9 : 0, typeof(Supersystem), typeof(Damageable), typeof(T)).GetComponent<T>();
+		part.controls = controls;
+		return part;
 	}
 
 	public static component_generator Generator(Transform hull, Vector3 at)
 	{
-		component_generator generator = Fitting<component_generator>(hull, "Generator", at);
+		component_generator generator = Fitting<component_generator>(hull, "Generator", at, GeneratorControls());
 		generator.energyBankCapacity = 400;
 		generator.energyRefresh = 100;
 		return generator;
@@ -209,20 +281,20 @@ static partial class Build
 
 	public static component_engine Engine(Transform hull, Vector3 at)
 	{
-		component_engine engine = Fitting<component_engine>(hull, "Engine", at);
+		component_engine engine = Fitting<component_engine>(hull, "Engine", at, EngineControls());
 		engine.thrust = 20;
 		return engine;
 	}
 
 	public static component_sensor Sensor(Transform hull, Vector3 at, float radius)
 	{
-		return SensorField(Fitting<component_sensor>(hull, "Sensor", at), radius);
+		return SensorField(Fitting<component_sensor>(hull, "Sensor", at, Controls<GenericControls>("sensor controls").gameObject), radius);
 	}
 
 	// A pulse turret: a pulse cannon that slews to the target its targeting system picks; it fits a socket turned any way.
 	public static component_pulseturret Turret(Transform hull, Vector3 at)
 	{
-		component_pulseturret turret = Cannon(Fitting<component_pulseturret>(hull, "Pulse Turret", at));
+		component_pulseturret turret = Cannon(Fitting<component_pulseturret>(hull, "Pulse Turret", at, WeaponControls()));
 		Targeting(turret, typeof(TargetingSystem));
 		turret.GetComponent<Supersystem>().rotatable = true;
 		turret.rotationSpeed = 60;
@@ -236,11 +308,12 @@ static partial class Build
 		return Solid("socket", ship.transform.Find("hull"), x, 0, 1, 9, typeof(AudioSource), typeof(Socket)).GetComponent<Socket>();
 	}
 
-	// A fleet's ship as the levels hold it: on a 4 x 4 hull, a generator, an engine, a sensor of that range and
-	// a pulse turret, or in the shipyard an empty socket that fits a turret there, facing ahead.
+	// A fleet's ship as the levels hold it, a corvette: on a 4 x 4 hull, a generator, an engine, a sensor of that range
+	// and a pulse turret, or in the shipyard an empty socket that fits a turret there, facing ahead.
 	public static ShipAI Warship(string name, GameObject fleet, Vector3 position, float sensorRange, bool armed = true)
 	{
 		ShipAI ship = FleetShip(name, fleet, position);
+		ship.GetComponent<ShipInfo>().shipClass = "Corvette";
 		Transform hull = ship.transform.Find("hull");
 		((BoxCollider)hull.collider).size = new Vector3(4, 4, 1);
 		hull.rigidbody.drag = 2;

@@ -47,72 +47,6 @@ public class HudTests
 		return part;
 	}
 
-	static GenericControls Controls<T>(string name) where T : GenericControls
-	{
-		using (Host.Prefabs())
-		{
-			GenericControls controls = Build.Object(name, null, typeof(T)).GetComponent<T>();
-			controls.componentTitle = Build.Text(controls.transform, "title", 0, 4);
-			controls.armorStatus = Build.Text(controls.transform, "armor", 4, 4);
-			controls.buttonsToHide = new GameObject[0];
-			return controls;
-		}
-	}
-
-	static GameObject EngineControls()
-	{
-		GenericControls controls = Controls<GenericControls>("engine controls");
-		using (Host.Prefabs())
-		{
-			PowerButton power = Build.Button<PowerButton>(controls.transform, "power", -2, -2);
-			power.controls = controls;
-			power.meshFilter = power.GetComponent<MeshFilter>();
-			power.disableOtherScripts = new MonoBehaviour[0];
-			Build.Button<SetThrust>(controls.transform, "half", 0, -2).percentThrust = 50;
-			ReverseThrust reverse = Build.Button<ReverseThrust>(controls.transform, "reverse", 2, -2);
-			reverse.controls = controls;
-			reverse.filter = reverse.GetComponent<MeshFilter>();
-			reverse.activeColor = Color.green;
-			AfterburnerControl burner = Build.Button<AfterburnerControl>(controls.transform, "afterburner", 4, -2);
-			burner.controls = controls;
-			burner.filter = burner.GetComponent<MeshFilter>();
-			burner.activeColor = Color.green;
-		}
-		return controls.gameObject;
-	}
-
-	static GameObject GeneratorControls()
-	{
-		GeneratorControls controls = (GeneratorControls)Controls<GeneratorControls>("generator controls");
-		using (Host.Prefabs())
-		{
-			controls.healthBar = Build.Gui(controls.transform, "health", -4, 0).transform;
-			controls.energyBar = Build.Gui(controls.transform, "energy", -3, 0).transform;
-			controls.energyText = Build.Text(controls.energyBar, "percent", 0, 0);
-			EnergyBar bar = Build.Gui(controls.transform, "bar", -1, 0, typeof(EnergyBar)).GetComponent<EnergyBar>();
-			bar.subText = Build.Text(bar.transform, "percent", 0, 0);
-			PowerButtonForText installed = Build.Gui(controls.transform, "installed", 1, 0, typeof(PowerButtonForText)).GetComponent<PowerButtonForText>();
-			installed.textReadout = Build.Text(installed.transform, "readout", 0, 0);
-			GenericButton off = Build.Button<GenericButton>(controls.transform, "off", 3, 0);
-			off.message = "PowerDown";
-			off.info = Build.Text(off.transform, "label", 0, 0);
-			Build.Button<ComponentInfoButton>(controls.transform, "info", 5, 0).controls = controls;
-		}
-		return controls.gameObject;
-	}
-
-	static GameObject WeaponControls()
-	{
-		GenericControls controls = Controls<GenericControls>("weapon controls");
-		using (Host.Prefabs())
-		{
-			FireButton fire = Build.Button<FireButton>(controls.transform, "fire", 0, -2);
-			fire.controls = controls;
-			fire.meshFilter = fire.GetComponent<MeshFilter>();
-		}
-		return controls.gameObject;
-	}
-
 	static T Shown<T>() where T : Component { return (T)scanner.GetComponentInChildren(typeof(T)); }
 
 	static void Press(bool down) { Host.SetButton("Primary", down); Host.SetKey("mouse 0", down); }
@@ -151,7 +85,7 @@ public class HudTests
 		{
 			Hud();
 			ship = Ship("Winter", "provenance", -40, -20);
-			GameObject controls = EngineControls();
+			GameObject controls = Build.EngineControls();
 			left = Part<component_engine>(ship, "supsystem_engine", -1.5f, 2.5f, controls);
 			right = Part<component_engine>(ship, "supsystem_engine", 1.5f, 2.5f, controls);
 			generator = Part<component_generator>(ship, "supsystem_generator", 0, -2.5f);
@@ -191,7 +125,7 @@ public class HudTests
 		{
 			Hud();
 			ship = Ship("Winter", "provenance", -40, -20);
-			engine = Part<component_engine>(ship, "supsystem_engine", 0, 2.5f, EngineControls());
+			engine = Part<component_engine>(ship, "supsystem_engine", 0, 2.5f, Build.EngineControls());
 			engine.thrust = 10;
 			generator = Part<component_generator>(ship, "supsystem_generator", 0, -2.5f);
 			Part<component_weapon>(ship, "supsystem_cannon", 2.5f, 0);
@@ -236,9 +170,9 @@ public class HudTests
 		{
 			Hud();
 			ship = Ship("Winter", "provenance", -40, -20);
-			generator = Part<component_generator>(ship, "supsystem_generator", 0, 2.5f, GeneratorControls());
+			generator = Part<component_generator>(ship, "supsystem_generator", 0, 2.5f, Build.GeneratorControls());
 			generator.energyBankCapacity = 200;
-			cannon = Part<component_weapon>(ship, "supsystem_cannon", 0, -2.5f, WeaponControls());
+			cannon = Part<component_weapon>(ship, "supsystem_cannon", 0, -2.5f, Build.WeaponControls());
 		}
 		Host.Run(0.1f);
 		Click(Camera.main, ship.hull.position);
@@ -318,7 +252,7 @@ public class HudTests
 			Hud();
 			ship = Ship("Winter", "provenance", -40, -20);
 			ship.shipClass = "Corvette";
-			engine = Part<component_engine>(ship, "supsystem_engine", 0, 2.5f, EngineControls());
+			engine = Part<component_engine>(ship, "supsystem_engine", 0, 2.5f, Build.EngineControls());
 		}
 		Host.Run(0.1f);
 		Click(Camera.main, ship.hull.position);
@@ -422,7 +356,7 @@ public class HudTests
 			Hud();
 			mine = Ship("Winter", "provenance", -40, -20);
 			theirs = Ship("Raider", "providence", 40, 20);
-			part = Part<component_engine>(theirs, "supsystem_engine", 0, 2.5f, EngineControls());
+			part = Part<component_engine>(theirs, "supsystem_engine", 0, 2.5f, Build.EngineControls());
 			friendly = Build.Gui(mine.transform.Find("hull"), "friendly", 0, 6, typeof(BoxCollider), typeof(FriendlySelect)).transform;
 			hostile = Build.Gui(theirs.transform.Find("hull"), "hostile", 0, -6, typeof(BoxCollider), typeof(HostileSelect)).transform;
 			friendly.gameObject.layer = hostile.gameObject.layer = 0;
