@@ -12,12 +12,6 @@ public class component_pulseturret : component_pulsecannon {
 	private Rigidbody targetRigidbody;
 	private float arcLengthToDot;
 	
-	public component_pulseturret () {
-		// Computed from the arcLength default at construction; with 30 degrees this is about 0.67,
-		// and later inspector or PowerUp changes to arcLength do not update it.
-		arcLengthToDot = (1 - arcLength/360) * 2 - 1;
-	}
-	
 	public override void Start () {
 		//determine minimum and maximum rotation values; if not walled, set to full 360 deg.
 		if(transform.parent)
@@ -39,6 +33,7 @@ public class component_pulseturret : component_pulsecannon {
 			minRotation = transform.localRotation * Quaternion.Euler(0, 0, arcLength/-2);
 		}
 		maxRotation = transform.localRotation * Quaternion.Euler(0, 0, arcLength/2);
+		arcLengthToDot = (1 - arcLength/360) * 2 - 1;
 	}
 	
 	public override void Update () {

@@ -256,19 +256,19 @@ public class WeaponTests
 			Build.Hub();
 			fleet = Fleet(Faction.provenance);
 			winter = Ship(fleet, "Winter", Vector3.zero, 100);
-			friend = Ship(fleet, "Friend", new Vector3(-9, -4.9f, 0), 0);
-			target = Ship(Fleet(Faction.providence), "Target", new Vector3(-17.3f, -10, 0), 10);
-			turret = Cannon<component_pulseturret>(winter, new Vector3(1, 0, 0), typeof(TargetingSystem));
-			turret.rotationSpeed = 60;
+			friend = Ship(fleet, "Friend", new Vector3(4, -8.65f, 0), 0);
+			target = Ship(Fleet(Faction.providence), "Target", new Vector3(9, -17.3f, 0), 10);
+			// A level's turret, whose 360 degree arc reaches a target 120 degrees off its resting direction.
+			turret = Build.Turret(Hull(winter), new Vector3(1, 0, 0));
 			turret.aiFiringRadius = 0.999f;
 			// Turned about: the turret's arc is taken about the hull's heading.
 			winter.transform.rotation = Quaternion.Euler(0, 0, 180);
 		}
 		Host.Step();
 		Spot(fleet, target);
-		Host.Run(2f);
+		Host.Run(3f);
 		Assert.Equal(target.Generators()[0].gameObject, turret.GetTarget());
-		Assert.InRange(Vector3.Angle(turret.transform.right, new Vector3(-16.3f, -10, 0)), 0f, 2f);
+		Assert.InRange(Vector3.Angle(turret.transform.right, new Vector3(10, -17.3f, 0)), 0f, 2f);
 		Assert.Equal(100f, Energy(winter));
 		Assert.False(turret.IsFiring());
 		friend.transform.position = new Vector3(0, 20, 0);
