@@ -52,6 +52,14 @@ public class ShipAI : MonoBehaviour
 			
 		weapons = hull.gameObject.GetComponentsInChildren(typeof(component_weapon));
 		
+		// The else branch is the exact opposite test, so the tag alone decides: matching the
+		// player faction means player control.
+		if( gameObject.tag == ProjectInfo.playerFaction.ToString() )
+			controlledByPlayer = true;
+		else
+		if( gameObject.tag != ProjectInfo.playerFaction.ToString() )
+			controlledByPlayer = false;
+		
 		/* is there space to be alive? */
 		if( transform.parent && Application.loadedLevelName.StartsWith("space") )
 		{
@@ -66,14 +74,6 @@ public class ShipAI : MonoBehaviour
 			InvokeRepeating("AI", 1, ProjectInfo.aiPollingSpeed );
 			EvaluatePersonalSpace();
 		}
-		
-		// The else branch is the exact opposite test, so the tag alone decides: matching the
-		// player faction means player control.
-		if( gameObject.tag == ProjectInfo.playerFaction.ToString() )
-			controlledByPlayer = true;
-		else
-		if( gameObject.tag != ProjectInfo.playerFaction.ToString() )
-			controlledByPlayer = false;
 		
 		yield return null;
 		

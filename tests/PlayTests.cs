@@ -27,10 +27,12 @@ public class PlayTests
 		DialogTests.Click(ProjectInfo.shipyardShelf.transform.Find("Launch").gameObject);
 		for (int i = 0; i < 500 && Application.loadedLevelName != "space_level_1"; i++) Host.Step();
 		Assert.Equal("space_level_1", Application.loadedLevelName);
-		// As the space level loads, SaveChildren hands the kept ship to its fleet in the place of its standby Aster (with
-		// no weapon fitted, its AI jumps it out half a second later).
+		// As the space level loads, SaveChildren hands the kept ship to its fleet in the place of its standby Aster; it is
+		// the player's now, so its AI doesn't jump it out for want of a weapon.
 		Assert.Same(GameObject.Find("Winter").transform.parent, aster.transform.parent);
 		Assert.Equal(new Vector3(-40, -5, 0), aster.hull.position);
+		Host.Run(2f);
+		Assert.True(aster != null);
 		Assert.Contains(aster, SpaceInfo.FindShipsInScene(Faction.provenance));
 		Assert.True(Host.errors.Count == 0, string.Join("\n", Host.errors));
 	}
