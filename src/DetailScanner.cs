@@ -62,7 +62,8 @@ public class DetailScanner : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Entry point for a new ship: resets paging to the first page before building.
+	/// Entry point for a new ship: resets paging to the first page, hiding the up button, before
+	/// building.
 	/// </summary>
 	public virtual void GenerateShipStatus(Component[] components)
 	{
@@ -71,6 +72,7 @@ public class DetailScanner : MonoBehaviour
 		
 		fromThisRow = 0;				// start at beginning
 		toThisRow = maxNumberOfRows;	// cutoff at max
+		upButton.gameObject.active = false;
 		
 		BuildList(linkedComponents);	
 		leftButton.active = false;

@@ -139,6 +139,11 @@ public class HudTests
 		Assert.Equal(new[] { "cannon:Online" }, Rows());
 		Assert.False(scanner.downButton.gameObject.active);
 		Click(gui, scanner.upButton.transform.position);
+		// A new status (the ship clicked again) starts on the first page, with no page above it.
+		Click(gui, scanner.downButton.transform.position);
+		Host.Run(0.6f);
+		Click(Camera.main, ship.hull.position);
+		Assert.False(scanner.upButton.gameObject.active);
 		RowControls[] rows = (RowControls[])scanner.GetComponentsInChildren(typeof(RowControls));
 		Click(gui, rows[1].rightColumn.transform.position);
 		Assert.False(generator.enabled);
