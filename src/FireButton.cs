@@ -28,9 +28,8 @@ public class FireButton : MonoBehaviour {
 	}
 	
 	public void ClickUp () {
-		// Every click requests forced fire as true, while the colour is simply toggled, so the
-		// colour can drift out of step with the weapon's state.
-		weapon.ForceFire(true);
+		// Each click toggles forced fire, and the colour with it.
+		weapon.ForceFire(!weapon.ForcingFire());
 		SwitchColors();
 	}
 	

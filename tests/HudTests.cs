@@ -185,6 +185,8 @@ public class HudTests
 		Click(Camera.main, cannon.transform.position);
 		Click(gui, Shown<FireButton>().transform.position);
 		Assert.True(cannon.ForcingFire());
+		Click(gui, Shown<FireButton>().transform.position);
+		Assert.False(cannon.ForcingFire());
 		Host.Run(0.6f);
 		Click(Camera.main, generator.transform.position);
 		ship.RequestPower(50);
