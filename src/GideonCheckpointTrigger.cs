@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Fires once, on the first layer-9 object named "collider", then offers the checkpoint dialog that
-/// leads to GideonCheckpoint.
+/// Fires once, on the first layer-9 object named "collider" of a ship tagged "provenance", then
+/// offers the checkpoint dialog that leads to GideonCheckpoint.
 /// </summary>
 [Serializable]
 public class GideonCheckpointTrigger : MonoBehaviour
@@ -22,13 +22,12 @@ public class GideonCheckpointTrigger : MonoBehaviour
         }
         if ((target && target.transform.gameObject.layer == 9) && target.transform.gameObject.name == "collider")
         {
-            // Set before the tag test, so a first entry by a ship not tagged "provenance" spends
-            // the trigger and no later entry can fire it.
-            this.alreadyTriggered = true;
+            // Set after the tag test, so only a ship tagged "provenance" spends the trigger.
             if (target.transform.parent.gameObject.tag != "provenance")
             {
                 return;
             }
+            this.alreadyTriggered = true;
             ProjectInfo.SpawnEventDialog(this.titleName, this.gameObject, "GideonCheckpoint", true);
         }
     }

@@ -191,13 +191,16 @@ public class LevelScriptTests
 	public void GideonCheckpointOffersTheJumpToTheNextLevel()
 	{
 		Space("space_level_1");
-		ShipInfo zanzibar;
+		ShipInfo zanzibar, raider;
 		using (Host.Scene())
 		{
 			Zone<GideonCheckpointTrigger>(new Vector3(100, 0, 0), 20).titleName = "Gideon";
 			zanzibar = Ship("Zanzibar", "provenance", Vector3.zero);
+			raider = Ship("Raider", "providence", new Vector3(0, 50, 0));
 		}
 		Host.Step();
+		Fly(raider, new Vector3(100, 0, 0)); // another faction's ship first: no dialog, the trigger kept
+		Assert.Null(DialogTests.Open());
 		Fly(zanzibar, new Vector3(100, 0, 0));
 		Assert.StartsWith("12/06/53 GIDEON: \tThe Gideon checkpoint clears us through.", Answer());
 		Assert.True(Host.errors.Count == 0, string.Join("\n", Host.errors));
