@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.IO;
 using Boo.Lang.Runtime;
 
 [System.Serializable]
@@ -28,14 +27,14 @@ public class ShipInfoButton : MonoBehaviour
 		//{{--
 		//Is this object an enemy?
 		//--}}
-		if(File.Exists(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(Application.dataPath, "/Resources/Text/"), target.name), ".txt")))
+		if(Resources.Load(RuntimeServices.op_Addition("Text/", target.name), typeof(TextAsset)))
 			ProjectInfo.SpawnInfoDialog(target.name);
 		
 		//{{--
 		//It's not, might be a player ship, maybe something even stranger...
 		//--}}
 		else{
-			// Throws when the target has neither a text file nor ShipInfo.
+			// Throws when the target has neither a text asset nor ShipInfo.
 			ShipInfo shipInfo = (ShipInfo) target.GetComponent(typeof(ShipInfo));
 			ProjectInfo.SpawnInfoDialog(shipInfo.shipClass);
 		}

@@ -277,9 +277,15 @@ public class HudTests
 		Assert.Empty(Corners(engine.transform));
 		Assert.Equal(4, Corners(ship.hull).Length);
 		Assert.Equal("Winter", targetCamera.targetLabel.text);
-		Click(gui, targetCamera.scannerFrame.Find("TopScanner/Info Button").position);
+		Vector3 info = targetCamera.scannerFrame.Find("TopScanner/Info Button").position;
+		Click(gui, info);
 		SpawnDialog dialog = (SpawnDialog)UnityEngine.Object.FindObjectOfType(typeof(SpawnDialog));
 		Assert.EndsWith("CORVETTE", dialog.transform.Find("title").guiText.text);
+		// A ship with a text of its own shows it: looked up as a resource, its name matched without regard to case.
+		DialogTests.Click(dialog.gameObject);
+		ship.name = "Charger";
+		Click(gui, info);
+		Assert.EndsWith("CHARGER", DialogTests.Open().transform.Find("title").guiText.text);
 		targetCamera.JumpShip(Build.Object("Raider"));
 		Assert.True(view.enabled);
 		targetCamera.JumpShip(ship.gameObject);
