@@ -25,6 +25,7 @@ public class SpaceInfo : MonoBehaviour {
 		print("clearing variables");
 		shipsList = new ArrayList();
 		sceneShips = new ShipInfo[0];
+		numberOfActiveFriendlies = 0;
 	}
 	
 	public void Start () {

@@ -88,11 +88,13 @@ public class LevelFlowTests
 	public void CheckpointsKeptObjectsResolutionAndTheEndOfTheGame()
 	{
 		DialogTests.Level("space_level_2");
+		Build.NavTargetPrefabs();
 		using (Host.Scene())
 		{
 			Build.Object("SpaceInfo", null, typeof(SpaceInfo)).GetComponent<SpaceInfo>().checkpointThisLevel = true;
 			Build.Object("Music", null, typeof(DontDestroyMe));
 			Build.Object("Resolution", null, typeof(ForceRightResolution));
+			LevelScriptTests.Ship("Winter", "provenance", Vector3.zero);
 		}
 		Host.Step();
 		Assert.Equal("space_level_2", PlayerPrefs.GetString("CurrentLevel"));
@@ -101,6 +103,7 @@ public class LevelFlowTests
 		Application.LoadLevel("space_level_3");
 		Host.Step();
 		Assert.True(GameObject.Find("Music"));
+		Assert.Equal(0, SpaceInfo.numberOfActiveFriendlies); // the Winter left with its level: none to count there
 		Application.LoadLevel("shipyard_level_4");
 		Host.Run(0.04f);
 		Assert.Null(GameObject.Find("Music"));
