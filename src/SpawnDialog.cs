@@ -119,11 +119,9 @@ public class SpawnDialog : MonoBehaviour {
 		else 
 			txt = (TextAsset)Resources.Load("Text/" + Application.loadedLevelName + "/" + pathName, typeof(TextAsset));
 			
-		// With no matching text asset, the dialog stays up with no pages, no buttons set up and no
-		// way to dismiss.
-		if(!txt) return;
-		
-		StringReader reader = new StringReader(txt.text);
+		// With no matching text asset, the dialog opens with no pages, its buttons set up as for a
+		// single page.
+		StringReader reader = new StringReader(txt ? txt.text : string.Empty);
 		
 		string line = reader.ReadLine();
 		
@@ -202,8 +200,9 @@ public class SpawnDialog : MonoBehaviour {
 			pages.Add(string.Copy(page));
 		
 		pageNumber = 0;
-		// If the asset produced no pages, this index throws.
-		StartCoroutine(TypeInText((string)pages[pageNumber]));
+		// With no pages there is nothing to type in.
+		if(pages.Count > 0)
+			StartCoroutine(TypeInText((string)pages[pageNumber]));
 		
 		//set up buttons
 		nextButton.Initialize(this);

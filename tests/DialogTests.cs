@@ -109,6 +109,11 @@ public class DialogTests
 		Level("space_level_2");
 		PlayerPrefs.SetString("Player Name", "Ada");
 		GameObject spawner = Build.Object("spawner");
+		SpawnDialog nowhere = ProjectInfo.SpawnEventDialog("Nowhere", spawner, "", false);
+		Assert.Empty(nowhere.pages);
+		Click(nowhere.gameObject); // with no text, a click still closes it and time runs again
+		Host.Step();
+		Assert.True(nowhere == null && Time.timeScale == 1f);
 		Assert.Contains("\tWelcome to the bridge, Ada. \n", Shown(ProjectInfo.SpawnEventDialog("Names", spawner, "", false)));
 		SpawnDialog retry = ProjectInfo.SpawnYesNoDialog("Retry?", spawner, "Retry", true);
 		Assert.Contains("\tTry space_level_2 again from the last checkpoint? \n", Shown(retry));
@@ -116,7 +121,6 @@ public class DialogTests
 		SpawnDialog info = ProjectInfo.SpawnInfoDialog(Build.Object("generator(Clone)"));
 		Assert.Equal("12/06/53 GENERATOR", info.transform.Find("title").guiText.text);
 		Assert.StartsWith("\tThe generator keeps", Shown(info));
-		Assert.Empty(ProjectInfo.SpawnEventDialog("Nowhere", spawner, "", false).pages);
 		Assert.Empty(Host.errors);
 	}
 }
