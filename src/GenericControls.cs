@@ -43,7 +43,7 @@ public class GenericControls : MonoBehaviour {
 	
 	public virtual void TogglePower () {
 		for (int i = 0; i < components.Length; i++)
-			if (damageables[i] && damageables[i].HitPercentage() > 0)
+			if (!damageables[i] || damageables[i].HitPercentage() > 0)
 				components[i].enabled = !components[i].enabled;
 	}
 	

@@ -160,6 +160,9 @@ public class HudTests
 		Assert.True(engine.IsAfterburning());
 		Click(gui, controls.Find("power").position);
 		Assert.False(engine.enabled);
+		UnityEngine.Object.Destroy(engine.GetComponent(typeof(Damageable))); // a part with no damage model powers up too
+		Click(gui, controls.Find("power").position);
+		Assert.True(engine.enabled);
 		Assert.Empty(Host.errors);
 	}
 
