@@ -92,8 +92,8 @@ public class AsteroidFieldGenerator : MonoBehaviour
 		GameObject gameObject = Instantiate(asteroidPrefabs[prefabNumber], center.position + Vector3.up * UnityEngine.Random.Range(minRadius, maxRadius), UnityEngine.Random.rotation) as GameObject;
 		float angle = UnityEngine.Random.Range(arcMinimum, arcMaximum);
 		gameObject.transform.RotateAround(center.position, -Vector3.forward, angle);
-		// Tapering applies only when both arc ends differ from the full 0 to 360 circle.
-		if (arcMinimum != 0f && arcMaximum != 360f)
+		// Tapering applies whenever the arc is short of the full 0 to 360 circle at either end.
+		if (arcMinimum != 0f || arcMaximum != 360f)
 		{
 			clumpTaperLevel = 1f;
 			if (angle < arcMinimum + endSize)
@@ -104,7 +104,9 @@ public class AsteroidFieldGenerator : MonoBehaviour
 			}
 			if (angle > arcMaximum - endSize)
 			{
-				clumpTaperLevel = (arcMaximum - endSize) / angle * endsTaperBy;
+				// Near the end of the arc it shrinks the same way toward the maximum, e.g. maximum
+				// 180, end size 15, angle 174 and taper 2 give 0.8.
+				clumpTaperLevel = (arcMaximum - angle) / endSize * endsTaperBy;
 			}
 			currentClumpCapacity = clumpCapacity * clumpTaperLevel;
 		}
