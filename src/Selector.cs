@@ -160,6 +160,10 @@ public class Selector : MonoBehaviour
 	public virtual void ForceDeselection(){
 		clickedObject = null;
 		
+		foreach(ship_component subTarget in subTargets){
+			subTarget.Deselect(this);
+		}
+		
 		if(currentTarget){
 			currentTarget.SendMessage("Deselect", this, SendMessageOptions.DontRequireReceiver);
 			DestroySelection(selection);
@@ -531,7 +535,7 @@ public class Selector : MonoBehaviour
 				
 				if(filter2){
 					Mesh mesh = filter2.sharedMesh;
-					// Four opposite corners of the child mesh box are sent through its transform
+					// All eight corners of the child mesh box are sent through its transform
 					// so rotated or scaled children are covered.
 					Vector3 max = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x + mesh.bounds.extents.x,mesh.bounds.center.y + mesh.bounds.extents.y,mesh.bounds.center.z + mesh.bounds.extents.z));
 					Vector3 min = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x - mesh.bounds.extents.x,mesh.bounds.center.y - mesh.bounds.extents.y,mesh.bounds.center.z - mesh.bounds.extents.z));
@@ -543,6 +547,10 @@ public class Selector : MonoBehaviour
 					
 					totalBounds.Encapsulate(max2);
 					totalBounds.Encapsulate(min2);
+					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, 1, -1))));
+					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, -1, 1))));
+					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, -1, 1))));
+					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, 1, -1))));
 				}
 				
 				AddChildrenToBounds(childTransform);
@@ -563,9 +571,10 @@ public class Selector : MonoBehaviour
 		float timer = 0;
 		while(timer < ProjectInfo.doubleclickSpeed){
 					
-			// A second click within doubleclickSpeed deselects everything; this check runs every
-			// frame until the timer ends, so it may start several deselects.
+			// A second click within doubleclickSpeed deselects everything; the count is reset
+			// at once, so one double click starts one deselect.
 			if(clickCount > 1){
+				clickCount = 0;
 				StartCoroutine(WaitAndDeselectAll());
 			}
 			
