@@ -74,7 +74,7 @@ public class TargetCamera : MonoBehaviour {
 			meshFilter = (MeshFilter)childTransform.GetComponent(typeof(MeshFilter));
 			if (meshFilter){
 				mesh = meshFilter.sharedMesh;
-				// Four corners of each mesh box are moved into world space and added to
+				// All eight corners of each mesh box are moved into world space and added to
 				// totalBounds.
 				rightTopBackCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x + mesh.bounds.extents.x, 
 							mesh.bounds.center.y + mesh.bounds.extents.y, 
@@ -92,6 +92,10 @@ public class TargetCamera : MonoBehaviour {
 				totalBounds.Encapsulate(leftTopFrontCorner);
 				totalBounds.Encapsulate(rightBottomFrontCorner);
 				totalBounds.Encapsulate(leftBottomBackCorner);
+				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, 1, -1))));
+				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, -1, 1))));
+				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, -1, 1))));
+				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, 1, -1))));
 			}
 			
 			AddChildrenToBounds(childTransform);
@@ -142,6 +146,7 @@ public class TargetCamera : MonoBehaviour {
 	public void NoTarget(){
 		transform.parent = null;
 		camera.enabled = false;
+		currentTarget = null;
 		// These null checks let the method run when the scanner parts were never found or are
 		// already destroyed.
 		if (topScanner) topScanner.enabled = true;
@@ -165,7 +170,8 @@ public class TargetCamera : MonoBehaviour {
 	}
 	
 	public void JumpShip(GameObject ship){
-		// When the ship being viewed leaves, the view is cleared and the camera stays active.
+		// When the ship being viewed leaves, the view and the target are cleared and the camera
+		// stays active.
 		if (currentTarget == ship){
 			OnDisable();
 		}
