@@ -61,9 +61,9 @@ public class TimeButton : MonoBehaviour
 		currentState    = currentState + 1;
 		if(currentState > 3) currentState = 0;
 
-		// A click clears the remembered state, so a later space press from pause restores state 0
-		// and stays paused.
-		originalState   = 0;
+		// A click sets the remembered state back to 1, so a later space press from a click-pause
+		// resumes at normal speed.
+		originalState   = 1;
 
 		ChangeState(currentState);
 	}
