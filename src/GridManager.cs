@@ -105,10 +105,10 @@ public class GridManager : MonoBehaviour
 			triangles[trianglePosition++] = midPosition - 1;
 		}
 		
-		// UVs take x and z, and z is the same for every vertex.
+		// UVs take x and y, the plane the grid lies in.
 		Vector2[] textureUvs = new Vector2[midVerticies.Length];
 		for(int i = 0; i < textureUvs.Length; i++)
-			textureUvs[i] = new Vector2(midVerticies[i].x, midVerticies[i].z);
+			textureUvs[i] = new Vector2(midVerticies[i].x, midVerticies[i].y);
 		
 		grid.mesh.vertices = midVerticies;
 		grid.mesh.triangles = triangles;
