@@ -162,8 +162,9 @@ public class ProjectInfo : MonoBehaviour
     {
         float rev;
         object mainTexture = hit.transform.renderer.sharedMaterial.mainTexture;
-        // The exact type is compared, so subclasses of Texture2D also fall to the 1 branch.
-        if ( (RuntimeServices.EqualityOperator(mainTexture.GetType(), typeof(Texture2D))) )
+        // The exact type is compared, so subclasses of Texture2D, and no texture at all, also fall to
+        // the 1 branch.
+        if ( mainTexture != null && (RuntimeServices.EqualityOperator(mainTexture.GetType(), typeof(Texture2D))) )
         {
             Texture2D renderTexture = (Texture2D)RuntimeServices.Coerce(hit.transform.renderer.sharedMaterial.mainTexture, typeof(Texture2D));
             Vector2 pixelUV = hit.textureCoord;

@@ -91,8 +91,6 @@ public class component_laserturret : component_weapon{
 		ProjectInfo.selector.enabled = true;
 		ProjectInfo.selector.LateUpdate();
 	}
-		// The distance stays 0 when the turret is not selected, so the range check then always
-		// passes.
 		float distanceToXTarget = 0;
 			if(xTarget){
 				if(!transform.parent){
@@ -106,8 +104,8 @@ public class component_laserturret : component_weapon{
 					negotiator.z = zExtractor;
 				xTarget.transform.position = negotiator;
 				xTarget.transform.rotation = Quaternion.identity;
+				distanceToXTarget = Vector3.Distance(transform.position, xTarget.transform.position);
 				if(selected){
-					distanceToXTarget = Vector3.Distance(transform.position, xTarget.transform.position);
 					targetLine.SetPosition (0 , new Vector3(targetStartHedge, 0,0) );
 					targetLine.SetPosition (1 , new Vector3(distanceToXTarget-targetEndHedge,0,0 ) );
 					// The guide line is drawn along local x, so it is turned to point from the
@@ -132,7 +130,7 @@ public class component_laserturret : component_weapon{
 	/// <summary>
 	/// Charges the buffer from ship power, then fires one beam at the marked point offset by up to
 	/// 1/accuracy on x and y. firing stays true until BeamTravel finishes its recharge wait or
-	/// CeaseFire runs, so Update starts no second Fire meanwhile.
+	/// CeaseFire stops the shot, so Update starts no second Fire meanwhile.
 	/// </summary>
 	public override IEnumerator Fire() {
 	firing = true;
@@ -273,6 +271,7 @@ public class component_laserturret : component_weapon{
 		// From here distance is the change since the beam reached its target. The hold ends once
 		// the target moves weaponRange further away.
 		var originalDistance = distance;
+		distance = 0;
 	Vector3 originalSecondPoint = secondPoint;				
 		while(buffer > 0 && distance < weaponRange){
 			if(!beamDestination){
@@ -281,7 +280,7 @@ public class component_laserturret : component_weapon{
 			break;
 			}
 			// With bufferDrainRate 50 a full 300 buffer holds the beam for about 6 seconds. Damage
-			// is applied every frame with no scaling by frame time.
+			// is dealt per second, a frame's share each frame.
 			buffer -= bufferDrainRate * Time.deltaTime;
 			if(buffer < 0)
 				buffer = 0;
@@ -298,7 +297,7 @@ public class component_laserturret : component_weapon{
 			if(damageables != null)
 				foreach(var target in damageables)
 					if(target)
-						target.ApplyDirectedDamage(damage, 1, hitPoint, (hitPoint - beam.transform.position ).normalized, this.gameObject);
+						target.ApplyDirectedDamage(damage * Time.deltaTime, 1, hitPoint, (hitPoint - beam.transform.position ).normalized, this.gameObject);
 		}
 
 		xvelocity = 0;
@@ -322,6 +321,10 @@ public class component_laserturret : component_weapon{
 		return ship.RequestPower(powerUse);
 	}
 	public override void CeaseFire (){
+		StopAllCoroutines();
+		foreach(Transform emission in laserEmitter)
+			if(emission.name == "LaserEmission")
+				Destroy(emission.gameObject);
 		targetLine.renderer.enabled = false;
 		bullseye = null;
 		if(beamDestination)

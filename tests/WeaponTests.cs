@@ -192,16 +192,30 @@ public class WeaponTests
 			turret.powerDrainRate = 10;
 			turret.bufferDrainRate = 100;
 			turret.laserSpeed = 10;
-			turret.damage = 2;
+			turret.damage = 100;
 			turret.rechargeTime = 5;
+			turret.weaponRange = 30;
 		}
 		Host.Step();
 		Select(turret);
-		turret.ForceFire(true);
 		SecondaryClick(new Vector3(20, 5, 0));
 		Transform marker = Hull(target).Find("targetShape(Clone)");
 		Assert.True(marker.position == new Vector3(20, 5, -2));
 		Assert.False(ProjectInfo.selector.enabled);
+		// Not selected, it holds its forced fire while the marked target is out of range.
+		turret.Deselect(ProjectInfo.selector);
+		target.transform.position = new Vector3(36, 5, 0);
+		turret.ForceFire(true);
+		Host.Run(0.6f);
+		Assert.Equal(100f, Energy(winter));
+		target.transform.position = new Vector3(20, 5, 0);
+		Host.Step();
+		// Its target cancelled and marked again while charging, it fires one beam on the charge drawn.
+		Select(turret);
+		SecondaryClick(new Vector3(-20, -20, 0));
+		Select(turret);
+		SecondaryClick(new Vector3(20, 5, 0));
+		marker = Hull(target).Find("targetShape(Clone)");
 		Host.Run(0.6f);
 		Assert.Equal(1, Count("LaserEmission"));
 		Assert.Equal(80f, Energy(winter));
@@ -210,6 +224,10 @@ public class WeaponTests
 		Assert.InRange(Health(target), 76f, 82f);
 		Assert.InRange(part.GetComponent<Damageable>().hitPoints, 76f, 82f);
 		Assert.Equal(100f, Health(winter));
+		// Recharged, it burns a hull with no texture as a full hit.
+		Hull(target).renderer.sharedMaterial.mainTexture = null;
+		Host.Run(6f);
+		Assert.InRange(Health(target), 56f, 64f);
 		SecondaryClick(new Vector3(-20, -20, 0));
 		Assert.False(marker);
 		Assert.True(ProjectInfo.selector.enabled);
