@@ -74,7 +74,7 @@ public class component_laserbattery: component_weapon
 		// now fire
 		float timer = 0;
 		while (timer < beamDuration)
-		if (autofire==false)
+		if (autofire==false && forceFire==false)
 		{
 			flare.active = false;
 			laser.enabled = false;
@@ -144,9 +144,7 @@ public class component_laserbattery: component_weapon
 		
 			timer += Time.deltaTime;
 		
-			// Two yields mean a beam step happens every other frame, yet timer gains only one
-			// frame's deltaTime, so the beam runs about twice as long as beamDuration.
-			yield return null; yield return null;
+			yield return null;
 		}
 		
 		flare.active = false;
@@ -174,9 +172,11 @@ public class component_laserbattery: component_weapon
 			if (raycastHit.collider.attachedRigidbody && raycastHit.collider.attachedRigidbody == collider.attachedRigidbody)
 			{
 				// When the ray hits this ship's own rigidbody, it starts again one unit past that
-				// hit. gracePeriod keeps this growth for later shots.
-				gracePeriod += Vector3.Distance(grace, raycastHit.point) + 1;
+				// hit. gracePeriod drops this growth again once that ray is cast.
+				float growth = Vector3.Distance(grace, raycastHit.point) + 1;
+				gracePeriod += growth;
 				FindEndPosition();
+				gracePeriod -= growth;
 			}			
 			else
 			{
@@ -190,7 +190,9 @@ public class component_laserbattery: component_weapon
 					Ray exitRay = new Ray(forwardRay.GetPoint(weaponRange), -forwardRay.direction);
 					Collider objectCollider = raycastHit.collider;
 					RaycastHit exitHit;
-					objectCollider.Raycast(exitRay, out exitHit, weaponRange);
+					// A collider reaching past the end of range is left there.
+					if (!objectCollider.Raycast(exitRay, out exitHit, weaponRange))
+						exitHit.point = exitRay.origin;
 					
 					if (rayPenetration == 0)
 						rayPenetration = Vector3.Distance(raycastHit.point, exitHit.point) / 2;

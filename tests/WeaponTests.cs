@@ -116,6 +116,22 @@ public class WeaponTests
 		return Array.FindAll((Transform[])Object.FindObjectsOfType(typeof(Transform)), t => t.name == name).Length;
 	}
 
+	// A laser battery with its flare, beam and explosion: half a second's warm-up for 60 power, then 40 damage a second
+	// for a second.
+	static component_laserbattery Battery(ShipInfo ship, Vector3 local, Type targeting)
+	{
+		component_laserbattery battery = Weapon<component_laserbattery>(ship, "supsystem_laserbattery", local, targeting);
+		battery.gameObject.AddComponent(typeof(AudioSource));
+		battery.flare = Build.Child("flare", battery);
+		battery.laser = (LineRenderer)Build.Child("laser", battery, typeof(LineRenderer)).GetComponent(typeof(LineRenderer));
+		battery.explosion = Build.Prefab("laser explosion", 0, typeof(ParticleEmitter));
+		battery.warmUpPeriod = 0.5f;
+		battery.powerUse = 60;
+		battery.beamDuration = 1;
+		battery.damagePerSecond = 40;
+		return battery;
+	}
+
 	static float Energy(ShipInfo ship) { return ship.Generators()[0].EnergyLevel(); }
 
 	static float Health(ShipInfo ship) { return ((Damageable)Hull(ship).GetComponent(typeof(Damageable))).hitPoints; }
@@ -126,7 +142,6 @@ public class WeaponTests
 		Build.NewLevel("battle_test");
 		component_laserbattery battery;
 		ShipInfo lancer, target;
-		GameObject explosion = Build.Prefab("laser explosion", 0, typeof(ParticleEmitter));
 		using (Host.Scene())
 		{
 			Build.Hub();
@@ -134,15 +149,7 @@ public class WeaponTests
 			target = Ship(Fleet(Faction.providence), "Target", new Vector3(20, 0, 0), 0);
 			Body("debris", 0, new Vector3(10, 0, 0));
 			// Behind its own hull: the beam and the cannon's ray must pass it, and the debris on layer 0.
-			battery = Weapon<component_laserbattery>(lancer, "supsystem_laserbattery", new Vector3(-3, 0, 0), typeof(CannonTargetingSystem));
-			battery.gameObject.AddComponent(typeof(AudioSource));
-			battery.flare = Build.Child("flare", battery);
-			battery.laser = (LineRenderer)Build.Child("laser", battery, typeof(LineRenderer)).GetComponent(typeof(LineRenderer));
-			battery.explosion = explosion;
-			battery.warmUpPeriod = 0.5f;
-			battery.powerUse = 60;
-			battery.beamDuration = 1;
-			battery.damagePerSecond = 40;
+			battery = Battery(lancer, new Vector3(-3, 0, 0), typeof(CannonTargetingSystem));
 		}
 		Host.Run(2f);
 		Assert.True(battery.IsFiring());
@@ -156,6 +163,29 @@ public class WeaponTests
 		Assert.False(battery.laser.enabled || battery.flare.active);
 		Assert.Equal(0, Count("laser explosion(Clone)"));
 		Assert.InRange(Health(target), 58.5f, 61.5f);
+		Assert.Empty(Host.errors);
+	}
+
+	[Fact]
+	public void LaserBatteryOnForcedFireBurnsABodyReachingPastItsRangeUpToThatRange()
+	{
+		Build.NewLevel("battle_test");
+		component_laserbattery battery;
+		Damageable asteroid;
+		using (Host.Scene())
+		{
+			Build.Hub();
+			battery = Battery(Ship(Fleet(Faction.provenance), "Lancer", Vector3.zero, 100), new Vector3(3, 0, 0), null);
+			asteroid = Body("asteroid", 14, new Vector3(50, 0, 0));
+			((BoxCollider)asteroid.collider).size = new Vector3(20, 4, 1);
+		}
+		battery.ForceFire(true);
+		Host.Run(1f);
+		Assert.True(battery.laser.enabled);
+		Assert.InRange(battery.laser.bounds.max.x, 40f, 53f);
+		Host.Run(0.8f);
+		Assert.False(battery.laser.enabled);
+		Assert.InRange(asteroid.hitPoints, 58.5f, 61.5f);
 		Assert.Empty(Host.errors);
 	}
 
