@@ -405,9 +405,13 @@ public class TargetingSystem : MonoBehaviour
 			{
 				//Destroy targeting objects.
 				OnDisable ();
+				// This frame counts too: Timer measures a frame only when it was read in the one before.
+				timer += Timer.deltaTime;
 				yield return null;
 				//Set the manual targeting to false, in case a slow machine overwrites the inital single click.
 				manualTargeting = false;
+				// The AI may refill xTargets with its own list now, so the next click starts a new one.
+				multipleTargeting = false;
 			}
 			//Eventually, this loop will end...
 			timer += Timer.deltaTime;

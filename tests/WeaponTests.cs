@@ -565,6 +565,13 @@ public class WeaponTests
 		SecondaryClick(new Vector3(0, 60, 0));
 		Assert.False(marker);
 		Assert.True(cannon.GetTarget().transform.position == new Vector3(0, 60, 0) && !cannon.GetTarget().transform.parent);
+		// A double click hands targeting back to the fleet's list; a click after its next pick marks by hand again.
+		SecondaryClick(new Vector3(45, 0, 0));
+		SecondaryClick(new Vector3(45, 0, 0));
+		Host.Run(1.1f);
+		Assert.Equal(enemies[0].Generators()[0].gameObject, cannon.GetTarget());
+		SecondaryClick(new Vector3(45, 0, 0));
+		Assert.Equal(Hull(enemies[3]).Find("targetX(Clone)").gameObject, cannon.GetTarget());
 		Assert.Empty(Host.errors);
 	}
 
