@@ -46,10 +46,13 @@ public class component_fighterbay: component_weapon
 			// step.
 			yield return new WaitForSeconds(Random.Range(0.0f, 1.0f));
 		
-			// Each launch fills the next slot, so currentFighter doubles as the count of fighters
-			// out; at most numberOfFighters may be out at once.
-			fighters[currentFighter] = (FighterAI)((GameObject)Instantiate(fighter, Vector3.zero, Quaternion.identity)).GetComponent(typeof(FighterAI));
-			FighterAI newFighter = fighters[currentFighter];
+			// Each launch fills the first empty slot, one a docked fighter may have left, and
+			// currentFighter counts the fighters out; at most numberOfFighters may be out at once.
+			int slot = 0;
+			while (fighters[slot])
+				slot++;
+			fighters[slot] = (FighterAI)((GameObject)Instantiate(fighter, Vector3.zero, Quaternion.identity)).GetComponent(typeof(FighterAI));
+			FighterAI newFighter = fighters[slot];
 		
 			string toFix = newFighter.gameObject.name;
 			if (toFix.Contains("("))
@@ -61,9 +64,9 @@ public class component_fighterbay: component_weapon
 			Transform hull = newFighter.transform.Find("hull");
 			hull.position = fighterShape.position;
 			hull.rotation = fighterShape.rotation;
-			// Launch velocity is the bay's right vector plus launchSpeed on x, all taken through
+			// Launch velocity is the bay's local right plus launchSpeed on x, all taken through
 			// TransformDirection; with launchSpeed 5 the local push is (6,0,0) before rotation.
-			hull.rigidbody.velocity = transform.TransformDirection(transform.right + new Vector3(launchSpeed,0,0));
+			hull.rigidbody.velocity = transform.TransformDirection(Vector3.right + new Vector3(launchSpeed,0,0));
 		
 			newFighter.StartCoroutine(newFighter.Initialize(this));
 		
@@ -96,8 +99,7 @@ public class component_fighterbay: component_weapon
 		// Docking starts a repair, and Update launches nothing until it ends.
 		StartCoroutine("RepairFighter");
 		Destroy(fighter.gameObject);
-		// The docked fighter's slot in fighters is not cleared here, so currentFighter and the
-		// array can disagree.
+		// The docked fighter's slot empties once it is destroyed, and the next launch fills it.
 		currentFighter--;
 		fighterShape.renderer.enabled = true;
 	}

@@ -363,6 +363,7 @@ public class FleetTests
 	{
 		ship_component target;
 		component_fighterbay bay = Carrier(out target);
+		bay.repairTime = 1;
 		Host.Run(5f);
 		FighterAI[] fighters = Fighters();
 		Assert.Equal(2, fighters.Length);
@@ -370,6 +371,9 @@ public class FleetTests
 		Host.Run(1f);
 		Assert.True(fighters[0] == null);
 		Assert.Single(Fighters());
+		// Repaired, the bay launches into the docked first fighter's place while the second is still out.
+		Host.Run(2.5f);
+		Assert.Equal(2, Fighters().Length);
 		bay.SetTarget(null);
 		Host.Step();
 		Assert.Empty(Fighters());
