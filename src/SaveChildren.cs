@@ -27,7 +27,7 @@ public class SaveChildren : MonoBehaviour
 		{
 			GameObject destination = null;
 			// Destination is the last top-level player-tagged object other than this one; if none
-			// exists, the loop below fails on null.
+			// exists (a menu scene), nothing is transferred and this carrier goes with its ships.
 			foreach(GameObject gob in GameObject.FindGameObjectsWithTag(ProjectInfo.playerFaction.ToString()))
 			{
 				if(!gob.transform.parent && gob != gameObject)
@@ -36,7 +36,7 @@ public class SaveChildren : MonoBehaviour
 				}
 			}
             print(gameObject.name+" identified "+destination+" as destination fleet for incoming ships "+Time.time);
-			foreach(Transform child in destination.transform)
+			if(destination) foreach(Transform child in destination.transform)
 			{
 				foreach(Transform child_ in transform)
 				{

@@ -113,6 +113,8 @@ public class LevelFlowTests
 			shipyard.startingQuantities = new int[0];
 			Build.Object("Main Camera", null, typeof(Camera)).tag = "MainCamera";
 			Build.Object("Music", null, typeof(DontDestroyMe));
+			// The player's fleet, kept to hand its ships on at the next level: the title has no fleet to take them.
+			Build.Object("Active Fleet", null, typeof(SaveChildren)).GetComponent<SaveChildren>().preventImmediate = false;
 		}
 		shipyard.StartCoroutine(ProjectInfo.EndGame());
 		Assert.Equal("shipyard_level_4", PlayerPrefs.GetString("CurrentLevel"));
@@ -120,7 +122,7 @@ public class LevelFlowTests
 		Assert.True(Camera.main && GameObject.Find("Music"));
 		Host.Run(0.2f);
 		Assert.Equal("title", Application.loadedLevelName);
-		Assert.True(Camera.main == null && GameObject.Find("Music") == null);
+		Assert.True(Camera.main == null && GameObject.Find("Music") == null && GameObject.Find("Active Fleet") == null);
 		Assert.Empty(Host.errors);
 	}
 }
