@@ -65,10 +65,11 @@ public class ShipyardShelf : MonoBehaviour {
 		}
 		
 		// Ships are shown in name order. Each sorted name collects every ship with that name, so
-		// ships sharing a name are added once per matching name and appear more than once.
+		// a name shared by several ships collects them all at its first place and is then skipped.
 		holderNames.Sort();
 		
 		for(int nameIndex = 0; nameIndex < holderNames.Count; nameIndex++){
+			if(nameIndex > 0 && (string)holderNames[nameIndex] == (string)holderNames[nameIndex - 1]) continue;
 			for(int extantIndex = 0; extantIndex < extantShips.Length; extantIndex++){
 				if((string)holderNames[nameIndex] == extantShips[extantIndex].gameObject.name){
 					orderedExtantShips.Add(extantShips[extantIndex]);
@@ -432,10 +433,11 @@ public class ShipyardShelf : MonoBehaviour {
 			index++;
 		}
 		
-		// The lists are cleared only after all jumps. shipsLoadedAsGhosts is kept, so those
-		// entries are recolored again on later jumps.
+		// The lists are cleared only after all jumps, shipsLoadedAsGhosts with them, since a
+		// rebuilt shelf destroys the entries it holds.
 		listOfGhosts = new ArrayList();
 		ghostOriginals = new ArrayList();
+		shipsLoadedAsGhosts = new ArrayList();
 		
 		saveButton.gameObject.active = false;
 		
@@ -604,18 +606,19 @@ public class ShipyardShelf : MonoBehaviour {
 		int slotToLoadFrom;
 		
 		if(activeArray == listOfShips) {
+			// Window numbers are 1-based: with from_ship 2, window 3 loads extantShips[4]. The ship
+			// is taken before Start is rerun, since Start sets from_ship back to 0; an empty window
+			// loads nothing and keeps the current ship.
+			slotToLoadFrom = (int)(from_ship + currentWindowNumber - 1);
+			if(slotToLoadFrom >= extantShips.Length) yield break;
+			
+			ShipInfo summonedShip = extantShips[slotToLoadFrom];
 			GameObject shipToReplace = GameObject.FindWithTag("current_ship");
 			
 			if(shipToReplace) ShipyardInfo.SaveShip(shipToReplace);
-			// Rebuilding the shelf here reorders and recreates listOfShips, so the slot index must
-			// be computed only after this returns.
+			// Rebuilding the shelf here recreates listOfShips and shows it from its start.
 			yield return StartCoroutine(Start());
 			
-			// Window numbers are 1-based: with from_ship 2, window 3 loads extantShips[4]. Start
-			// is rerun first so the list is rebuilt before indexing it.
-			slotToLoadFrom = (int)(from_ship + currentWindowNumber - 1);
-			
-			ShipInfo summonedShip = extantShips[slotToLoadFrom];
 			Transform summonedShipHull = summonedShip.transform.Find("hull");
 			summonedShipHull.position = new Vector3(0,0,0);
 			summonedShipHull.transform.rotation = Quaternion.identity;
@@ -626,6 +629,7 @@ public class ShipyardShelf : MonoBehaviour {
 		}
 		else if(activeArray == listOfComponents) {
 			slotToLoadFrom = (int)(from_component + windowNumber - 1);
+			if(slotToLoadFrom >= listOfComponents.Length) yield break;
 			TextMesh stock = listOfComponents[slotToLoadFrom].transform.Find("Stock Number").GetComponent(typeof(TextMesh)) as TextMesh;
 			int numberInStock = System.Convert.ToInt32(ShipyardInfo.allAvailableComponents[actualComponents[slotToLoadFrom]]);
 			
@@ -659,7 +663,7 @@ public class ShipyardShelf : MonoBehaviour {
 		
 		if(activeArray == listOfShips) {
 			slotToLoadFrom = (int)(from_ship + windowNumber - 1);
-			if(!extantShips[slotToLoadFrom]) return;
+			if(slotToLoadFrom >= extantShips.Length || !extantShips[slotToLoadFrom]) return;
 			
 			ShipInfo proposedSelection = extantShips[slotToLoadFrom];
 			
@@ -714,7 +718,7 @@ public class ShipyardShelf : MonoBehaviour {
 		else if(activeArray == listOfShipComponents) {
 			slotToLoadFrom = (int)(from_selected + windowNumber - 1);
 			
-			Supersystem component = actualShipComponents[slotToLoadFrom] as Supersystem;
+			Supersystem component = slotToLoadFrom < actualShipComponents.Length ? actualShipComponents[slotToLoadFrom] as Supersystem : null;
 			if(component) ProjectInfo.selector.ForceSelection(component.gameObject);
 		}
 	}

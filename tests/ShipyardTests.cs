@@ -28,9 +28,9 @@ public class ShipyardTests
 	Socket SocketAt(float x) { return Build.Socket(aster, x); }
 
 	// A level with the hub, target camera and shelf; a shipyard also holds its stock (two light engines that fit only on
-	// the left, a generator, an armour plate, spares needing big sockets: six fill the shelf) and its ships: Brant idle,
-	// Aster current with a socket on each side.
-	void Level(string name, int spares = 3)
+	// the left, a generator, an armour plate, spares needing big sockets: six fill the shelf) and its ships: Brant idle
+	// (and the idle ships named), Aster current with a socket on each side.
+	void Level(string name, int spares = 3, params string[] idle)
 	{
 		Build.NewLevel(name);
 		Build.MessageWindowPrefab();
@@ -67,6 +67,7 @@ public class ShipyardTests
 				yard.startingQuantities = new int[] { 2, 1, 1, 1, 1, 1, 1 };
 			}
 			brant = Ship("Brant", "provenance", 30, true);
+			foreach (string more in idle) Ship(more, "provenance", 60, true);
 			aster = Ship("Aster", docked ? "current_ship" : "provenance", 0, false);
 			if (docked)
 			{
@@ -163,6 +164,10 @@ public class ShipyardTests
 		Assert.True(shelf.prevButton.active);
 
 		Click(Entry("Ship Selection Button"));
+		// An empty window loads nothing and keeps the current ship.
+		Click(Entry("Frame3"));
+		Host.Step();
+		Assert.Equal("current_ship", aster.tag);
 		Click(Entry("Frame2"));
 		Host.Step();
 		Assert.Equal("current_ship", brant.tag);
@@ -170,6 +175,21 @@ public class ShipyardTests
 		Assert.Equal("provenance", aster.tag);
 		Assert.False(aster.hull.gameObject.active);
 		Assert.Same(brant.gameObject, ProjectInfo.targetCamera.CurrentTarget());
+		NoErrors();
+	}
+
+	// Ships sharing a name show once each, in name order; scrolled on, a window loads the ship it shows.
+	[Fact]
+	public void ShipsSharingANameShowOnceEachAndAScrolledWindowLoadsTheShipItShows()
+	{
+		Level("shipyard_at_Levo", 3, "Brant", "Cole", "Dace", "Eyre", "Fenn");
+		int brants = 0;
+		foreach (Transform entry in shelf.transform) if (entry.name == "Brant") brants++;
+		Assert.Equal(2, brants);
+		Click(Entry("next"));
+		Click(Entry("Frame6"));
+		Host.Step();
+		Assert.Equal("Fenn", GameObject.FindWithTag("current_ship").name);
 		NoErrors();
 	}
 
@@ -215,8 +235,9 @@ public class ShipyardTests
 	[Fact]
 	public void AShortClickOrADropOnTheShelfSendsAPartBackToStock()
 	{
-		Level("shipyard_at_Levo");
+		Level("shipyard_at_Levo", 2);
 		Click(Entry("Component Button"));
+		Click(Entry("Frame6")); // five parts: the last window is empty and loads nothing
 		Click(Entry("supsystem_Generator"));
 		Host.Run(0.2f);
 		Assert.Null(GameObject.Find("supsystem_Generator(Clone)"));
@@ -340,7 +361,7 @@ public class ShipyardTests
 	[Fact]
 	public void AnIdleShipPickedInSpaceBecomesAGhostWithAHeadingAndJumpsInWhereItStood()
 	{
-		Level("space_deploy");
+		Level("space_deploy", 3, "Cole");
 		Vector3 stand = new Vector3(-20, 10, 0);
 		Drag(Entry("Frame2"), At(Camera.main, stand));
 		GameObject ghost = GameObject.Find("Brant(Clone)");
@@ -357,6 +378,19 @@ public class ShipyardTests
 		Assert.True(brant.hull.gameObject.active);
 		Assert.True(Vector3.Distance(stand, brant.hull.position) < 0.01f);
 		Assert.False(shelf.saveButton.gameObject.active);
+		// Rebuilt, as the ship chooser rebuilds it, the shelf ghosts and jumps in the next idle ship.
+		shelf.StartCoroutine(shelf.Start());
+		Host.Run(0.1f);
+		Drag(Entry("Frame3"), At(Camera.main, -stand));
+		Click(Entry("Save Button"));
+		Host.Run(1f);
+		Assert.True(GameObject.Find("Cole").GetComponent<ShipInfo>().hull.gameObject.active);
+		// Empty windows of the ships and of a listed ship's parts select nothing.
+		using (Host.Scene()) Build.Part<Supersystem>(aster, "supsystem_Generator(Clone)");
+		Click(Entry("Frame4"));
+		Click(Entry("Frame1"));
+		Click(Entry("Component Button"));
+		Click(Entry("Frame2"));
 		NoErrors();
 	}
 
