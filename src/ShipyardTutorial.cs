@@ -167,8 +167,13 @@ public class ShipyardTutorial : MonoBehaviour
         {
             if (!this.firstEngine)
             {
-                // Throws if no engine clone exists at this moment, ending the coroutine.
-                this.firstEngine = ((Supersystem)(GameObject.Find("supsystem_Light Engine(Clone)").GetComponent(typeof(Supersystem))));
+                // With no engine clone at this moment (it went back to the shelf), the next poll
+                // looks again.
+                GameObject firstEngineObject = GameObject.Find("supsystem_Light Engine(Clone)");
+                if (firstEngineObject)
+                {
+                    this.firstEngine = ((Supersystem)(firstEngineObject.GetComponent(typeof(Supersystem))));
+                }
             }
             if (this.firstEngine && this.firstEngine.IsAttached())
             {

@@ -430,6 +430,10 @@ public class ShipyardTests
 		Assert.Equal("Tutorial3", Asking());
 		Tap("msgwindow(Clone)");
 		Assert.True(tutorial.dragPointer.active);
+		// Dropped back on the shelf and drawn out again, the engine is still waited for.
+		Drag(At(Camera.main, new Vector3(20, 20, 0)), Entry("Frame6"));
+		Host.Run(0.2f);
+		Drag(Entry("supsystem_Light Engine"), At(Camera.main, new Vector3(20, 20, 0)));
 		Drag(At(Camera.main, new Vector3(20, 20, 0)), At(Camera.main, left.transform.position));
 		Host.Run(0.2f);
 		Assert.True(tutorial.dragPointer == null);
