@@ -229,6 +229,8 @@ public class ShipyardShelf : MonoBehaviour {
 	
 	public void ListShipComponents(ShipInfo shipToSelect) {
 		actualShipComponents = shipToSelect.hull.GetComponentsInChildren(typeof(Supersystem));  
+		// The entries built for the ship listed before are replaced, so they go with their labels.
+		if(listOfShipComponents != null) foreach(GameObject listedComponent in listOfShipComponents) Destroy(listedComponent);
 		listOfShipComponents = new GameObject[actualShipComponents.Length];
 		from_selected = 0;
 		to_selected = actualShipComponents.Length;
@@ -240,15 +242,15 @@ public class ShipyardShelf : MonoBehaviour {
 		for(int componentNumber = 0; componentNumber < actualShipComponents.Length; componentNumber++){
 			string componentName = actualShipComponents[componentNumber].gameObject.name;
 			
-			// Removes seven characters from the first "(", which is the length of "(Clone)".
-			if(componentName.Contains("(")) componentName = componentName.Remove(componentName.IndexOf("("), 7);
+			// Removes the seven characters of "(Clone)".
+			if(componentName.Contains("(Clone)")) componentName = componentName.Remove(componentName.IndexOf("(Clone)"), 7);
 			
 			float sameNameSameType = 1;
 			// The array fills in order, so the first null slot marks the end of the items built so
-			// far.
+			// far; the copies before this one are named "Laser", "Laser 2", "Laser 3" in that order.
 			foreach(GameObject checkThe in listOfShipComponents){
 				if(!checkThe) break;
-				if(checkThe.name == componentName) sameNameSameType++;
+				if(checkThe.name == componentName || checkThe.name == componentName + " " + sameNameSameType) sameNameSameType++;
 			}
 			
 			// Repeated parts get a count suffix: the second "Laser" becomes "Laser 2".

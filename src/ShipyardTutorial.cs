@@ -108,7 +108,8 @@ public class ShipyardTutorial : MonoBehaviour
     
     public virtual void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Tab))
+        // The engine pointer is gone once the engine step is done.
+        if (Input.GetKeyDown(KeyCode.Tab) && this.enginePointer)
         {
             UnityEngine.MonoBehaviour.print(RuntimeServices.op_Addition("enginePointer = ", this.enginePointer.transform.position));
         }

@@ -27,12 +27,11 @@ public class Subsystem : ComponentManager
 
 	public override void Start()
 	{
-		Collider component = null;
+		Collider component = (Collider)base.GetComponent(typeof(Collider));
 		// A parented part (outside debug mode) drops its collider and renderer, so only loose
 		// parts can be clicked and seen.
 		if ((bool)this.transform.parent && !ProjectInfo.debug)
 		{
-			component = (Collider)base.GetComponent(typeof(Collider));
 			if ((bool)component)
 			{
 				UnityEngine.Object.Destroy(component);
@@ -44,8 +43,7 @@ public class Subsystem : ComponentManager
 		}
 		else
 		{
-			// component is always null on this branch, so a BoxCollider is added every time this
-			// runs.
+			// A loose part without a collider gets a BoxCollider.
 			if (!component)
 			{
 				this.gameObject.AddComponent(typeof(BoxCollider));
