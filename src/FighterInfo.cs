@@ -70,12 +70,12 @@ public class FighterInfo : ShipInfo{
 		if(gameObject.tag == ProjectInfo.playerFaction.ToString()){
 			controlledByPlayer = true;
 		}
-		// Hidden non-player ships wait one frame before hiding the navline; navline must exist
-		// here or the call fails.
+		// Hidden non-player ships wait one frame before hiding the navline, if they have one.
 		if (!controlledByPlayer && watchers.Count == 0) {
 			hull.BroadcastMessage ("ToggleVisibility", false , SendMessageOptions.DontRequireReceiver);
 			yield return null;
-			navline.StartCoroutine(navline.ToggleVisibility(false));
+			if(navline)
+				navline.StartCoroutine(navline.ToggleVisibility(false));
 		}
 		checkingStatus = false;
 	}

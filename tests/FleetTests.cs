@@ -402,6 +402,24 @@ public class FleetTests
 	}
 
 	[Fact]
+	public void AnEnemyFighterOutsideASpaceLevelStartsWithoutANavLineAndChecksItsStatus()
+	{
+		Space("test_level");
+		FighterInfo fighter;
+		using (Host.Scene())
+		{
+			fighter = (FighterInfo)Build.Object("Fighter", null, typeof(FighterInfo)).GetComponent(typeof(FighterInfo));
+			Quad(Build.Object("hull", fighter.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(Rigidbody), typeof(BoxCollider), typeof(Damageable)), 2f);
+		}
+		Host.Run(0.1f);
+		Assert.Null(fighter.navline);
+		Hit(fighter, 80);
+		Host.Run(1.1f);
+		Assert.Equal("Damaged", fighter.GetAlertStatus());
+		NoErrors();
+	}
+
+	[Fact]
 	public void LostShipDriftsAndLosingTheLastOneOffersToRetryTheCheckpoint()
 	{
 		SpaceInfo space = Space("space_loss");
