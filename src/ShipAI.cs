@@ -70,7 +70,8 @@ public class ShipAI : MonoBehaviour
 			fleet.AddToFleet(this);
 			
 			// AI runs once a second after start, then every ProjectInfo.aiPollingSpeed seconds,
-			// not every frame.
+			// not every frame; a Start run again after a level load replaces the earlier polling.
+			CancelInvoke("AI");
 			InvokeRepeating("AI", 1, ProjectInfo.aiPollingSpeed );
 			EvaluatePersonalSpace();
 		}

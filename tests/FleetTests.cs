@@ -160,6 +160,34 @@ public class FleetTests
 		NoErrors();
 	}
 
+	public class PolledAI : ShipAI
+	{
+		public int polls;
+		public override void AI() { polls++; base.AI(); }
+	}
+
+	[Fact]
+	public void AShipKeptIntoTheNextSpaceLevelPollsItsAIOncePerPeriod()
+	{
+		PolledAI winter;
+		Space("space_patrol");
+		using (Host.Scene())
+		{
+			ShipInfo ship = Build.Ship("Winter", "provenance", Vector3.zero);
+			ship.transform.parent = Fleet("Active Fleet", "provenance").transform;
+			winter = (PolledAI)ship.gameObject.AddComponent(typeof(PolledAI));
+		}
+		Object.DontDestroyOnLoad(winter.transform.parent);
+		Host.Run(1.5f);
+		Host.LevelLoader = name => Build.Hub() != null;
+		Application.LoadLevel("space_patrol_2");
+		Host.Run(1.5f);
+		int polls = winter.polls;
+		Host.Run(3f);
+		Assert.Equal(polls + 3, winter.polls);
+		NoErrors();
+	}
+
 	[Fact]
 	public void AIShipSkipsFightersDisabledAndFarShipsAndHoldsItsChoiceFourSeconds()
 	{
