@@ -44,6 +44,8 @@ public class component_charger : ship_component
 		foreach(component_generator generator in ship.Generators())
 		{
 			//Return the energy refresh to normal.
+			adjustedAddRate = generator.energyRefreshRate/energyAddRate;
+			adjustedAdd = energyAdd * adjustedAddRate;
 			generator.energyRefresh = generator.energyRefresh - adjustedAdd;
 			generator.RefreshRates();
 		}

@@ -46,6 +46,10 @@ public class PowerTests
 			generator.energyRefresh = 2;
 			charger = Build.Part<component_charger>(ship, "supsystem_charger");
 			charger.energyAdd = 3;
+			// A second generator, refreshed every 2 seconds, gets twice the charge; powered down, each loses its own.
+			component_generator slow = Build.Part<component_generator>(ship, "supsystem_generator2");
+			slow.energyRefresh = 1;
+			slow.energyRefreshRate = 2;
 		}
 		Host.Step();
 		generator.RequestPower(100);
