@@ -49,6 +49,9 @@ public class component_engine : ship_component
 	public override void PowerUp()
 	{
 		base.PowerUp();
+		// PowerDown clears navTarget, so it is taken again from the ship.
+		if(ship)
+			navTarget = ship.navline;
 		if(navTarget)
 			navTarget.RegisterNewEngine(this);
 		if(powerUse > 0)
@@ -80,7 +83,9 @@ public class component_engine : ship_component
 				//Record how much was commanded at the end of the close...
 				float receivedPower = ship.RequestPower(powerUse * throttle * afterburnLevel);
 				//And save a ratio between that and what we actually wanted, for use in the voidengine.
-				efficiency = receivedPower/(powerUse * throttle * afterburnLevel);
+				//Nothing wanted (throttle at zero) leaves the last ratio, as zero over zero has none.
+				if(powerUse * throttle * afterburnLevel > 0)
+					efficiency = receivedPower/(powerUse * throttle * afterburnLevel);
 				// Power is drawn powerDrainRate times per second.
 				yield return new WaitForSeconds(1/powerDrainRate);
 			}

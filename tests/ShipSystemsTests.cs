@@ -74,6 +74,8 @@ public class ShipSystemsTests
 			winter = Ship("Winter", "providence", Vector3.zero);
 			engine = Build.Part<component_engine>(winter, "supsystem_engine");
 			engine.thrust = 20;
+			// A second engine, its throttle at zero, adds nothing.
+			Build.Part<component_engine>(winter, "supsystem_engine2").SetThrottle(0);
 			thruster = Build.Part<component_thruster>(winter, "supsystem_thruster");
 			thruster.transform.localPosition = new Vector3(-1, 1, 0);
 			autumn = Ship("Autumn", "providence", new Vector3(60, 60, 0));
@@ -82,6 +84,9 @@ public class ShipSystemsTests
 		NavlineManager line = winter.navline;
 		Assert.Equal(line, engine.navTarget);
 		Assert.Equal(line, thruster.navTarget);
+		// Powered down and up again, the engine pushes as before.
+		engine.PowerDown();
+		engine.PowerUp();
 		Drag(line.transform.position, new Vector3(0, -40, 0));
 		Assert.Null(line.FollowTarget());
 		Host.Run(4f);
