@@ -21,14 +21,13 @@ public class component_sensor : ship_component {
 	
 	public override void PowerUp () {
 		base.PowerUp();
+		enabled = true;
 		
 		// While docked the field stays hidden even though the sensor is powered.
 		if(ProjectInfo.docked)
 			sensorField.gameObject.active = false;
 		else
 			sensorField.gameObject.active = true;
-			
-		enabled = true;
 	}
 	
 	public override void PowerDown () {

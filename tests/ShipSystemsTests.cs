@@ -228,6 +228,23 @@ public class ShipSystemsTests
 	}
 
 	[Fact]
+	public void DockedASensorPoweredUpAfterItWasDestroyedKeepsItsFieldHidden()
+	{
+		component_sensor sensor;
+		using (Space("shipyard_sensors")) sensor = Sensor(Ship("Aster", "providence", Vector3.zero));
+		Host.Run(0.5f);
+		Assert.False(sensor.sensorField.gameObject.active);
+		Damageable part = (Damageable)sensor.GetComponent(typeof(Damageable));
+		part.hitPoints = 10;
+		part.ApplyDirectedDamage(30, 1, Vector3.right, Vector3.left, sensor.gameObject);
+		Assert.False(sensor.enabled);
+		sensor.PowerUp();
+		Host.Run(0.5f);
+		Assert.False(sensor.sensorField.gameObject.active);
+		NoErrors();
+	}
+
+	[Fact]
 	public void SensorFieldFadesOutWhileItsShipIsHiddenAndInWhenItShows()
 	{
 		ShipInfo raider;
