@@ -116,17 +116,17 @@ public class FleetAI : MonoBehaviour
 							while(count < numberOfTriesToAttempt)
 							{
 								spawnPoint = enemyShip.GetHull().position+new Vector3(Random.Range(-1f,1f),Random.Range(-1f,1f),0)*candidateForJump.jumpRadius;
+								positionConfirmed=true;
 				
 								foreach (ShipAI ship in nearbyShips)
 								{
 									if(ship  && ship != enemyShip)
 									{
-										// positionConfirmed is set once any other nearby ship lies
-										// farther than jumpRadius from the point, and is never
-										// reset between tries or enemies.
-										if(!(Vector3.Distance(spawnPoint,ship.GetHull().position)<=candidateForJump.jumpRadius))
+										// The point is confirmed only while every other nearby ship
+										// lies farther than jumpRadius from it; each try starts over.
+										if(Vector3.Distance(spawnPoint,ship.GetHull().position)<=candidateForJump.jumpRadius)
 										{
-											positionConfirmed=true;
+											positionConfirmed=false;
 										}
 									}
 								}

@@ -329,6 +329,33 @@ public class FleetTests
 	}
 
 	[Fact]
+	public void AReserveJumpsInClearOfEveryEnemyButTheOneItTargets()
+	{
+		ShipAI reserve;
+		ShipAI[] enemies;
+		Space("space_ambush");
+		using (Host.Scene())
+		{
+			reserve = Ship("Reserve", Fleet("Enemy Fleet", "providence"), new Vector3(-500, 0, 0));
+			Part<component_pulsecannon>(reserve, "pulse cannon");
+			reserve.transform.Find("hull").gameObject.active = false;
+			GameObject players = Fleet("Active Fleet", "provenance");
+			// Two ships side by side, a third far off.
+			enemies = new ShipAI[] { Ship("Winter", players, new Vector3(100, 0, 0)), Ship("Autumn", players, new Vector3(100, 10, 0)), Ship("Summer", players, new Vector3(600, 0, 0)) };
+		}
+		Host.Step();
+		foreach (ShipAI enemy in enemies)
+		{
+			enemy.threatLevel = 1;
+			reserve.GetFleet().RegisterEnemyShip(enemy);
+		}
+		Transform hull = reserve.GetHull();
+		for (int i = 0; i < 100 && hull.position.x == -500; i++) Host.Step();
+		Assert.True(System.Array.FindAll(enemies, enemy => Vector3.Distance(hull.position, enemy.GetHull().position) <= reserve.jumpRadius).Length <= 1, hull.position.ToString());
+		NoErrors();
+	}
+
+	[Fact]
 	public void FleetForgetsEnemiesOutOfSensorRangeAndKeepsItsReserveWhileNotOutgunned()
 	{
 		ShipAI picket, reserve, winter;
