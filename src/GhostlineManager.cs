@@ -202,6 +202,8 @@ public class GhostlineManager : MonoBehaviour{
 		// Casts along +z from the cursor against layers 9 and 12 only, and uses the nearest
 		// rigidbody so whole ships are picked, not their parts.
 		hits = Physics.RaycastAll(rayOrigin, Vector3.forward, Mathf.Infinity, 1 << 9 | 1 << 12);
+		// RaycastAll gives its hits in no order; sorted by distance, the first is the nearest.
+		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 		if(hits.Length > 0){
 			Transform targetName = null;
 			if(hits[0].collider.attachedRigidbody){
