@@ -117,7 +117,7 @@ public class ShipInfo : MonoBehaviour
             var modifiedNavLineZ = navLineZ;
             if (shipAI)
                 modifiedNavLineZ = modifiedNavLineZ * -1;
-            var navlineObject = (GameObject)Instantiate(Resources.Load("navTarget"), transform.position + Vector3.forward * navLineZ, Quaternion.identity);
+            var navlineObject = (GameObject)Instantiate(Resources.Load("navTarget"), transform.position + Vector3.forward * modifiedNavLineZ, Quaternion.identity);
             navline = navlineObject.GetComponent(typeof(NavlineManager)) as NavlineManager;
             navline.transform.parent = transform;
             // Ships that are neither player-controlled nor watched start hidden in a space level.
@@ -249,6 +249,7 @@ public class ShipInfo : MonoBehaviour
         generators = new component_generator[generators.Length + 1];
         oldGenerators.CopyTo(generators, 0);
         generators[oldGenerators.Length] = newGenerator;
+        totalMaxEnergy += newGenerator.energyBankCapacity;
     }
 
     /// <summary>
@@ -261,10 +262,9 @@ public class ShipInfo : MonoBehaviour
         if (generators != null)
             foreach (var g in generators)
             {
-                // A destroyed generator in the array makes the whole request return 0, even if
-                // some power was already gathered.
+                // A destroyed generator in the array gives nothing; the others still serve.
                 if (!g)
-                    return 0;
+                    continue;
                 powerSum = powerSum + g.RequestPower(powerRequest - powerSum);
                 if (powerSum == powerRequest)
                     break;
