@@ -64,6 +64,11 @@ public class SensorField : MonoBehaviour
 
 	public virtual void OnBecameVisible()
 	{
+		// A fade already running is left to finish, as in Update.
+		if (fading)
+		{
+			return;
+		}
 		// Alpha is zeroed first so FadeIn always starts from transparent when the field comes into
 		// view.
 		Color newColor = originalColor;

@@ -83,7 +83,7 @@ public class component_sensor : ship_component {
 	
 	public override void LostContact(Collider lostCollider) {
 		if(lostCollider.attachedRigidbody) {
-			if(lostCollider.attachedRigidbody == transform.parent.rigidbody)
+			if(!transform.parent || lostCollider.attachedRigidbody == transform.parent.rigidbody)
 				return;
 			RemoveTargetType(lostCollider.attachedRigidbody.gameObject);
 		} else
