@@ -124,11 +124,13 @@ public class component_engine : ship_component
 	public override void Afterburn(bool status)
 	{
 		bool on = true;
+		// A repeated call with the same status changes nothing, so power use keeps its base value.
+		if (status == afterburning)
+			return;
 		afterburning = status;
 		if (status == on){
 			afterburnLevel = afterburnMultiplier;
-			// Afterburn doubles power use and turning it off halves it again, so a repeated call
-			// with the same status compounds the change.
+			// Afterburn doubles power use and turning it off halves it again.
 			powerUse *= 2;
 		}
 		if(!status){
