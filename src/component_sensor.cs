@@ -21,14 +21,13 @@ public class component_sensor : ship_component {
 	
 	public override void PowerUp () {
 		base.PowerUp();
+		enabled = true;
 		
 		// While docked the field stays hidden even though the sensor is powered.
 		if(ProjectInfo.docked)
 			sensorField.gameObject.active = false;
 		else
 			sensorField.gameObject.active = true;
-			
-		enabled = true;
 	}
 	
 	public override void PowerDown () {
@@ -84,7 +83,7 @@ public class component_sensor : ship_component {
 	
 	public override void LostContact(Collider lostCollider) {
 		if(lostCollider.attachedRigidbody) {
-			if(lostCollider.attachedRigidbody == transform.parent.rigidbody)
+			if(!transform.parent || lostCollider.attachedRigidbody == transform.parent.rigidbody)
 				return;
 			RemoveTargetType(lostCollider.attachedRigidbody.gameObject);
 		} else

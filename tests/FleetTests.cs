@@ -160,6 +160,34 @@ public class FleetTests
 		NoErrors();
 	}
 
+	public class PolledAI : ShipAI
+	{
+		public int polls;
+		public override void AI() { polls++; base.AI(); }
+	}
+
+	[Fact]
+	public void AShipKeptIntoTheNextSpaceLevelPollsItsAIOncePerPeriod()
+	{
+		PolledAI winter;
+		Space("space_patrol");
+		using (Host.Scene())
+		{
+			ShipInfo ship = Build.Ship("Winter", "provenance", Vector3.zero);
+			ship.transform.parent = Fleet("Active Fleet", "provenance").transform;
+			winter = (PolledAI)ship.gameObject.AddComponent(typeof(PolledAI));
+		}
+		Object.DontDestroyOnLoad(winter.transform.parent);
+		Host.Run(1.5f);
+		Host.LevelLoader = name => Build.Hub() != null;
+		Application.LoadLevel("space_patrol_2");
+		Host.Run(1.5f);
+		int polls = winter.polls;
+		Host.Run(3f);
+		Assert.Equal(polls + 3, winter.polls);
+		NoErrors();
+	}
+
 	[Fact]
 	public void AIShipSkipsFightersDisabledAndFarShipsAndHoldsItsChoiceFourSeconds()
 	{
@@ -301,6 +329,33 @@ public class FleetTests
 	}
 
 	[Fact]
+	public void AReserveJumpsInClearOfEveryEnemyButTheOneItTargets()
+	{
+		ShipAI reserve;
+		ShipAI[] enemies;
+		Space("space_ambush");
+		using (Host.Scene())
+		{
+			reserve = Ship("Reserve", Fleet("Enemy Fleet", "providence"), new Vector3(-500, 0, 0));
+			Part<component_pulsecannon>(reserve, "pulse cannon");
+			reserve.transform.Find("hull").gameObject.active = false;
+			GameObject players = Fleet("Active Fleet", "provenance");
+			// Two ships side by side, a third far off.
+			enemies = new ShipAI[] { Ship("Winter", players, new Vector3(100, 0, 0)), Ship("Autumn", players, new Vector3(100, 10, 0)), Ship("Summer", players, new Vector3(600, 0, 0)) };
+		}
+		Host.Step();
+		foreach (ShipAI enemy in enemies)
+		{
+			enemy.threatLevel = 1;
+			reserve.GetFleet().RegisterEnemyShip(enemy);
+		}
+		Transform hull = reserve.GetHull();
+		for (int i = 0; i < 100 && hull.position.x == -500; i++) Host.Step();
+		Assert.True(System.Array.FindAll(enemies, enemy => Vector3.Distance(hull.position, enemy.GetHull().position) <= reserve.jumpRadius).Length <= 1, hull.position.ToString());
+		NoErrors();
+	}
+
+	[Fact]
 	public void FleetForgetsEnemiesOutOfSensorRangeAndKeepsItsReserveWhileNotOutgunned()
 	{
 		ShipAI picket, reserve, winter;
@@ -402,6 +457,24 @@ public class FleetTests
 		Hit(fighters[0], 30);
 		Host.Run(0.1f);
 		Assert.False(bay.enabled);
+		NoErrors();
+	}
+
+	[Fact]
+	public void AnEnemyFighterOutsideASpaceLevelStartsWithoutANavLineAndChecksItsStatus()
+	{
+		Space("test_level");
+		FighterInfo fighter;
+		using (Host.Scene())
+		{
+			fighter = (FighterInfo)Build.Object("Fighter", null, typeof(FighterInfo)).GetComponent(typeof(FighterInfo));
+			Quad(Build.Object("hull", fighter.transform, typeof(MeshFilter), typeof(MeshRenderer), typeof(Rigidbody), typeof(BoxCollider), typeof(Damageable)), 2f);
+		}
+		Host.Run(0.1f);
+		Assert.Null(fighter.navline);
+		Hit(fighter, 80);
+		Host.Run(1.1f);
+		Assert.Equal("Damaged", fighter.GetAlertStatus());
 		NoErrors();
 	}
 
