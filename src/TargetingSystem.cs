@@ -405,8 +405,6 @@ public class TargetingSystem : MonoBehaviour
 			{
 				//Destroy targeting objects.
 				OnDisable ();
-				// This frame counts too: Timer measures a frame only when it was read in the one before.
-				timer += Timer.deltaTime;
 				yield return null;
 				//Set the manual targeting to false, in case a slow machine overwrites the inital single click.
 				manualTargeting = false;

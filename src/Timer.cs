@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The real time of the last frame, unaffected by Time.timeScale, so that the interface, the camera and
-/// the fades keep moving while the game is paused. It is measured once per frame, from the frame before.
+/// the fades keep moving while the game is paused. It is measured once per frame, from the frame it was last
+/// read in, spread over the frames since, so a reader that skips frames still gets a frame's time.
 /// </summary>
 public class Timer {
 	static int lastFrame = -1;
@@ -12,7 +13,7 @@ public class Timer {
 	public static float deltaTime {
 		get {
 			if (Time.frameCount != lastFrame) {
-				frameDelta = lastFrame == Time.frameCount - 1 ? Time.realtimeSinceStartup - lastRealtime : 0f;
+				frameDelta = Time.frameCount > lastFrame ? (Time.realtimeSinceStartup - lastRealtime) / (Time.frameCount - lastFrame) : 0f;
 				lastFrame = Time.frameCount;
 				lastRealtime = Time.realtimeSinceStartup;
 			}

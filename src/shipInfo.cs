@@ -117,7 +117,7 @@ public class ShipInfo : MonoBehaviour
             var modifiedNavLineZ = navLineZ;
             if (shipAI)
                 modifiedNavLineZ = modifiedNavLineZ * -1;
-            var navlineObject = (GameObject)Instantiate(Resources.Load("navTarget"), transform.position + Vector3.forward * modifiedNavLineZ, Quaternion.identity);
+            var navlineObject = (GameObject)Instantiate(Resources.Load("navTarget"), transform.position + Vector3.forward * navLineZ, Quaternion.identity);
             navline = navlineObject.GetComponent(typeof(NavlineManager)) as NavlineManager;
             navline.transform.parent = transform;
             // Ships that are neither player-controlled nor watched start hidden in a space level.
