@@ -205,19 +205,19 @@ public class GhostlineManager : MonoBehaviour{
 		// RaycastAll gives its hits in no order; sorted by distance, the first is the nearest.
 		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 		if(hits.Length > 0){
-			Transform targetName = null;
+			Transform hitTransform = null;
 			if(hits[0].collider.attachedRigidbody){
-				targetName = hits[0].collider.attachedRigidbody.transform;
+				hitTransform = hits[0].collider.attachedRigidbody.transform;
 			}else{ 
-				targetName = hits[0].collider.transform;
+				hitTransform = hits[0].collider.transform;
 			}
 			// A hit on the ghost itself is returned without starting to follow, so ClickUp still
 			// counts it as something underneath.
-			if(targetName != ghost){
-				FollowTarget(targetName);
+			if(hitTransform != ghost){
+				FollowTarget(hitTransform);
 			}
-			print("following " + targetName.gameObject.name);
-			return targetName;
+			print("following " + hitTransform.gameObject.name);
+			return hitTransform;
 		}
 		return null;
 	}
