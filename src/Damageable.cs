@@ -81,14 +81,14 @@ public class Damageable : MonoBehaviour {
 		else
 			closestPointOnRectDamaged = shipRigidbody.ClosestPointOnBounds(damagePosition);
 			
-		float dividend = 1f;
+		float divisor = 1f;
 		
 		if(Vector3.Distance(closestPointOnRectDamaged,damagePosition) <= 1f) 
-			dividend = 1; //adjacency bonus
-		else dividend = 1f; //rollover multiplier (UNUSED)
+			divisor = 1; //adjacency bonus
+		else divisor = 1f; //rollover multiplier (UNUSED)
 
 		if(hitPoints > 0)
-			hitPoints -= damageProgress/dividend;
+			hitPoints -= damageProgress/divisor;
 		
 		
 		if(shipRigidbody)
@@ -169,8 +169,8 @@ public class Damageable : MonoBehaviour {
 	/// </summary>
 	public void ApplyDistributedDamage(ContactPoint contactPoint, float power, GameObject damager) {
 	
-		foreach(Damageable ctrl in GetComponentsInChildren(typeof(Damageable)))
-			ctrl.ApplyImpactDamage(power, contactPoint.point, damager);
+		foreach(Damageable damageable in GetComponentsInChildren(typeof(Damageable)))
+			damageable.ApplyImpactDamage(power, contactPoint.point, damager);
 	}
 	
 	public void ApplyRawDamage(float damage, Vector3 damagePosition, GameObject damager) {
