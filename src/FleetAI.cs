@@ -80,18 +80,18 @@ public class FleetAI : MonoBehaviour
                     var threatLevelDifference = theirThreatLevel - myThreatLevel;
                     // Start value only needs to exceed any real distance so the first candidate is
                     // always taken.
-                    var differenceDifference = 9999999;
+                    var closestThreatDistance = 9999999;
                     ShipAI mostLikelyCandidate = null;
                     foreach (ShipAI shipOfRightType in shipsOfRightType)  
                     {
                         // Picks the standby ship whose threat is closest to the gap. Example: gap
                         // 7, ships of threat 5 and 10 give distances 2 and 3, so the threat-5 ship
                         // wins.
-                        var rightShipThreatLevel = Mathf.Abs(threatLevelDifference - shipOfRightType.threatLevel);
-                        if (rightShipThreatLevel < differenceDifference)
+                        var threatDistance = Mathf.Abs(threatLevelDifference - shipOfRightType.threatLevel);
+                        if (threatDistance < closestThreatDistance)
                         {
                             mostLikelyCandidate = shipOfRightType;
-                            differenceDifference = rightShipThreatLevel;
+                            closestThreatDistance = threatDistance;
                         }
                     }
                     candidateForJump = mostLikelyCandidate;
