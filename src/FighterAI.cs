@@ -33,14 +33,14 @@ public class FighterAI : ShipAI{
 		fleet.AddToFleet(this);
 		// Takes the carrier's tag so the fighter joins the carrier's side.
 		gameObject.tag = ((ship_component) bay).GetShipInfo().gameObject.tag;
-		Component[] weapons = null;
-		weapons = GetComponentsInChildren(typeof(component_weapon));
-		for(int i = 0; i < weapons.Length;i++) ((component_weapon)weapons[i]).enabled = false;
+		Component[] childWeapons = null;
+		childWeapons = GetComponentsInChildren(typeof(component_weapon));
+		for(int i = 0; i < childWeapons.Length;i++) ((component_weapon)childWeapons[i]).enabled = false;
 		// Weapons stay off for timeBeforeAttack seconds after launch.
 		yield return new WaitForSeconds(timeBeforeAttack);
-		for(int i = 0; i < weapons.Length;i++) {
+		for(int i = 0; i < childWeapons.Length;i++) {
 	
-			((component_weapon)weapons[i]).enabled = true;
+			((component_weapon)childWeapons[i]).enabled = true;
 		}
 	}
 
