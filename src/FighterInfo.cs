@@ -33,16 +33,16 @@ public class FighterInfo : ShipInfo{
 	/// bounds 4 by 10 give a scale of 12.
 	/// </summary>
 	public override void ZeroHealth(SelectShip hullManager){
-		float tempX=0;
-		float tempY=0;
+		float width=0;
+		float height=0;
 		float size=0;
-		tempX = hull.renderer.bounds.size.x;
-		tempY = hull.renderer.bounds.size.y;
-		if(tempX<=tempY){
-      size = tempY;
+		width = hull.renderer.bounds.size.x;
+		height = hull.renderer.bounds.size.y;
+		if(width<=height){
+      size = height;
 		}
 		else{
-      size = tempX;
+      size = width;
 		}
 		size *= 1.2f;
 		EnergyImpact expl = (GameObject.Instantiate (ProjectInfo.shipExplosion,hull.transform.position,hull.transform.rotation) as GameObject).GetComponent("EnergyImpact") as EnergyImpact;
