@@ -42,10 +42,10 @@ public class SensorField : MonoBehaviour
 		}
 		else
 		{
-			Color shipColor2 = Color.green;
-			shipColor2.a = 0.2f;
-			VERTEXCOLORSET.Set(meshFilter, shipColor2);
-			originalColor = shipColor2;
+			Color shipColor = Color.green;
+			shipColor.a = 0.2f;
+			VERTEXCOLORSET.Set(meshFilter, shipColor);
+			originalColor = shipColor;
 		}
 	}
 
