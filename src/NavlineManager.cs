@@ -580,13 +580,13 @@ public class NavlineManager : MonoBehaviour
     //adds all of the childrens' bounds together
     public virtual void AddChildrenToBounds(Transform child)
     {
-        foreach (Transform hullT in child)
+        foreach (Transform childTransform in child)
         {
             // Only children on layers 9 and 15 count, and their children are checked only when
             // they are on those layers.
-            if (hullT.gameObject.layer == 9 || hullT.gameObject.layer == 15)
+            if (childTransform.gameObject.layer == 9 || childTransform.gameObject.layer == 15)
             {
-                MeshFilter filter = hullT.GetComponent(typeof(MeshFilter)) as MeshFilter;
+                MeshFilter filter = childTransform.GetComponent(typeof(MeshFilter)) as MeshFilter;
 
                 if (filter)
                 {
@@ -594,10 +594,10 @@ public class NavlineManager : MonoBehaviour
 
                     // Four opposite corners of each child box are added in hull space; with a
                     // child turned only about z this covers the full box.
-                    Vector3 vectorA = hullT.TransformPoint(new Vector3(childMesh.bounds.center.x + childMesh.bounds.extents.x, childMesh.bounds.center.y + childMesh.bounds.extents.y, childMesh.bounds.center.z + childMesh.bounds.extents.z));
-                    Vector3 vectorB = hullT.TransformPoint(new Vector3(childMesh.bounds.center.x - childMesh.bounds.extents.x, childMesh.bounds.center.y - childMesh.bounds.extents.y, childMesh.bounds.center.z - childMesh.bounds.extents.z));
-                    Vector3 vectorC = hullT.TransformPoint(new Vector3(childMesh.bounds.center.x + childMesh.bounds.extents.x, childMesh.bounds.center.y - childMesh.bounds.extents.y, childMesh.bounds.center.z - childMesh.bounds.extents.z));
-                    Vector3 vectorD = hullT.TransformPoint(new Vector3(childMesh.bounds.center.x - childMesh.bounds.extents.x, childMesh.bounds.center.y + childMesh.bounds.extents.y, childMesh.bounds.center.z + childMesh.bounds.extents.z));
+                    Vector3 vectorA = childTransform.TransformPoint(new Vector3(childMesh.bounds.center.x + childMesh.bounds.extents.x, childMesh.bounds.center.y + childMesh.bounds.extents.y, childMesh.bounds.center.z + childMesh.bounds.extents.z));
+                    Vector3 vectorB = childTransform.TransformPoint(new Vector3(childMesh.bounds.center.x - childMesh.bounds.extents.x, childMesh.bounds.center.y - childMesh.bounds.extents.y, childMesh.bounds.center.z - childMesh.bounds.extents.z));
+                    Vector3 vectorC = childTransform.TransformPoint(new Vector3(childMesh.bounds.center.x + childMesh.bounds.extents.x, childMesh.bounds.center.y - childMesh.bounds.extents.y, childMesh.bounds.center.z - childMesh.bounds.extents.z));
+                    Vector3 vectorD = childTransform.TransformPoint(new Vector3(childMesh.bounds.center.x - childMesh.bounds.extents.x, childMesh.bounds.center.y + childMesh.bounds.extents.y, childMesh.bounds.center.z + childMesh.bounds.extents.z));
 
                     totalBounds.Encapsulate(vectorA);
                     totalBounds.Encapsulate(vectorB);
@@ -606,7 +606,7 @@ public class NavlineManager : MonoBehaviour
 
                 }
 
-                AddChildrenToBounds(hullT);
+                AddChildrenToBounds(childTransform);
             }
         }
     }
