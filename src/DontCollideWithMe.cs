@@ -33,7 +33,7 @@ public class DontCollideWithMe : MonoBehaviour
                 continue;
             if (others[i].isTrigger)
                 continue;
-            Physics.IgnoreCollision(others[i], (Collider)RuntimeServices.Coerce(collider, typeof(Collider)));
+            Physics.IgnoreCollision(others[i], collider);
         }
     }
     

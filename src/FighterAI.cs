@@ -32,7 +32,7 @@ public class FighterAI : ShipAI{
 		fleet = (FleetAI)transform.parent.GetComponent(typeof(FleetAI));
 		fleet.AddToFleet(this);
 		// Takes the carrier's tag so the fighter joins the carrier's side.
-		gameObject.tag = ((ship_component) bay).GetShipInfo().gameObject.tag;
+		gameObject.tag = bay.GetShipInfo().gameObject.tag;
 		Component[] childWeapons = null;
 		childWeapons = GetComponentsInChildren(typeof(component_weapon));
 		for(int i = 0; i < childWeapons.Length;i++) ((component_weapon)childWeapons[i]).enabled = false;

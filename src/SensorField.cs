@@ -56,7 +56,7 @@ public class SensorField : MonoBehaviour
 
 	public virtual void OnTriggerExit(Collider collision)
 	{
-		if ((bool)sensor)
+		if (sensor)
 		{
 			sensor.LostContact(collision);
 		}
@@ -148,11 +148,11 @@ public class SensorField : MonoBehaviour
 		// the renderer state.
 		if (!fading)
 		{
-			if (sensor.gameObject.layer == 15 && (bool)renderer && renderer.enabled)
+			if (sensor.gameObject.layer == 15 && renderer && renderer.enabled)
 			{
 				StartCoroutine_Auto(FadeOut());
 			}
-			else if (sensor.gameObject.layer != 15 && (bool)renderer && !renderer.enabled)
+			else if (sensor.gameObject.layer != 15 && renderer && !renderer.enabled)
 			{
 				StartCoroutine_Auto(FadeIn());
 			}

@@ -57,7 +57,7 @@ public class ShipInfo : MonoBehaviour
         watchers = new ArrayList();
         ignoreCollisionsWithOtherShips = true;
         subCollidersList = new ArrayList();
-        subColliders = (Collider[])new Collider[0];
+        subColliders = new Collider[0];
     }
 
     public virtual void Awake()
