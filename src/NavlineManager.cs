@@ -117,7 +117,7 @@ public class NavlineManager : MonoBehaviour
         transform.position = hull.position + hull.right * graceLength;
 
         Vector3 pos = transform.position;
-        transform.position = transform.position = pos = pos = new Vector3(pos.x, pos.y, origin.z);
+        transform.position = new Vector3(pos.x, pos.y, origin.z);
         transform.LookAt(origin);
 
         PlotPointsTo(transform.position);
@@ -250,9 +250,8 @@ public class NavlineManager : MonoBehaviour
             // Target goes followDistance from the followed ship, on the side facing this ship.
             Ray rayT = new Ray(followTarget.position, origin - followTarget.position);
             transform.position = rayT.GetPoint(shipAI.followDistance);
-            float z = originalZ;
             Vector3 pos = transform.position;
-            transform.position = transform.position = pos = pos = new Vector3(pos.x, pos.y, z);
+            transform.position = new Vector3(pos.x, pos.y, originalZ);
 
 
             //left or right personality
@@ -345,9 +344,8 @@ public class NavlineManager : MonoBehaviour
             // While dragging, the target is the mouse position pinned to the hull's starting z.
             transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
-            float z = originalZ;
             Vector3 pos = transform.position;
-            transform.position = transform.position = pos = pos = new Vector3(pos.x, pos.y, z);
+            transform.position = new Vector3(pos.x, pos.y, originalZ);
 
             SetEngineStatus(true);
         }
@@ -382,9 +380,8 @@ public class NavlineManager : MonoBehaviour
             PlotPointsTo(destinationTemp);
             transform.position = destinationTemp;
 
-            float z = originalZ;
             Vector3 pos = transform.position;
-            transform.position = transform.position = pos = pos = new Vector3(pos.x, pos.y, z);
+            transform.position = new Vector3(pos.x, pos.y, originalZ);
         }
 
         line.SetWidth(transform.localScale.y * 0.75f, transform.localScale.y * 0.75f);
@@ -438,9 +435,8 @@ public class NavlineManager : MonoBehaviour
         {
             transform.position = closePoint;
 
-            float z = originalZ;
             Vector3 pos = transform.position;
-            transform.position = transform.position = pos = pos = new Vector3(pos.x, pos.y, z);
+            transform.position = new Vector3(pos.x, pos.y, originalZ);
 
             PlotPointsTo(transform.position);
         }
