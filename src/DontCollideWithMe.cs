@@ -12,11 +12,9 @@ public class DontCollideWithMe : MonoBehaviour
 {
     public virtual void Start()
     {
-        Collider[] colliders = (Collider[])FindObjectsOfType(typeof(Collider));
-        int i = default(int);
-        Collider[] others = colliders;
+        Collider[] others = (Collider[])FindObjectsOfType(typeof(Collider));
         for (
-            i = 0;
+            int i = 0;
             i < others.Length;
             i = (i + 1)
         )

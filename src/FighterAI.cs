@@ -33,8 +33,7 @@ public class FighterAI : ShipAI{
 		fleet.AddToFleet(this);
 		// Takes the carrier's tag so the fighter joins the carrier's side.
 		gameObject.tag = bay.GetShipInfo().gameObject.tag;
-		Component[] childWeapons = null;
-		childWeapons = GetComponentsInChildren(typeof(component_weapon));
+		Component[] childWeapons = GetComponentsInChildren(typeof(component_weapon));
 		for(int i = 0; i < childWeapons.Length;i++) ((component_weapon)childWeapons[i]).enabled = false;
 		// Weapons stay off for timeBeforeAttack seconds after launch.
 		yield return new WaitForSeconds(timeBeforeAttack);

@@ -33,11 +33,9 @@ public class FighterInfo : ShipInfo{
 	/// bounds 4 by 10 give a scale of 12.
 	/// </summary>
 	public override void ZeroHealth(SelectShip hullManager){
-		float width=0;
-		float height=0;
-		float size=0;
-		width = hull.renderer.bounds.size.x;
-		height = hull.renderer.bounds.size.y;
+		float size;
+		float width = hull.renderer.bounds.size.x;
+		float height = hull.renderer.bounds.size.y;
 		if(width<=height){
       size = height;
 		}

@@ -198,10 +198,9 @@ public class GhostlineManager : MonoBehaviour{
 	
 	public virtual Transform CheckUnderneath(){
 		Vector3 rayOrigin = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-		RaycastHit[] hits = new RaycastHit[0];
 		// Casts along +z from the cursor against layers 9 and 12 only, and uses the nearest
 		// rigidbody so whole ships are picked, not their parts.
-		hits = Physics.RaycastAll(rayOrigin, Vector3.forward, Mathf.Infinity, 1 << 9 | 1 << 12);
+		RaycastHit[] hits = Physics.RaycastAll(rayOrigin, Vector3.forward, Mathf.Infinity, 1 << 9 | 1 << 12);
 		// RaycastAll gives its hits in no order; sorted by distance, the first is the nearest.
 		System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 		if(hits.Length > 0){
@@ -230,8 +229,7 @@ public class GhostlineManager : MonoBehaviour{
 		if(!(Vector3.Distance(origin, transform.position) >= graceLength)){
 
 			transform.position = closePoint;
-			Vector3 newPos;
-			newPos = transform.position;
+			Vector3 newPos = transform.position;
 			newPos.z = originalZ;
 			transform.position = newPos;
 			

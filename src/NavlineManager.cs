@@ -255,15 +255,14 @@ public class NavlineManager : MonoBehaviour
 
 
             //left or right personality
-            Ray sideRay = new Ray();
+            Ray sideRay;
 
             if (shipAI.combatPreference == CombatPreferences.right)
             {
-                Vector3 direction = followTarget.position;
                 // The side ray is the cross of the line to the target and the target's facing,
                 // which gives a side direction in the play plane; it moves the target
                 // GetPersonalSpace from the followed ship.
-                sideRay = new Ray(direction, Vector3.Cross(followTarget.position - hull.position, -followTarget.forward).normalized);
+                sideRay = new Ray(followTarget.position, Vector3.Cross(followTarget.position - hull.position, -followTarget.forward).normalized);
                 transform.position = sideRay.GetPoint(shipAI.GetPersonalSpace());
             }
             else if (shipAI.combatPreference == CombatPreferences.left)
@@ -402,10 +401,9 @@ public class NavlineManager : MonoBehaviour
     public virtual Transform CheckUnderneath()
     {
         Vector3 raycastOrigin = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        RaycastHit[] hits = new RaycastHit[0];
         // Casts along +z from the mouse through the layers in mask 4608; only the first hit is
         // used.
-        hits = Physics.RaycastAll(raycastOrigin, Vector3.forward, Mathf.Infinity, 4608);
+        RaycastHit[] hits = Physics.RaycastAll(raycastOrigin, Vector3.forward, Mathf.Infinity, 4608);
 
         if (hits.Length > 0)
         {

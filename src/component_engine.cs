@@ -123,12 +123,11 @@ public class component_engine : ship_component
 	
 	public override void Afterburn(bool status)
 	{
-		bool on = true;
 		// A repeated call with the same status changes nothing, so power use keeps its base value.
 		if (status == afterburning)
 			return;
 		afterburning = status;
-		if (status == on){
+		if (status){
 			afterburnLevel = afterburnMultiplier;
 			// Afterburn doubles power use and turning it off halves it again.
 			powerUse *= 2;
