@@ -96,10 +96,10 @@ public class component_sensor : ship_component {
 			if(!target.transform.parent)
 				return;
 			
-			ShipInfo detectedObject = target.transform.parent.GetComponent(typeof(ShipInfo)) as ShipInfo;
+			ShipInfo detectedShipInfo = target.transform.parent.GetComponent(typeof(ShipInfo)) as ShipInfo;
 			// Only ships with a different tag are watched and listed; same-tag ships are ignored.
-			if(detectedObject && detectedObject.gameObject.tag != ship.gameObject.tag) {
-				detectedObject.AddWatcher(this);
+			if(detectedShipInfo && detectedShipInfo.gameObject.tag != ship.gameObject.tag) {
+				detectedShipInfo.AddWatcher(this);
 				
 				detectedObjects.Add(target);
 			}
@@ -112,9 +112,9 @@ public class component_sensor : ship_component {
 		if(target.layer == 9 || target.layer == 15) {
 			if(!target.transform.parent)
 				return;
-			ShipInfo detectedObject = target.transform.parent.GetComponent(typeof(ShipInfo)) as ShipInfo;
-				if(detectedObject && detectedObject.gameObject.tag != ship.gameObject.tag) {
-					detectedObject.RemoveWatcher(this);
+			ShipInfo detectedShipInfo = target.transform.parent.GetComponent(typeof(ShipInfo)) as ShipInfo;
+				if(detectedShipInfo && detectedShipInfo.gameObject.tag != ship.gameObject.tag) {
+					detectedShipInfo.RemoveWatcher(this);
 					detectedObjects.Remove(target);
 				}
 		}else if(target.layer == 14) {
