@@ -152,8 +152,8 @@ public class NavlineManager : MonoBehaviour
         properPosition = transform.position;
         properPosition.z = hull.position.z;
 
-        Vector3 hullVector = (hull.GetComponent(typeof(MeshFilter)) as MeshFilter).sharedMesh.bounds.extents;
-        shipWidth = hullVector.y;
+        Vector3 hullExtents = (hull.GetComponent(typeof(MeshFilter)) as MeshFilter).sharedMesh.bounds.extents;
+        shipWidth = hullExtents.y;
 
 
         if (!docked)
