@@ -15,7 +15,7 @@ public class GhostlineManager : MonoBehaviour{
 	private ShipInfo shipInfo;
 	private ShipAI shipAI;
 	private Bounds ghostBounds;
-	private float yRelativeToghost;
+	private float yRelativeToGhost;
 	private float originalZ;
 	private bool targetToggled;
 	private LineRenderer line;
