@@ -103,7 +103,7 @@ public class FleetAI : MonoBehaviour
                 if (candidateForJump)
                 {
                     bool positionConfirmed=false;
-                    Vector3 spawnPoint = new Vector3(0,0,0);
+                    Vector3 spawnPoint = Vector3.zero;
                     ShipAI enemyToTarget = null;
                     foreach (ShipAI enemyShip in nearbyShips)
                     {
@@ -139,7 +139,7 @@ public class FleetAI : MonoBehaviour
 							}
                         }
 						// A spawn point of exactly the origin is treated as no position found.
-						if(positionConfirmed && spawnPoint != new Vector3(0,0,0))
+						if(positionConfirmed && spawnPoint != Vector3.zero)
                         {
                             Transform candidateTarget = candidateForJump.transform.Find("navTarget(Clone)");
                             Transform candidateHull = candidateForJump.GetHull();
