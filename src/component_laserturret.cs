@@ -100,9 +100,9 @@ public class component_laserturret : component_weapon{
 				// The marker is pinned to the emitter's z plane every frame, even though it is
 				// parented to a moving target.
 				var zExtractor = targetEmitter.position.z;
-				var negotiator = xTarget.transform.position;
-					negotiator.z = zExtractor;
-				xTarget.transform.position = negotiator;
+				var markerPosition = xTarget.transform.position;
+					markerPosition.z = zExtractor;
+				xTarget.transform.position = markerPosition;
 				xTarget.transform.rotation = Quaternion.identity;
 				distanceToXTarget = Vector3.Distance(transform.position, xTarget.transform.position);
 				if(selected){
@@ -136,7 +136,7 @@ public class component_laserturret : component_weapon{
 	firing = true;
 		// Waits between power draws are 1/powerDrainRate seconds; at 1.0 that is one draw per
 		// second, at 4.0 one every 0.25 s.
-		var modifiedDrainRate = 1/powerDrainRate;
+		var drawInterval = 1/powerDrainRate;
 		// With powerUse 100 and bufferSize 300 the buffer fills after three full draws. A draw of
 		// zero waits rechargeTime and then the normal interval before retrying.
 		while(buffer < bufferSize){
@@ -147,7 +147,7 @@ public class component_laserturret : component_weapon{
 				buffer += receivedPower;
 			if(buffer > bufferSize)
 				buffer = bufferSize;
-			yield return new WaitForSeconds(modifiedDrainRate);
+			yield return new WaitForSeconds(drawInterval);
 		}
 		// Higher accuracy shrinks the spread: accuracy 4 gives a random offset in -0.25..0.25 on
 		// each axis.
@@ -180,21 +180,21 @@ public class component_laserturret : component_weapon{
 			// The impact marker keeps the hit's x and y but takes the turret's z, and is parented
 			// to the hit object so it follows it.
 			var zNegotiator = transform.position.z;
-			var posNegotiator = beamDestination.position;
-				posNegotiator.z = zNegotiator;
-			beamDestination.position = posNegotiator;
+			var destinationPosition = beamDestination.position;
+				destinationPosition.z = zNegotiator;
+			beamDestination.position = destinationPosition;
 			beamDestination.parent = fireHit.transform;
-			foreach( var hitDetails in Physics.OverlapSphere(fireHit.point, blastRadius)){
+			foreach( var hitCollider in Physics.OverlapSphere(fireHit.point, blastRadius)){
 				// Objects named with these prefixes are damaged through their own Damageable; all
 				// others are damaged once per attached rigidbody, so several colliders on one body
 				// do not stack damage.
-				if(hitDetails.gameObject.name.StartsWith("subsystem") || hitDetails.gameObject.name.StartsWith("supsystem") || hitDetails.gameObject.name.StartsWith("damageable") || hitDetails.gameObject.name.StartsWith("AI") ){
-					damageableItem = (Damageable)hitDetails.GetComponent(typeof(Damageable));
+				if(hitCollider.gameObject.name.StartsWith("subsystem") || hitCollider.gameObject.name.StartsWith("supsystem") || hitCollider.gameObject.name.StartsWith("damageable") || hitCollider.gameObject.name.StartsWith("AI") ){
+					damageableItem = (Damageable)hitCollider.GetComponent(typeof(Damageable));
 						if(damageableItem)
 							damageableList.Add(damageableItem);
 				}
 				else{
-				var hitRigidbody = hitDetails.attachedRigidbody;
+				var hitRigidbody = hitCollider.attachedRigidbody;
 					if(hitRigidbody && !rigidbodies.Contains(hitRigidbody)){
 						rigidbodies.Add(hitRigidbody);
 						damageableItem = (Damageable)hitRigidbody.GetComponent(typeof(Damageable));
@@ -241,7 +241,7 @@ public class component_laserturret : component_weapon{
 	public override IEnumerator BeamTravel( LineRenderer beam, Vector3 direction, float distance, Damageable[] damageables, Vector3 hitPoint) {
 	Vector3 firstPoint = new Vector3(laserStartHedge,0,0);
 	Vector3 secondPoint = new Vector3(laserStartHedge,0,0);
-	var modifiedSpeed = 1/laserSpeed;
+	var smoothTime = 1/laserSpeed;
 		beam.SetPosition(0, firstPoint);
 		beam.SetPosition(1, secondPoint);
 		beam.transform.LookAt(beamDestination);
@@ -265,7 +265,7 @@ public class component_laserturret : component_weapon{
 			beam.renderer.material.mainTextureOffset -= new Vector2(Time.deltaTime * beamOffsetSpeed * Random.value, 0);
 			if(beamDestination)
 				distance = Vector3.Distance(beam.transform.position, beamDestination.position);
-			secondPoint.x = Mathf.SmoothDamp(secondPoint.x, distance, ref xvelocity, modifiedSpeed );
+			secondPoint.x = Mathf.SmoothDamp(secondPoint.x, distance, ref xvelocity, smoothTime );
 			yield return null;
 		}
 		// From here distance is the change since the beam reached its target. The hold ends once
@@ -306,7 +306,7 @@ public class component_laserturret : component_weapon{
 			beam.transform.LookAt(beamDestination);
 			beam.transform.Rotate(0,270,0);
 			beam.renderer.material.mainTextureOffset -= new Vector2(Time.deltaTime * beamOffsetSpeed * Random.value, 0);
-			firstPoint.x = Mathf.SmoothDamp(firstPoint.x, secondPoint.x, ref xvelocity, modifiedSpeed );
+			firstPoint.x = Mathf.SmoothDamp(firstPoint.x, secondPoint.x, ref xvelocity, smoothTime );
 			yield return null;
 		}
 		if(!beamDestination)
