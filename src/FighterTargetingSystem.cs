@@ -35,7 +35,7 @@ public class FighterTargetingSystem : TargetingSystem{
 					// A single-target click clears earlier manual markers on layer 11 and starts a
 					// fresh marker array the size of the emitter list.
 					if(!multipleTargeting){
-						foreach(GameObject singleTarget in xTargets)if(singleTarget && singleTarget.layer == 11) Destroy(singleTarget);
+						foreach(GameObject marker in xTargets)if(marker && marker.layer == 11) Destroy(marker);
 						xTargets = new GameObject[targetEmitters.Length];
 					}
 					

@@ -105,27 +105,27 @@ public class TargetingSystem : MonoBehaviour
 					if(!multipleTargeting){
 						// Only layer 11 objects are markers created here; anything else in the
 						// array is a real ship part and is left alone.
-						foreach(GameObject flake in xTargets)
-							if(flake && flake.layer == 11)
-								Destroy(flake);
+						foreach(GameObject marker in xTargets)
+							if(marker && marker.layer == 11)
+								Destroy(marker);
 						xTargets = new GameObject[targetEmitters.Length];
 					}
 					
 					//Create a raycast out from the camera.
-					RaycastHit explore = new RaycastHit();
+					RaycastHit hit = new RaycastHit();
 					//If a target is returned, cast as a GameObject.
-					if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out explore, Mathf.Infinity, ProjectInfo.visibleObjectMask))
+					if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, ProjectInfo.visibleObjectMask))
 					{
 						// Rules out clicks on the weapon's own ship, so a weapon cannot aim at its
 						// own hull.
-						if(explore.transform != transform.parent.parent && !explore.transform.IsChildOf(transform.parent.parent))
+						if(hit.transform != transform.parent.parent && !hit.transform.IsChildOf(transform.parent.parent))
 						{
 							targetEmitters[currentTarget].enabled = true;
-							target = explore.transform.gameObject;
+							target = hit.transform.gameObject;
 							//Destroy this gameobject if it somehow exists.
 							if(xTargets[currentTarget] && xTargets[currentTarget].layer == 11)
 								Destroy(xTargets[currentTarget]);
-							xTargets[currentTarget] = (GameObject) Instantiate(Resources.Load("targetX"), explore.point, Quaternion.identity);
+							xTargets[currentTarget] = (GameObject) Instantiate(Resources.Load("targetX"), hit.point, Quaternion.identity);
 							// Parenting the marker to the clicked object makes it follow that
 							// object as it moves.
 							xTargets[currentTarget].transform.parent = target.transform;
@@ -139,11 +139,11 @@ public class TargetingSystem : MonoBehaviour
 						if(xTargets[currentTarget] && xTargets[currentTarget].layer == 11)
 							Destroy(xTargets[currentTarget]);
 						//Otherwise, if we just targeted nothing, create a targetX at that location in world space.
-						Vector3 nTargeted = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+						Vector3 clickPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 						// Flattens the point onto the z = 0 play plane; the update loop then moves
 						// it to this weapon's own z.
-						nTargeted.z = 0;
-						xTargets[currentTarget] = (GameObject) Instantiate(Resources.Load("targetX"), nTargeted, Quaternion.identity);
+						clickPoint.z = 0;
+						xTargets[currentTarget] = (GameObject) Instantiate(Resources.Load("targetX"), clickPoint, Quaternion.identity);
 						xTargets[currentTarget].layer = 11;
 						specificTarget = xTargets[currentTarget];
 					}
@@ -175,9 +175,9 @@ public class TargetingSystem : MonoBehaviour
 					if(xTargets[i])
 				{
 					float xyplane = transform.position.z;
-					Vector3 zconstraint = xTargets[i].transform.position;
-					zconstraint.z = xyplane;
-					xTargets[i].transform.position = zconstraint;
+					Vector3 markerPosition = xTargets[i].transform.position;
+					markerPosition.z = xyplane;
+					xTargets[i].transform.position = markerPosition;
 					// Markers inherit the clicked object's rotation; resetting it keeps them drawn
 					// flat.
 					if(xTargets[i].transform.parent)
@@ -242,20 +242,20 @@ public class TargetingSystem : MonoBehaviour
 	public virtual void EvaluateTargets()
 	{
 		bool gotoNext = false;
-		Vector3 cDirection;
+		Vector3 direction;
 		FleetAI hostAI = hostComponent.GetAI ();
 		// Maps the arc to a dot threshold: 90 degrees gives (1 - 0.25) * 2 - 1 = 0.5, 360 gives
 		// -1, so every direction passes.
-		float calculation = (1 - hostComponent.arcLength/360) * 2 - 1; //Equation for remapping the values, so that we can test the Dot product between arcs. Converts the 0-360 range to -1 through 1.
+		float arcThreshold = (1 - hostComponent.arcLength/360) * 2 - 1; //Equation for remapping the values, so that we can test the Dot product between arcs. Converts the 0-360 range to -1 through 1.
 		
 		//First, evaluate override target, if there is one.
 		if(overrideTarget && !manualTargeting){
-			cDirection = (overrideTarget.transform.position - transform.position).normalized;
-			float targetParameter = Vector3.Distance(overrideTarget.transform.position, transform.position);
+			direction = (overrideTarget.transform.position - transform.position).normalized;
+			float targetDistance = Vector3.Distance(overrideTarget.transform.position, transform.position);
 			//Check to see if that target is within arc and distance.
-			if(Vector3.Dot(originalLocalDirection, hostComponent.GetShipInfo().hull.InverseTransformDirection(cDirection))
-			   <= calculation
-			   || targetParameter >= hostComponent.weaponRange)
+			if(Vector3.Dot(originalLocalDirection, hostComponent.GetShipInfo().hull.InverseTransformDirection(direction))
+			   <= arcThreshold
+			   || targetDistance >= hostComponent.weaponRange)
 			{
 				overrideTarget = null;
 				specificTarget = null;
@@ -266,28 +266,28 @@ public class TargetingSystem : MonoBehaviour
 		}else if(hostAI && hostAI.GetNearbyComponents() != null && !manualTargeting){
 			// Rebuilds xTargets from the AI's list, one slot per component, each left null when
 			// skipped.
-			ship_component[] xComponents = hostAI.GetNearbyComponents();
+			ship_component[] nearbyComponents = hostAI.GetNearbyComponents();
 			//Collect all nearby components from the host.
-			xTargets = new GameObject[xComponents.Length];
+			xTargets = new GameObject[nearbyComponents.Length];
 			//Fill up the tag array with whatever the real tag of that component is.
 			//Also, run any checks on targeting available targets we have.
-			for(int i = 0; i < xComponents.Length; i++){
-				if(xComponents[i])
-					if(xComponents[i].enabled == false)
+			for(int i = 0; i < nearbyComponents.Length; i++){
+				if(nearbyComponents[i])
+					if(nearbyComponents[i].enabled == false)
 				{
 					// Disabled or destroyed components are dropped from the AI's list during the
 					// scan.
-					hostAI.UnregisterComponent(xComponents[i]);
-					if(xComponents[i].gameObject == specificTarget)
+					hostAI.UnregisterComponent(nearbyComponents[i]);
+					if(nearbyComponents[i].gameObject == specificTarget)
 					{
 						specificTarget = null;
 						gotoNext = true;
 					}
 				}
 				else
-				xTargets[i] = xComponents[i].gameObject;
+				xTargets[i] = nearbyComponents[i].gameObject;
 				else {
-					hostAI.UnregisterComponent(xComponents[i]);
+					hostAI.UnregisterComponent(nearbyComponents[i]);
 					}
 			}
 			// Runs only on an empty array, so the inner loop never runs; in effect this just
@@ -306,35 +306,35 @@ public class TargetingSystem : MonoBehaviour
 			//ArrayList for quick pushing of stuff since we don't know what the size is ahead of time.
 			ArrayList viableTargets = new ArrayList();
 			//Check ARCS first.
-			foreach(GameObject target in xTargets){
+			foreach(GameObject candidate in xTargets){
 				//If this potential target is the xTarget tag...
-				if(!target)
+				if(!candidate)
 					continue;
 				//Get a directional vector between the firing and the targeted GameObject.
-				cDirection = (target.transform.position - transform.position).normalized;
+				direction = (candidate.transform.position - transform.position).normalized;
 				//Test the dot product of that and the firing object's velocity, check it against the arc.
-				if(Vector3.Dot(originalLocalDirection, hostComponent.GetShipInfo().hull.InverseTransformDirection(cDirection))
-				   > calculation){
+				if(Vector3.Dot(originalLocalDirection, hostComponent.GetShipInfo().hull.InverseTransformDirection(direction))
+				   > arcThreshold){
 					//If it's in range, push it into the array.
-					viableTargets.Add(target);
+					viableTargets.Add(candidate);
 				}
 			}
 			
 			//Now check distances and whether they're enabled.
 			ArrayList preferableTargets = new ArrayList();
-			ship_component justChecked;
+			ship_component shipComponent;
 			//Check to see ship_components are enabled.
 			foreach (GameObject viableTarget in viableTargets) {
 				if(viableTarget)
 				{
 					// Objects with no ship_component, such as the player, are always taken as
 					// candidates.
-					justChecked = (ship_component) viableTarget.GetComponent(typeof(ship_component));
+					shipComponent = (ship_component) viableTarget.GetComponent(typeof(ship_component));
 				
 					//If we're kosher, and this is a ship_component...
-					if(justChecked){
+					if(shipComponent){
 						//Check if it's enabled. If it is, okay.
-						if(justChecked.enabled)
+						if(shipComponent.enabled)
 							preferableTargets.Add(viableTarget);
 						continue;
 					}
@@ -346,7 +346,7 @@ public class TargetingSystem : MonoBehaviour
 
 			//Now that we have a list of all the targets in front of us, pick the closest one.
 			//We set the starting distance before entering the loop, to see if it's closer than this.
-			float myDistance = 10000000000f;
+			float closestDistance = 10000000000f;
 			foreach (GameObject preferableTarget in preferableTargets) {
 				if(!preferableTarget)
 					continue;
@@ -359,10 +359,10 @@ public class TargetingSystem : MonoBehaviour
 				if(targetDistance > hostComponent.weaponRange)
 					continue;
 				//If that's less than the distance of the previously assigned target, or no target has yet been assigned.
-				if(targetDistance < myDistance){
+				if(targetDistance < closestDistance){
 					specificTarget = preferableTarget;
 					//Save the new distance.
-					myDistance = targetDistance;
+					closestDistance = targetDistance;
 				}
 			}
 		}
@@ -376,9 +376,9 @@ public class TargetingSystem : MonoBehaviour
 			float thisDistance = Vector3.Distance(hostComponent.transform.position, target.transform.position);
 			float previousDistance = Vector3.Distance(hostComponent.transform.position, specificTarget.transform.position);
 			//Caclculate distance against new and old target, then the dot products against the gunmounts, to see which one's bigger.
-			Vector3 newDot = (target.transform.position - transform.position).normalized;
-			Vector3 oldDot = (specificTarget.transform.position - transform.position).normalized;
-			if(Vector3.Dot(newDot, transform.right) > Vector3.Dot(oldDot, transform.right) && thisDistance < previousDistance){
+			Vector3 newDirection = (target.transform.position - transform.position).normalized;
+			Vector3 oldDirection = (specificTarget.transform.position - transform.position).normalized;
+			if(Vector3.Dot(newDirection, transform.right) > Vector3.Dot(oldDirection, transform.right) && thisDistance < previousDistance){
 					overrideTarget = target;
 					specificTarget = overrideTarget;
 					//Skip to the calling of the target, so damage bonuses can be applied as soon as possible.
@@ -424,9 +424,9 @@ public class TargetingSystem : MonoBehaviour
 	{
 		// The markers are destroyed only for player-owned or not yet initialised weapons.
 		if(xTargets == null || hostComponent && !controlledByPlayer) return;
-		foreach(GameObject flake in xTargets)
-			if(flake && flake.layer == 11)
-				Destroy(flake);
+		foreach(GameObject marker in xTargets)
+			if(marker && marker.layer == 11)
+				Destroy(marker);
 	}
 	
 	public virtual void Main(){}
