@@ -82,22 +82,22 @@ public class MissileTargetingSystem : TargetingSystem {
 			
 			ArrayList candidates = new ArrayList();
 			
-			foreach (GameObject obj in xTargets){
-				if (!obj) continue;
-				Vector3 dir = (obj.transform.position-hostComponent.transform.position).normalized;
+			foreach (GameObject candidate in xTargets){
+				if (!candidate) continue;
+				Vector3 dir = (candidate.transform.position-hostComponent.transform.position).normalized;
 				if (!(Vector3.Dot(originalLocalDirection, hostComponent.GetShipInfo().hull.InverseTransformDirection(dir)) <= arcSafety))
-					candidates.Add(obj);
+					candidates.Add(candidate);
 			}
 			
 			GameObject newClosestObj = null;
 			float newClosestDistance = 10000000000;
-			foreach (GameObject obj in candidates){
-				if (!obj) continue;
-				float distance = Vector3.Distance(obj.transform.position, hostComponent.transform.position);
+			foreach (GameObject candidate in candidates){
+				if (!candidate) continue;
+				float distance = Vector3.Distance(candidate.transform.position, hostComponent.transform.position);
 				if (distance < hostComponent.minimumRange) continue;
 				if (distance > hostComponent.weaponRange) continue;
 				if (distance < newClosestDistance){
-					newClosestObj = obj;
+					newClosestObj = candidate;
 					newClosestDistance = distance;
 				}
 			}
