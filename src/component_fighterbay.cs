@@ -24,8 +24,8 @@ public class component_fighterbay: component_weapon
 	public override void Start()
 	{
 		fighters = new FighterAI[numberOfFighters];
-		MeshFilter meshy = (MeshFilter)fighterShape.GetComponent(typeof(MeshFilter));
-		VERTEXCOLORSET.Set(meshy, ProjectInfo.GetFactionColor(transform.root.gameObject.tag));
+		MeshFilter meshFilter = (MeshFilter)fighterShape.GetComponent(typeof(MeshFilter));
+		VERTEXCOLORSET.Set(meshFilter, ProjectInfo.GetFactionColor(transform.root.gameObject.tag));
 		
 		fighterShape.gameObject.layer = gameObject.layer;
 	}
@@ -54,9 +54,9 @@ public class component_fighterbay: component_weapon
 			fighters[slot] = (FighterAI)((GameObject)Instantiate(fighter, Vector3.zero, Quaternion.identity)).GetComponent(typeof(FighterAI));
 			FighterAI newFighter = fighters[slot];
 		
-			string toFix = newFighter.gameObject.name;
-			if (toFix.Contains("("))
-				newFighter.gameObject.name = toFix.Remove(toFix.IndexOf("("),7);
+			string fighterName = newFighter.gameObject.name;
+			if (fighterName.Contains("("))
+				newFighter.gameObject.name = fighterName.Remove(fighterName.IndexOf("("),7);
 		
 			// Fighters are parented three levels up from the bay, not under the bay itself.
 			newFighter.transform.parent = transform.parent.parent.parent;

@@ -38,8 +38,8 @@ public class component_missilebank : component_weapon {
 			// plane.
 			Vector3 fireLoc = new Vector3(gunPorts[currentPort].position.x, gunPorts[currentPort].position.y, transform.position.z);
 	
-			GameObject missileVar = (GameObject) Instantiate(missileType, fireLoc, transform.rotation);
-			Missile missileScript = missileVar.GetComponent(typeof(Missile)) as Missile;
+			GameObject missileObject = (GameObject) Instantiate(missileType, fireLoc, transform.rotation);
+			Missile missileScript = missileObject.GetComponent(typeof(Missile)) as Missile;
 			missileScript.Initialize(transform.parent, specificTarget);
 			
 			ammunition--;

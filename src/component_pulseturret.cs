@@ -61,12 +61,12 @@ public class component_pulseturret : component_pulsecannon {
 		// The turret only slews while the aim point lies inside its arc around the resting
 		// direction, both taken in hull space.
 		if(Vector3.Dot(originalLocalDirection, ship.hull.InverseTransformDirection(targetDirection)) > arcLengthToDot) {
-			float check = this.transform.InverseTransformPoint(specificTarget.transform.position + anticipateTarget).y;
+			float sideOffset = this.transform.InverseTransformPoint(specificTarget.transform.position + anticipateTarget).y;
 			// The grace band of 0.5 units to either side stops the turret jittering when the
 			// target is nearly centred.
-			if(check > arcGraceLength) {
+			if(sideOffset > arcGraceLength) {
 				transform.Rotate(Vector3.forward * Time.deltaTime * rotationSpeed);
-			}else if(check < -1 * arcGraceLength) {
+			}else if(sideOffset < -1 * arcGraceLength) {
 				transform.Rotate(Vector3.forward * -1 * Time.deltaTime * rotationSpeed);
 			}
 			
