@@ -10,7 +10,7 @@ public class component_pulsecannon : component_weapon {
 	public float pulsesPerBurst = 1f;
 	public float individualPulseDrain = 30f;
 	public Transform[] ports;
-	private float randomness;
+	private float randomDelay;
 	
 	public override void Start () {
 	}
@@ -38,12 +38,12 @@ public class component_pulsecannon : component_weapon {
 		}else {
 			// The random delay set by SetTarget staggers cannons that acquire the same target
 			// together; it is spent once, then cleared.
-			if(randomness > 0)
-				yield return new WaitForSeconds(randomness);
-			randomness = 0;
+			if(randomDelay > 0)
+				yield return new WaitForSeconds(randomDelay);
+			randomDelay = 0;
 			for(int i = 0; i < ports.Length; i++) {
 				for(int j = 0; j < pulsesPerBurst; j++) {
-					Vector3 modifyInaccuracy = new Vector3(Random.Range(-modifiedAccuracy, modifiedAccuracy), Random.Range(-modifiedAccuracy, modifiedAccuracy), Random.Range(-modifiedAccuracy, modifiedAccuracy));
+					Vector3 modifyInaccuracy = new Vector3(Random.Range(-inaccuracy, inaccuracy), Random.Range(-inaccuracy, inaccuracy), Random.Range(-inaccuracy, inaccuracy));
 					// Vertical spread is divided down so misses stay closer to the firing plane.
 					modifyInaccuracy.y = modifyInaccuracy.y/reduceVerticalInaccuracy;
 	
@@ -67,7 +67,7 @@ public class component_pulsecannon : component_weapon {
 	public override void SetTarget(GameObject target) {
 		specificTarget = target;
 		// Random.value gives a delay between 0 and 1 second before the next volley.
-		randomness = Random.value;
+		randomDelay = Random.value;
 	}
 	
 	public virtual void SeekTarget () {

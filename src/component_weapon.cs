@@ -8,7 +8,7 @@ public class component_weapon : ship_component {
 	
 	public float accuracy = 0.9f;
 	public float arcLength = 30f;
-	protected float modifiedAccuracy;
+	protected float inaccuracy;
 	private float originalAccuracy; //preserved original accuracy, to reset modified accuracy after targeting enhancement is disabled
 	protected bool firing;
 	protected bool autofire;
@@ -24,7 +24,7 @@ public class component_weapon : ship_component {
 	public override void Awake () {
 		base.Awake();
 		// Inaccuracy in degrees: accuracy 0.9 gives up to 36 degrees of spread per axis.
-		modifiedAccuracy = (1 - accuracy)*360;
+		inaccuracy = (1 - accuracy)*360;
 		originalAccuracy = accuracy;
 	}
 	
@@ -43,7 +43,7 @@ public class component_weapon : ship_component {
 		if(accuracy > 1.0f) accuracy = 1.0f;
 		if(accuracy < 0) accuracy = 0;
 		
-		modifiedAccuracy = (1-accuracy) * 360;
+		inaccuracy = (1-accuracy) * 360;
 	}
 	
 	public virtual System.Collections.IEnumerator Fire () { yield break; }
