@@ -215,7 +215,7 @@ public class component_laserturret : component_weapon{
 			var distanceToImpact = Vector3.Distance(transform.position, beamDestination.position);
 			var travelDirection = (beamDestination.position - transform.position).normalized;
 			LaserLine.renderer.enabled = true;				
-			StartCoroutine( BeamTravel( LaserLine, travelDirection, distanceToImpact, damageables, fireHit.point ) as IEnumerator );
+			StartCoroutine( BeamTravel( LaserLine, travelDirection, distanceToImpact, damageables, fireHit.point ) );
 		}
 		else{
 		// On a miss the beam runs weaponRange along the aimed direction and damageables is null,
@@ -230,7 +230,7 @@ public class component_laserturret : component_weapon{
 		var zMiss = Random.value;
 			if(zMiss < .5f)
 				LaserLine.gameObject.layer = 8;
-		StartCoroutine( BeamTravel( LaserLine, (beamDestination.position - transform.position).normalized, weaponRange, damageables, emptyHit ) as IEnumerator );
+		StartCoroutine( BeamTravel( LaserLine, (beamDestination.position - transform.position).normalized, weaponRange, damageables, emptyHit ) );
 		}
 	}
 	/// <summary>

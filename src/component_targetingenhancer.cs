@@ -26,8 +26,8 @@ public class component_targetingenhancer : ship_component {
 		StopCoroutine("DrawPower");
 		StartCoroutine("DrawPower");
 		foreach(component_weapon weapon in weapons) {
-			print("modified " + (weapon as component_weapon).gameObject.name);
-			(weapon as component_weapon).AdjustAccuracy(modifyAccuracyBy);
+			print("modified " + weapon.gameObject.name);
+			weapon.AdjustAccuracy(modifyAccuracyBy);
 		}
 	}
 	
@@ -36,7 +36,7 @@ public class component_targetingenhancer : ship_component {
 		StopCoroutine("DrawPower");
 		
 		foreach(component_weapon weapon in weapons)
-			(weapon as component_weapon).AdjustAccuracy(0);
+			weapon.AdjustAccuracy(0);
 	}
 	
 	public override IEnumerator DrawPower () {
