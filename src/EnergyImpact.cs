@@ -17,9 +17,8 @@ public class EnergyImpact : MonoBehaviour
 	public void Update()
 	{
 		float scaler = Time.deltaTime * scaleSpeed;
-		Vector3 vector = new Vector3(scaler, scaler, scaler);
 
-		transform.localScale      -= vector;
+		transform.localScale      -= new Vector3(scaler, scaler, scaler);
 
 		Color color = renderer.material.GetColor("_TintColor");
 		color.a -= Time.deltaTime * colorSpeed;

@@ -39,7 +39,7 @@ public class FighterTargetingSystem : TargetingSystem{
 						xTargets = new GameObject[targetEmitters.Length];
 					}
 					
-					RaycastHit hit = new RaycastHit();
+					RaycastHit hit;
 					if(Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, ProjectInfo.visibleObjectMask)){
 						GameObject newTarget = null;
 						// Clicks on this ship or any of its children are ignored, so a bay cannot

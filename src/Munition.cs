@@ -46,8 +46,7 @@ public class Munition : MonoBehaviour
 		if( explosion )
 		{
 			explosionInstance = Instantiate(explosion, transform.position, Quaternion.identity);
-			Vector3 scale = new Vector3(explosionSize, explosionSize, explosionSize);
-			((GameObject)explosionInstance).transform.localScale = scale;
+			((GameObject)explosionInstance).transform.localScale = new Vector3(explosionSize, explosionSize, explosionSize);
 		}
 
 		Damageable healthComponent = null;

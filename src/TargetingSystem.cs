@@ -112,7 +112,7 @@ public class TargetingSystem : MonoBehaviour
 					}
 					
 					//Create a raycast out from the camera.
-					RaycastHit hit = new RaycastHit();
+					RaycastHit hit;
 					//If a target is returned, cast as a GameObject.
 					if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, ProjectInfo.visibleObjectMask))
 					{
@@ -174,9 +174,8 @@ public class TargetingSystem : MonoBehaviour
 				for(int i = 0; i < xTargets.Length; i++)
 					if(xTargets[i])
 				{
-					float xyplane = transform.position.z;
 					Vector3 markerPosition = xTargets[i].transform.position;
-					markerPosition.z = xyplane;
+					markerPosition.z = transform.position.z;
 					xTargets[i].transform.position = markerPosition;
 					// Markers inherit the clicked object's rotation; resetting it keeps them drawn
 					// flat.

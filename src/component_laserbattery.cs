@@ -137,8 +137,7 @@ public class component_laserbattery: component_weapon
 				else
 				{
 					specificExplosion.transform.position = endPosition;
-					Vector3 newScale = originalScale * Mathf.Lerp(0.5f, 1.5f, SmoothRandom.Get(10));
-					specificExplosion.transform.localScale = newScale;
+					specificExplosion.transform.localScale = originalScale * Mathf.Lerp(0.5f, 1.5f, SmoothRandom.Get(10));
 				}
 			}
 		

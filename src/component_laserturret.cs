@@ -91,7 +91,6 @@ public class component_laserturret : component_weapon{
 		ProjectInfo.selector.enabled = true;
 		ProjectInfo.selector.LateUpdate();
 	}
-		float distanceToXTarget = 0;
 			if(xTarget){
 				if(!transform.parent){
 					CeaseFire();
@@ -99,12 +98,11 @@ public class component_laserturret : component_weapon{
 				}		
 				// The marker is pinned to the emitter's z plane every frame, even though it is
 				// parented to a moving target.
-				var zExtractor = targetEmitter.position.z;
 				var markerPosition = xTarget.transform.position;
-					markerPosition.z = zExtractor;
+					markerPosition.z = targetEmitter.position.z;
 				xTarget.transform.position = markerPosition;
 				xTarget.transform.rotation = Quaternion.identity;
-				distanceToXTarget = Vector3.Distance(transform.position, xTarget.transform.position);
+				float distanceToXTarget = Vector3.Distance(transform.position, xTarget.transform.position);
 				if(selected){
 					targetLine.SetPosition (0 , new Vector3(targetStartHedge, 0,0) );
 					targetLine.SetPosition (1 , new Vector3(distanceToXTarget-targetEndHedge,0,0 ) );
@@ -171,7 +169,7 @@ public class component_laserturret : component_weapon{
 		LaserLine.gameObject.layer = 11;
 		LaserLine.transform.parent = laserEmitter;
 		LaserLine.SetVertexCount(2);
-		RaycastHit fireHit = new RaycastHit();					
+		RaycastHit fireHit;					
 		// The hit ray is cast along +z from the offset point on layer mask 512, and the shot also
 		// counts as a miss when ProjectInfo.CheckHit returns 0.
 		if(Physics.Raycast(castPoint, Vector3.forward, out fireHit, Mathf.Infinity, 512 ) && (ProjectInfo.CheckHit(fireHit) != 0)){
@@ -179,9 +177,8 @@ public class component_laserturret : component_weapon{
 			beamDestination.position = fireHit.point;
 			// The impact marker keeps the hit's x and y but takes the turret's z, and is parented
 			// to the hit object so it follows it.
-			var zNegotiator = transform.position.z;
 			var destinationPosition = beamDestination.position;
-				destinationPosition.z = zNegotiator;
+				destinationPosition.z = transform.position.z;
 			beamDestination.position = destinationPosition;
 			beamDestination.parent = fireHit.transform;
 			foreach( var hitCollider in Physics.OverlapSphere(fireHit.point, blastRadius)){
@@ -227,8 +224,7 @@ public class component_laserturret : component_weapon{
 		Vector3 emptyHit = beamDestination.position;
 		LaserLine.renderer.enabled = true;
 		// Half of missed beams move to layer 8 instead of 11.
-		var zMiss = Random.value;
-			if(zMiss < .5f)
+			if(Random.value < .5f)
 				LaserLine.gameObject.layer = 8;
 		StartCoroutine( BeamTravel( LaserLine, (beamDestination.position - transform.position).normalized, weaponRange, damageables, emptyHit ) );
 		}
