@@ -90,7 +90,7 @@ public class ShipyardTutorial : MonoBehaviour
         ProjectInfo.NewObjective("Drag the Light Engine into empty space");
         // Waits one frame before searching componentFrame for the engine entry.
         yield return null;
-        UnityEngine.Transform engineTransform = ((UnityEngine.Transform)(this.componentFrame.Find("supsystem_Light Engine")));
+        UnityEngine.Transform engineTransform = this.componentFrame.Find("supsystem_Light Engine");
         UnityEngine.MonoBehaviour.print(RuntimeServices.op_Addition("engineObject = ", engineTransform.position));
         this.enginePointer.transform.position = engineTransform.position;
         UnityEngine.Vector3 pointerPosition = this.enginePointer.transform.position;
