@@ -19,7 +19,7 @@ public class ShipyardLeftPositioner : MonoBehaviour
 	{
 		Vector3 myPosition = transform.position;
 		Vector3 positioner = transform.parent.camera.ViewportToWorldPoint(new Vector3(0, 1, 1));
-		positioner.z = ((float) startingZ);
+		positioner.z = startingZ;
 		transform.position = positioner;
 		
 		// Children on layer 8 are moved by the same offset, so tutorial pointers keep their place
@@ -27,8 +27,8 @@ public class ShipyardLeftPositioner : MonoBehaviour
 		if(tutorialPointers){
 			IEnumerator iterator = UnityRuntimeServices.GetEnumerator(tutorialPointers);
 			while(iterator.MoveNext()){
-				Transform pointer = ((Transform) Boo.Lang.Runtime.RuntimeServices.Coerce(((IEnumerator) iterator).Current, typeof(Transform)));
-				if(((GameObject) pointer.gameObject).layer == 8){
+				Transform pointer = ((Transform) Boo.Lang.Runtime.RuntimeServices.Coerce(iterator.Current, typeof(Transform)));
+				if(pointer.gameObject.layer == 8){
 					pointer.position = pointer.position + (transform.position - myPosition);
 					UnityRuntimeServices.Update(iterator, pointer);
 				}
