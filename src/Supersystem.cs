@@ -227,9 +227,9 @@ public class Supersystem : ComponentManager
 				}
 				if ((bool)this.transform.parent)
 				{
-					GameObject gameObject = this.transform.parent.parent.gameObject;
+					GameObject ship = this.transform.parent.parent.gameObject;
 					this.transform.parent = null;
-					ProjectInfo.targetCamera.NewTarget(gameObject);
+					ProjectInfo.targetCamera.NewTarget(ship);
 				}
 				if ((bool)shipcomponent)
 				{
