@@ -36,36 +36,36 @@ public class SaveChildren : MonoBehaviour
 				}
 			}
             print(gameObject.name+" identified "+destination+" as destination fleet for incoming ships "+Time.time);
-			if(destination) foreach(Transform child in destination.transform)
+			if(destination) foreach(Transform placeholder in destination.transform)
 			{
-				foreach(Transform child_ in transform)
+				foreach(Transform ship in transform)
 				{
 					// Ships are matched to placeholders by name; the carried ship takes the
 					// placeholder's pose and has its motion zeroed.
-					if(child_.gameObject.name == child.gameObject.name)
+					if(ship.gameObject.name == placeholder.gameObject.name)
 					{
-						Transform hull = child_.transform.Find("hull");
+						Transform hull = ship.transform.Find("hull");
 						if(!hull)
 						{
-							print("no hull on "+child_.name);
+							print("no hull on "+ship.name);
 							continue;
 						}
 							
-						hull.position = child.position;
-						hull.rotation = child.rotation;
+						hull.position = placeholder.position;
+						hull.rotation = placeholder.rotation;
 						hull.rigidbody.velocity = new Vector3(0,0,0);
                         hull.rigidbody.angularVelocity = new Vector3(0,0,0);
 
-						child_.parent = destination.transform;
-                        print(child_.name+" assigned to be a part of "+destination.name);
-						child_.gameObject.SetActiveRecursively(true);
+						ship.parent = destination.transform;
+                        print(ship.name+" assigned to be a part of "+destination.name);
+						ship.gameObject.SetActiveRecursively(true);
                         // Re-runs Start on the hull's scripts so they initialise in the new scene.
                         hull.BroadcastMessage("Start",SendMessageOptions.DontRequireReceiver);
-                        ShipAI childShipAI = (ShipAI)child_.GetComponent(typeof(ShipAI));
-						child_.BroadcastMessage("ToggleVisibility",false,SendMessageOptions.DontRequireReceiver);
+                        ShipAI childShipAI = (ShipAI)ship.GetComponent(typeof(ShipAI));
+						ship.BroadcastMessage("ToggleVisibility",false,SendMessageOptions.DontRequireReceiver);
 						// The placeholder is removed once replaced, and this carrier is destroyed
 						// after all transfers.
-						Destroy(child.gameObject);
+						Destroy(placeholder.gameObject);
 					}
 				}
 			}
