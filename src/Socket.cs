@@ -31,9 +31,9 @@ public class Socket : MonoBehaviour
         // Places the socket 0.1 in front of that extent, for example extent 2 gives Z = -2.1. With
         // no collider, Z = -0.1.
         float socketZ = greatestZ - 0.1f;
-        var socketLocalPosition = transform.position;
-        socketLocalPosition.z = socketZ;
-        transform.position = socketLocalPosition;
+        var socketPosition = transform.position;
+        socketPosition.z = socketZ;
+        transform.position = socketPosition;
         if (Application.loadedLevelName.StartsWith("shipyard"))
             renderer.enabled = true;
         else
