@@ -108,28 +108,28 @@ public class ShipyardShelf : MonoBehaviour {
 		Vector3 position = firstFrame.position;
 		
 		int shipIndex = 0;
-		foreach(ShipInfo THESHIP in extantShips){
-			Transform ship = THESHIP.hull;
+		foreach(ShipInfo extantShip in extantShips){
+			Transform hull = extantShip.hull;
 						
-			listOfShips[shipIndex] = new GameObject(THESHIP.gameObject.name);
+			listOfShips[shipIndex] = new GameObject(extantShip.gameObject.name);
 			
 			MeshFilter shipFilter = listOfShips[shipIndex].AddComponent(typeof(MeshFilter)) as MeshFilter;
-			MeshFilter shipCombo = Combiner.Combine(ship.gameObject);
+			MeshFilter shipCombo = Combiner.Combine(hull.gameObject);
 			shipFilter.mesh = shipCombo.sharedMesh;
 			
 			listOfShips[shipIndex].AddComponent(typeof(MeshRenderer));
-			listOfShips[shipIndex].renderer.sharedMaterial = ship.renderer.sharedMaterial;
+			listOfShips[shipIndex].renderer.sharedMaterial = hull.renderer.sharedMaterial;
 			
 			print("evaluating color of ship " + Time.time);
 			
-			if(!THESHIP.hull.gameObject.active){
+			if(!extantShip.hull.gameObject.active){
 				Color holderColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
 				// Inactive (idle) ships are drawn at half the faction color so they read as
 				// dimmed.
 				holderColor /= 2;
 				VERTEXCOLORSET.Set(shipFilter, holderColor);
 			}
-			else VERTEXCOLORSET.Set(shipFilter, ProjectInfo.GetFactionColor(THESHIP.tag));
+			else VERTEXCOLORSET.Set(shipFilter, ProjectInfo.GetFactionColor(extantShip.tag));
 			
 			listOfShips[shipIndex].transform.position = position;
 			Vector3 shipPosition = listOfShips[shipIndex].transform.position;
