@@ -704,10 +704,10 @@ public class ShipyardShelf : MonoBehaviour {
 				// jump.
 				shipsLoadedAsGhosts.Add(listOfShips[slotToLoadFrom]);
 				
-				GameObject silly = (GameObject)Instantiate(Resources.Load("ghostTarget"), preview.transform.position, Quaternion.identity);
-				GhostlineManager silly2 = silly.GetComponent(typeof(GhostlineManager)) as GhostlineManager;
-				silly2.transform.parent = preview.transform;
-				silly2.Initialize(proposedSelection);
+				GameObject ghostTarget = (GameObject)Instantiate(Resources.Load("ghostTarget"), preview.transform.position, Quaternion.identity);
+				GhostlineManager ghostline = ghostTarget.GetComponent(typeof(GhostlineManager)) as GhostlineManager;
+				ghostline.transform.parent = preview.transform;
+				ghostline.Initialize(proposedSelection);
 				saveButton.gameObject.active = true;
 			}
 			else {
