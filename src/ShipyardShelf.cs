@@ -291,9 +291,9 @@ public class ShipyardShelf : MonoBehaviour {
 		if(currentView == CurrentView.shipComponents) ActivateArray(listOfShipComponents);
 	}
 	
-	public void CreateLabelFor(GameObject @object, int nameStartsAt) {
+	public void CreateLabelFor(GameObject entry, int nameStartsAt) {
 		
-		Vector3 labelPosition = @object.renderer.bounds.center;
+		Vector3 labelPosition = entry.renderer.bounds.center;
 		labelPosition.y = labelPosition.y - labelXBelowObject;
 		
 		
@@ -301,7 +301,7 @@ public class ShipyardShelf : MonoBehaviour {
 		
 		TextMesh textComponent = objectLabel.GetComponent(typeof(TextMesh)) as TextMesh;
 		
-		string objectNameFull = @object.name.Substring(nameStartsAt);
+		string objectNameFull = entry.name.Substring(nameStartsAt);
 		string[] objectNamePieces = objectNameFull.Split(" "[0]);
 		
 		
@@ -321,7 +321,7 @@ public class ShipyardShelf : MonoBehaviour {
 		}
 					
 		textComponent.text = objectName;
-		objectLabel.transform.parent = @object.transform;
+		objectLabel.transform.parent = entry.transform;
 		
 		objectLabel.layer = 8;
 	}
