@@ -138,13 +138,13 @@ public class ShipyardShelf : MonoBehaviour {
 			listOfShips[shipIndex].transform.parent = transform;
 			listOfShips[shipIndex].layer = 8;
 				
-			float scalex;
+			float largerSide;
 			// Uses the larger of width and height so the item fits the frame in both directions: a
 			// 4x2 mesh in a 2-wide frame gets 0.5, then times ship_scaling_factor.
-			if(listOfShips[shipIndex].renderer.bounds.size.y <= listOfShips[shipIndex].renderer.bounds.size.x) scalex = listOfShips[shipIndex].renderer.bounds.size.x;
-			else scalex = listOfShips[shipIndex].renderer.bounds.size.y;	
+			if(listOfShips[shipIndex].renderer.bounds.size.y <= listOfShips[shipIndex].renderer.bounds.size.x) largerSide = listOfShips[shipIndex].renderer.bounds.size.x;
+			else largerSide = listOfShips[shipIndex].renderer.bounds.size.y;	
 			
-			float scaling_factor = firstFrame.renderer.bounds.size.x/scalex;
+			float scaling_factor = firstFrame.renderer.bounds.size.x/largerSide;
 			scaling_factor = scaling_factor * ship_scaling_factor;
 			listOfShips[shipIndex].transform.localScale = listOfShips[shipIndex].transform.localScale * scaling_factor;
 			
@@ -198,11 +198,11 @@ public class ShipyardShelf : MonoBehaviour {
 			listOfComponents[componentIndex].transform.parent = transform;
 			listOfComponents[componentIndex].layer = 8;
 			
-			float scalex;
-			if(listOfComponents[componentIndex].renderer.bounds.size.y <= listOfComponents[componentIndex].renderer.bounds.size.x) scalex = listOfComponents[componentIndex].renderer.bounds.size.x;
-			else scalex = listOfComponents[componentIndex].renderer.bounds.size.y;	
+			float largerSide;
+			if(listOfComponents[componentIndex].renderer.bounds.size.y <= listOfComponents[componentIndex].renderer.bounds.size.x) largerSide = listOfComponents[componentIndex].renderer.bounds.size.x;
+			else largerSide = listOfComponents[componentIndex].renderer.bounds.size.y;	
 			
-			float scaling_factor = firstFrame.renderer.bounds.size.x/scalex;
+			float scaling_factor = firstFrame.renderer.bounds.size.x/largerSide;
 			scaling_factor = scaling_factor * comp_scaling_factor;
 			listOfComponents[componentIndex].transform.localScale = listOfComponents[componentIndex].transform.localScale * scaling_factor;
 			
@@ -270,11 +270,11 @@ public class ShipyardShelf : MonoBehaviour {
 			listOfShipComponents[componentNumber].transform.parent = transform;
 			listOfShipComponents[componentNumber].layer = 8;
 			
-			float scalex;
-			if(listOfShipComponents[componentNumber].renderer.bounds.size.y <= listOfShipComponents[componentNumber].renderer.bounds.size.x) scalex = listOfShipComponents[componentNumber].renderer.bounds.size.x;
-			else scalex = listOfShipComponents[componentNumber].renderer.bounds.size.y;	
+			float largerSide;
+			if(listOfShipComponents[componentNumber].renderer.bounds.size.y <= listOfShipComponents[componentNumber].renderer.bounds.size.x) largerSide = listOfShipComponents[componentNumber].renderer.bounds.size.x;
+			else largerSide = listOfShipComponents[componentNumber].renderer.bounds.size.y;	
 			
-			float scaling_factor = firstFrame.renderer.bounds.size.x/scalex;
+			float scaling_factor = firstFrame.renderer.bounds.size.x/largerSide;
 			scaling_factor = scaling_factor * comp_scaling_factor;
 			listOfShipComponents[componentNumber].transform.localScale = listOfShipComponents[componentNumber].transform.localScale * scaling_factor;
 			
