@@ -80,11 +80,11 @@ public class ShipyardShelf : MonoBehaviour {
 		extantShips = orderedExtantShips.ToArray(typeof(ShipInfo)) as ShipInfo[];
 		
 		firstFrame = transform.Find("Frame1");
-		Vector3 secondFrame = transform.Find("Frame6").position;
+		Vector3 lastFramePosition = transform.Find("Frame6").position;
 		
 		// Frame1 and Frame6 bound six visible slots, which is five gaps; a 10-unit span gives a
 		// 2-unit step.
-		distanceBetweenFrames = Vector3.Distance(firstFrame.position, secondFrame)/5;
+		distanceBetweenFrames = Vector3.Distance(firstFrame.position, lastFramePosition)/5;
 
 		from_ship = 0;
 		to_ship = extantShips.Length;
