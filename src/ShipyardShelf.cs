@@ -378,7 +378,7 @@ public class ShipyardShelf : MonoBehaviour {
 					if(listOfShipComponents == null) return;
 					if(listOfShipComponents.Length == 0) return;
 					foreach(GameObject shipact in activeArray) shipact.SetActiveRecursively(false);
-					for(int shipcomponents = (int)from_selected; shipcomponents < to_selected; shipcomponents++) listOfShipComponents[shipcomponents].SetActiveRecursively(true);	
+					for(int componentToDisplay = (int)from_selected; componentToDisplay < to_selected; componentToDisplay++) listOfShipComponents[componentToDisplay].SetActiveRecursively(true);	
 					
 					ActivateArray(listOfShipComponents);
 					
@@ -465,7 +465,7 @@ public class ShipyardShelf : MonoBehaviour {
 			}
 			
 			if(list == listOfShipComponents){
-				for(int shipComponents = (int)from_selected; shipComponents < to_selected; shipComponents++) listOfShipComponents[shipComponents].SetActiveRecursively(true);	
+				for(int componentToDisplay = (int)from_selected; componentToDisplay < to_selected; componentToDisplay++) listOfShipComponents[componentToDisplay].SetActiveRecursively(true);	
 				activeArray = listOfShipComponents;
 				UpdateButtonStatus((int)from_selected, (int)to_selected);
 			}
