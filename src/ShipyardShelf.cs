@@ -57,21 +57,21 @@ public class ShipyardShelf : MonoBehaviour {
 		if(ProjectInfo.docked) extantShips = ShipyardInfo.GetAvailableShips();
 		else extantShips = SpaceInfo.FindShipsInScene(ProjectInfo.playerFaction);
 		
-		ArrayList holderNames = new ArrayList();
+		ArrayList shipNames = new ArrayList();
 		ArrayList orderedExtantShips = new ArrayList();
 		
 		for(int extantIndex = 0; extantIndex < extantShips.Length; extantIndex++){
-			holderNames.Add(extantShips[extantIndex].gameObject.name);
+			shipNames.Add(extantShips[extantIndex].gameObject.name);
 		}
 		
 		// Ships are shown in name order. Each sorted name collects every ship with that name, so
 		// a name shared by several ships collects them all at its first place and is then skipped.
-		holderNames.Sort();
+		shipNames.Sort();
 		
-		for(int nameIndex = 0; nameIndex < holderNames.Count; nameIndex++){
-			if(nameIndex > 0 && (string)holderNames[nameIndex] == (string)holderNames[nameIndex - 1]) continue;
+		for(int nameIndex = 0; nameIndex < shipNames.Count; nameIndex++){
+			if(nameIndex > 0 && (string)shipNames[nameIndex] == (string)shipNames[nameIndex - 1]) continue;
 			for(int extantIndex = 0; extantIndex < extantShips.Length; extantIndex++){
-				if((string)holderNames[nameIndex] == extantShips[extantIndex].gameObject.name){
+				if((string)shipNames[nameIndex] == extantShips[extantIndex].gameObject.name){
 					orderedExtantShips.Add(extantShips[extantIndex]);
 				}
 			}	
@@ -248,9 +248,9 @@ public class ShipyardShelf : MonoBehaviour {
 			float sameNameSameType = 1;
 			// The array fills in order, so the first null slot marks the end of the items built so
 			// far; the copies before this one are named "Laser", "Laser 2", "Laser 3" in that order.
-			foreach(GameObject checkThe in listOfShipComponents){
-				if(!checkThe) break;
-				if(checkThe.name == componentName || checkThe.name == componentName + " " + sameNameSameType) sameNameSameType++;
+			foreach(GameObject earlierEntry in listOfShipComponents){
+				if(!earlierEntry) break;
+				if(earlierEntry.name == componentName || earlierEntry.name == componentName + " " + sameNameSameType) sameNameSameType++;
 			}
 			
 			// Repeated parts get a count suffix: the second "Laser" becomes "Laser 2".
@@ -679,7 +679,7 @@ public class ShipyardShelf : MonoBehaviour {
 				GameObject preview = Instantiate(listOfShips[slotToLoadFrom], spawnPosition, Quaternion.identity) as GameObject;
 				
 				// Removes the label children copied from the shelf entry.
-				foreach(Transform nonColliding in preview.transform) Destroy(nonColliding.gameObject);
+				foreach(Transform label in preview.transform) Destroy(label.gameObject);
 
 				MeshFilter filter = preview.GetComponent(typeof(MeshFilter)) as MeshFilter;
 				Color holdColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
