@@ -154,7 +154,7 @@ public class Supersystem : ComponentManager
 				float startAngle = this.transform.localRotation.eulerAngles.z;
 				this.transform.rotation = this.socket.transform.rotation;
 				this.transform.Rotate(0f, 180f, 0f);
-				float halfLength = 0f;
+				float halfLength;
 				if (!this.verticalHedge)
 				{
 					halfLength = this.transform.localScale.x / 2f;
@@ -258,8 +258,7 @@ public class Supersystem : ComponentManager
 		// checks layer 9.
 		if (Physics.Raycast(ProjectInfo.guiCamera.ScreenPointToRay(Input.mousePosition), out raycastHit, float.PositiveInfinity, 256) && raycastHit.transform.gameObject.name.StartsWith("Frame"))
 		{
-			ShipyardShelf shipyardShelf = ShipyardInfo.shipyardShelf;
-			shipyardShelf.ReturnComponent(base.gameObject);
+			ShipyardInfo.shipyardShelf.ReturnComponent(base.gameObject);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		if (Physics.Raycast(Camera.main.ScreenPointToRay(Input.mousePosition), out raycastHit, float.PositiveInfinity, 512))
