@@ -209,8 +209,7 @@ public class ShipyardTutorial : MonoBehaviour
             GameObject currentShip = GameObject.FindWithTag("current_ship");
             if (currentShip)
             {
-                Component[] installedComponents = currentShip.GetComponentsInChildren(typeof(Supersystem));
-                installedCount = installedComponents.Length;
+                installedCount = currentShip.GetComponentsInChildren(typeof(Supersystem)).Length;
             }
         }
         this.remainingPointer.SetActiveRecursively(false);
