@@ -30,13 +30,13 @@ public class Subsystem : ComponentManager
 		Collider component = (Collider)base.GetComponent(typeof(Collider));
 		// A parented part (outside debug mode) drops its collider and renderer, so only loose
 		// parts can be clicked and seen.
-		if ((bool)this.transform.parent && !ProjectInfo.debug)
+		if (this.transform.parent && !ProjectInfo.debug)
 		{
-			if ((bool)component)
+			if (component)
 			{
 				UnityEngine.Object.Destroy(component);
 			}
-			if ((bool)this.renderer)
+			if (this.renderer)
 			{
 				UnityEngine.Object.Destroy(this.renderer);
 			}
@@ -86,7 +86,7 @@ public class Subsystem : ComponentManager
 				Vector3 position = base.transform.position;
 				position.z = targetZ;
 				base.transform.position = position;
-				if ((bool)shipcomponent)
+				if (shipcomponent)
 				{
 					shipcomponent.PowerUp();
 				}
@@ -109,7 +109,7 @@ public class Subsystem : ComponentManager
 			{
 				this.attached = false;
 				base.transform.parent = null;
-				if ((bool)shipcomponent)
+				if (shipcomponent)
 				{
 					shipcomponent.PowerDown();
 				}

@@ -72,7 +72,7 @@ public class Supersystem : ComponentManager
 				maxDepth = component.bounds.size.z;
 			}
 			BoxCollider ownCollider = (BoxCollider)base.GetComponent(typeof(BoxCollider));
-			if ((bool)ownCollider)
+			if (ownCollider)
 			{
 				float depth = maxDepth + 0.2f;
 				Vector3 size = ownCollider.size;
@@ -118,7 +118,7 @@ public class Supersystem : ComponentManager
 		{
 			this.beingDragged = false;
 			MonoBehaviour.print("click up");
-			if ((bool)this.socket)
+			if (this.socket)
 			{
 				// The socket is released first so this part does not count as filling it during
 				// TestBelow.
@@ -128,7 +128,7 @@ public class Supersystem : ComponentManager
 			Transform below = this.TestBelow();
 			// A non-rotatable part whose rotation differs from its socket's goes back to the
 			// shelf, even when the drop was otherwise valid.
-			if ((bool)this.socket && !this.rotatable && this.socket.transform.rotation != this.transform.rotation)
+			if (this.socket && !this.rotatable && this.socket.transform.rotation != this.transform.rotation)
 			{
 				below = null;
 				this.socket.Release();
@@ -143,7 +143,7 @@ public class Supersystem : ComponentManager
 				UnityEngine.Object.Destroy(base.gameObject);
 				return;
 			}
-			if ((bool)below)
+			if (below)
 			{
 				this.attached = true;
 				base.gameObject.layer = 9;
@@ -212,7 +212,7 @@ public class Supersystem : ComponentManager
 				size.z = depth;
 				boxCollider.size = size;
 				this.transform.parent = below;
-				if ((bool)shipcomponent)
+				if (shipcomponent)
 				{
 					shipcomponent.PowerUp();
 				}
@@ -221,17 +221,17 @@ public class Supersystem : ComponentManager
 			else
 			{
 				this.attached = false;
-				if ((bool)this.socket)
+				if (this.socket)
 				{
 					this.socket.Release();
 				}
-				if ((bool)this.transform.parent)
+				if (this.transform.parent)
 				{
 					GameObject ship = this.transform.parent.parent.gameObject;
 					this.transform.parent = null;
 					ProjectInfo.targetCamera.NewTarget(ship);
 				}
-				if ((bool)shipcomponent)
+				if (shipcomponent)
 				{
 					shipcomponent.PowerDown();
 				}
