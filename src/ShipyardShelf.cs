@@ -123,11 +123,11 @@ public class ShipyardShelf : MonoBehaviour {
 			print("evaluating color of ship " + Time.time);
 			
 			if(!extantShip.hull.gameObject.active){
-				Color holderColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
+				Color dimmedColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
 				// Inactive (idle) ships are drawn at half the faction color so they read as
 				// dimmed.
-				holderColor /= 2;
-				VERTEXCOLORSET.Set(shipFilter, holderColor);
+				dimmedColor /= 2;
+				VERTEXCOLORSET.Set(shipFilter, dimmedColor);
 			}
 			else VERTEXCOLORSET.Set(shipFilter, ProjectInfo.GetFactionColor(extantShip.tag));
 			
@@ -682,13 +682,13 @@ public class ShipyardShelf : MonoBehaviour {
 				foreach(Transform label in preview.transform) Destroy(label.gameObject);
 
 				MeshFilter filter = preview.GetComponent(typeof(MeshFilter)) as MeshFilter;
-				Color holdColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
-				holdColor.r = holdColor.r / 2;
-				holdColor.g = holdColor.g / 2;
-				holdColor.b = holdColor.b / 2;
+				Color dimmedColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
+				dimmedColor.r = dimmedColor.r / 2;
+				dimmedColor.g = dimmedColor.g / 2;
+				dimmedColor.b = dimmedColor.b / 2;
 				preview.renderer.sharedMaterial = ProjectInfo.transparent;
 				
-				VERTEXCOLORSET.Set(filter, holdColor);
+				VERTEXCOLORSET.Set(filter, dimmedColor);
 				// Shelf entries are shrunk to fit a frame; the preview is reset to full size.
 				preview.transform.localScale = new Vector3(1,1,1);
 				
@@ -743,8 +743,8 @@ public class ShipyardShelf : MonoBehaviour {
 			if(!extantShips[index].hull.gameObject.active) {
 				// Same rule as in Start: idle ships are dimmed to half the player color, active
 				// ones use their own tag's color.
-				Color holdColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString())/2;
-				VERTEXCOLORSET.Set(filter, holdColor);
+				Color dimmedColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString())/2;
+				VERTEXCOLORSET.Set(filter, dimmedColor);
 			}
 			else VERTEXCOLORSET.Set(filter, ProjectInfo.GetFactionColor(extantShips[index].tag));
 		}
