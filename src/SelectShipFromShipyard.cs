@@ -6,8 +6,8 @@ public class SelectShipFromShipyard : MonoBehaviour {
 	private int thisShipIndex;
 	private bool errorLoadingShip;
 	
-	public virtual void Initialize (int count) {
-		this.thisShipIndex = count;
+	public virtual void Initialize (int shipIndex) {
+		this.thisShipIndex = shipIndex;
 	}
 	
 	public virtual void ClickDown (){
