@@ -64,8 +64,8 @@ public class Selector : MonoBehaviour
 		selection = new Transform[4];
 		
 		//Setup camera
-		foreach(Camera camera in Camera.allCameras){
-			if(camera.gameObject.layer == 8){guiCamera = camera;}
+		foreach(Camera sceneCamera in Camera.allCameras){
+			if(sceneCamera.gameObject.layer == 8){guiCamera = sceneCamera;}
 		}
 		
 		superSelectionActive = false;
@@ -531,10 +531,10 @@ public class Selector : MonoBehaviour
 			// 9.
 			if(childTransform.gameObject.layer == 9){
 		    	
-				MeshFilter filter2 = childTransform.GetComponent(typeof(MeshFilter)) as MeshFilter;
+				MeshFilter meshFilter = childTransform.GetComponent(typeof(MeshFilter)) as MeshFilter;
 				
-				if(filter2){
-					Mesh mesh = filter2.sharedMesh;
+				if(meshFilter){
+					Mesh mesh = meshFilter.sharedMesh;
 					// All eight corners of the child mesh box are sent through its transform
 					// so rotated or scaled children are covered.
 					Vector3 max = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x + mesh.bounds.extents.x,mesh.bounds.center.y + mesh.bounds.extents.y,mesh.bounds.center.z + mesh.bounds.extents.z));
