@@ -50,8 +50,8 @@ public class TimeButton : MonoBehaviour
 
 		activeColor = ProjectInfo.GetFactionColor(ProjectInfo.playerFaction.ToString());
 
-		foreach(Transform renderer in transform)
-			VERTEXCOLORSET.Set(renderer.GetComponent<MeshFilter>(), activeColor);
+		foreach(Transform child in transform)
+			VERTEXCOLORSET.Set(child.GetComponent<MeshFilter>(), activeColor);
 	}
 
 	public void ClickUp()
