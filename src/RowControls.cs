@@ -17,15 +17,15 @@ public class RowControls : MonoBehaviour {
 		linkedComponent = component;
 		damageable = linkedComponent.GetComponent(typeof(Damageable)) as Damageable;
 		
-		string alertStatus = linkedComponent.gameObject.name;
-		if (alertStatus.Contains("(")){
+		string componentName = linkedComponent.gameObject.name;
+		if (componentName.Contains("(")){
 			// Removes the seven characters starting at the first "(", so the name must contain
 			// "(Clone)" or a shorter name will throw.
-			alertStatus = alertStatus.Remove(alertStatus.IndexOf("("), 7);	// "(Clone)" length of 7
+			componentName = componentName.Remove(componentName.IndexOf("("), 7);	// "(Clone)" length of 7
 		}
 		// Assumes every name begins with a ten-character prefix; a shorter name throws.
-		alertStatus = alertStatus.Remove(0, 10);			// "supsystem_" length of 10 chars
-		leftColumn.text = alertStatus;
+		componentName = componentName.Remove(0, 10);			// "supsystem_" length of 10 chars
+		leftColumn.text = componentName;
 		VERTEXCOLORSET.Set(background, Color.clear);
 	}
 	
