@@ -160,22 +160,22 @@ public class DetailScanner : MonoBehaviour
 		if( !callingComponents[0].GetControls() )
 			return null;
 		
-		GameObject controls;
+		GameObject componentControls;
 			
-		controls = Instantiate(callingComponents[0].GetControls(), transform.position, Quaternion.identity) as GameObject;
-		Vector3 controlsPosition = controls.transform.position;
+		componentControls = Instantiate(callingComponents[0].GetControls(), transform.position, Quaternion.identity) as GameObject;
+		Vector3 controlsPosition = componentControls.transform.position;
 		// Moved half a unit in front of the panel on z.
 		controlsPosition.z = controlsPosition.z - 0.5f;
-		controls.transform.position = controlsPosition;
+		componentControls.transform.position = controlsPosition;
 		
 		// auto-position
-		controls.transform.parent = transform;
+		componentControls.transform.parent = transform;
 
 		linkedShip = callingComponents[0].GetShipInfo();
 		leftButton.gameObject.active = true;
-		controls.BroadcastMessage("Initialize", callingComponents, SendMessageOptions.DontRequireReceiver);
+		componentControls.BroadcastMessage("Initialize", callingComponents, SendMessageOptions.DontRequireReceiver);
 		
-		return controls;
+		return componentControls;
 	}
 
 	public virtual void GenerateComponentControls(ship_component callingComponent)
