@@ -66,7 +66,7 @@ public class TargetCamera : MonoBehaviour {
 		Transform childTransform;
 		MeshFilter meshFilter;
 		Mesh mesh;
-		Vector3 rightTopBackCorner, leftTopFrontCorner, rightBottomFrontCorner, leftBottomBackCorner;
+		Vector3 rightTopBackCorner, leftBottomFrontCorner, rightBottomFrontCorner, leftTopBackCorner;
 		foreach (Transform t in child){
 			childTransform = t;
 			// A child that is not on layer 9 is skipped together with all of its children.
@@ -79,19 +79,19 @@ public class TargetCamera : MonoBehaviour {
 				rightTopBackCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x + mesh.bounds.extents.x, 
 							mesh.bounds.center.y + mesh.bounds.extents.y, 
 							mesh.bounds.center.z + mesh.bounds.extents.z));
-				leftTopFrontCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x - mesh.bounds.extents.x,
+				leftBottomFrontCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x - mesh.bounds.extents.x,
 							mesh.bounds.center.y - mesh.bounds.extents.y,
 							mesh.bounds.center.z - mesh.bounds.extents.z));
 				rightBottomFrontCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x + mesh.bounds.extents.x,
 							mesh.bounds.center.y - mesh.bounds.extents.y,
 							mesh.bounds.center.z - mesh.bounds.extents.z));
-				leftBottomBackCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x - mesh.bounds.extents.x,
+				leftTopBackCorner = childTransform.TransformPoint(new Vector3(mesh.bounds.center.x - mesh.bounds.extents.x,
 							mesh.bounds.center.y + mesh.bounds.extents.y,
 							mesh.bounds.center.z + mesh.bounds.extents.z));
 				totalBounds.Encapsulate(rightTopBackCorner);
-				totalBounds.Encapsulate(leftTopFrontCorner);
+				totalBounds.Encapsulate(leftBottomFrontCorner);
 				totalBounds.Encapsulate(rightBottomFrontCorner);
-				totalBounds.Encapsulate(leftBottomBackCorner);
+				totalBounds.Encapsulate(leftTopBackCorner);
 				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, 1, -1))));
 				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, -1, 1))));
 				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, -1, 1))));
