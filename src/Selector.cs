@@ -237,8 +237,8 @@ public class Selector : MonoBehaviour
 								
 								//Select all nice
 								ship_component[] ensemble = new ship_component[subTargets.Count];
-								bool sameCounter = true;
-								ship_component sameCounterSetter = subTargets[0] as ship_component;
+								bool allSameName = true;
+								ship_component firstComponent = subTargets[0] as ship_component;
 								
 								for(int i = 0; i<subTargets.Count; i++){
 							
@@ -246,8 +246,8 @@ public class Selector : MonoBehaviour
 									ensemble[i] = otherComponent;
 									
 									//Check if other components are the same - if this is the case, we can send a multiselect message to Detailscanner
-									if(otherComponent.gameObject.name != sameCounterSetter.gameObject.name){
-										sameCounter = false;
+									if(otherComponent.gameObject.name != firstComponent.gameObject.name){
+										allSameName = false;
 									}
 									
 								}
@@ -256,7 +256,7 @@ public class Selector : MonoBehaviour
 								// shares the first part's name and that part belongs to the
 								// player's faction and is controllable; otherwise only status is
 								// shown.
-								if(sameCounter && ensemble[0].GetShipAI().gameObject.tag == ProjectInfo.playerFaction.ToString() && ensemble[0].Controllable()){
+								if(allSameName && ensemble[0].GetShipAI().gameObject.tag == ProjectInfo.playerFaction.ToString() && ensemble[0].Controllable()){
 									detailScanner.GenerateComponentControls(ensemble);
 								}else{
 									detailScanner.GenerateShipStatus(ensemble);
@@ -431,9 +431,9 @@ public class Selector : MonoBehaviour
 		
 		//Find out if there are any components left - send them to the detailscanner
 		ship_component[] ensemble = new ship_component[subTargets.Count];
-		bool sameCounter = true;
-		ship_component sameCounterSetter = null;
-		if(subTargets.Count >0 ){sameCounterSetter = subTargets[0] as ship_component;}
+		bool allSameName = true;
+		ship_component firstComponent = null;
+		if(subTargets.Count >0 ){firstComponent = subTargets[0] as ship_component;}
 		
 		for(int i = 0; i<subTargets.Count; i++){
 	
@@ -441,8 +441,8 @@ public class Selector : MonoBehaviour
 			ensemble[i] = component;
 			
 			//Check if other components are the same - if this is the case, we can send a multiselect message to Detailscanner
-			if(component.gameObject.name != sameCounterSetter.gameObject.name){
-				sameCounter = false;
+			if(component.gameObject.name != firstComponent.gameObject.name){
+				allSameName = false;
 			}
 			
 		}
@@ -451,7 +451,7 @@ public class Selector : MonoBehaviour
 		if(ensemble.Length == 0){
 			detailScanner.SetEmptyMessage(true);
 			
-		}else if(sameCounter && ensemble[0].GetShipAI().gameObject.tag == ProjectInfo.playerFaction.ToString() && ensemble[0].Controllable()){
+		}else if(allSameName && ensemble[0].GetShipAI().gameObject.tag == ProjectInfo.playerFaction.ToString() && ensemble[0].Controllable()){
 			detailScanner.GenerateComponentControls(ensemble);
 		}else{
 			detailScanner.GenerateShipStatus(ensemble);
