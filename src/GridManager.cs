@@ -70,20 +70,20 @@ public class GridManager : MonoBehaviour
  
 		// Four vertices per line form a quad of two triangles, so six indices per four vertices,
 		// hence 1.5 times.
-		Vector3[] midVerticies = new Vector3[checked((int) (XGrid.Length * 4f + YGrid.Length * 4f))];
+		Vector3[] midVertices = new Vector3[checked((int) (XGrid.Length * 4f + YGrid.Length * 4f))];
  
-		int[] triangles = new int[checked((int) (midVerticies.Length * 1.5f))];
+		int[] triangles = new int[checked((int) (midVertices.Length * 1.5f))];
 
 		int midPosition = 0;
 		int trianglePosition = 0;
  
 		foreach(Vector3 point in XGrid){
-			midVerticies[midPosition++] = point - new Vector3(lineWidthOut / 2, 0, 0);
-			midVerticies[midPosition++] = point + new Vector3(lineWidthOut / 2, 0, 0);
+			midVertices[midPosition++] = point - new Vector3(lineWidthOut / 2, 0, 0);
+			midVertices[midPosition++] = point + new Vector3(lineWidthOut / 2, 0, 0);
 			// Both lower corners lie 2 * extents below the top point, making vertical lines span
 			// the full grid.
-			midVerticies[midPosition++] = point - new Vector3(lineWidthOut / 2, gridExtents * 2, 0);
-			midVerticies[midPosition++] = point + new Vector3(lineWidthOut / 2, gridExtents * -2, 0);
+			midVertices[midPosition++] = point - new Vector3(lineWidthOut / 2, gridExtents * 2, 0);
+			midVertices[midPosition++] = point + new Vector3(lineWidthOut / 2, gridExtents * -2, 0);
 			triangles[trianglePosition++] = midPosition - 4;
 			triangles[trianglePosition++] = midPosition - 3;
 			triangles[trianglePosition++] = midPosition - 2;
@@ -93,10 +93,10 @@ public class GridManager : MonoBehaviour
 		}
 		
 		foreach(Vector3 point in YGrid){
-			midVerticies[midPosition++] = point + new Vector3(0, lineWidthOut / 2, 0);
-			midVerticies[midPosition++] = point - new Vector3(0, lineWidthOut / 2, 0);
-			midVerticies[midPosition++] = point + new Vector3(gridExtents * 2, lineWidthOut / 2, 0);
-			midVerticies[midPosition++] = point - new Vector3(gridExtents * -2, lineWidthOut / 2, 0);
+			midVertices[midPosition++] = point + new Vector3(0, lineWidthOut / 2, 0);
+			midVertices[midPosition++] = point - new Vector3(0, lineWidthOut / 2, 0);
+			midVertices[midPosition++] = point + new Vector3(gridExtents * 2, lineWidthOut / 2, 0);
+			midVertices[midPosition++] = point - new Vector3(gridExtents * -2, lineWidthOut / 2, 0);
 			triangles[trianglePosition++] = midPosition - 2;
 			triangles[trianglePosition++] = midPosition - 3;
 			triangles[trianglePosition++] = midPosition - 4;
@@ -106,11 +106,11 @@ public class GridManager : MonoBehaviour
 		}
 		
 		// UVs take x and y, the plane the grid lies in.
-		Vector2[] textureUvs = new Vector2[midVerticies.Length];
+		Vector2[] textureUvs = new Vector2[midVertices.Length];
 		for(int i = 0; i < textureUvs.Length; i++)
-			textureUvs[i] = new Vector2(midVerticies[i].x, midVerticies[i].y);
+			textureUvs[i] = new Vector2(midVertices[i].x, midVertices[i].y);
 		
-		grid.mesh.vertices = midVerticies;
+		grid.mesh.vertices = midVertices;
 		grid.mesh.triangles = triangles;
 		grid.mesh.uv = textureUvs;
  
