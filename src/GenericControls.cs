@@ -22,8 +22,8 @@ public class GenericControls : MonoBehaviour {
 		componentTitle.gameObject.AddComponent(typeof(BoxCollider));
 		
 		// Set the buttons
-		foreach (GameObject cube in buttonsToHide)
-			cube.active = false;
+		foreach (GameObject button in buttonsToHide)
+			button.active = false;
 		
 		// Set the armor status
 		damageables = new Damageable[components.Length];
