@@ -41,13 +41,13 @@ public class SelectionBox : MonoBehaviour
 	//Add object to overlappingObjects
 	//--}}
 	
-	public virtual void OnTriggerEnter(Collider obj)
+	public virtual void OnTriggerEnter(Collider other)
 	{
 		// Only colliders on layer 9 are collected, and nothing removes them when they leave the
 		// box.
-		if(obj.gameObject.layer == 9){
-			print(RuntimeServices.op_Addition("contacted ", obj.gameObject.name));
-			overlappingObjects.Add(obj);
+		if(other.gameObject.layer == 9){
+			print(RuntimeServices.op_Addition("contacted ", other.gameObject.name));
+			overlappingObjects.Add(other);
 		}
 	}
 	
