@@ -468,26 +468,26 @@ public class Selector : MonoBehaviour
 		// (0,0), extents (2,1) puts markers at (-2,-1), (-2,1), (2,1) and (2,-1).
 		Vector3 localificator = totalBounds.center - new Vector3(totalBounds.extents.x, totalBounds.extents.y, 0);
 		selections[0] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
-		selections[0].parent = selectionParent as Transform;
+		selections[0].parent = selectionParent;
 		selections[0].gameObject.layer = selectionLayer;
 
 		localificator = totalBounds.center - new Vector3(totalBounds.extents.x, totalBounds.extents.y*-1, 0);
 		selections[1] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
 		selections[1].Rotate(0, 0, 270);
-		selections[1].parent = selectionParent as Transform;
+		selections[1].parent = selectionParent;
 		selections[1].gameObject.layer = selectionLayer;
 		
 
 		localificator = totalBounds.center - new Vector3(totalBounds.extents.x*-1, totalBounds.extents.y*-1, 0);
 		selections[2] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
 		selections[2].Rotate(0, 0, 180);
-		selections[2].parent = selectionParent as Transform;
+		selections[2].parent = selectionParent;
 		selections[2].gameObject.layer = selectionLayer;
 	
 		localificator = totalBounds.center - new Vector3(totalBounds.extents.x*-1, totalBounds.extents.y, 0);
 		selections[3] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
 		selections[3].Rotate(0, 0, 90);
-		selections[3].parent = selectionParent as Transform;
+		selections[3].parent = selectionParent;
 		selections[3].gameObject.layer = selectionLayer;
 	
 	}
@@ -499,26 +499,26 @@ public class Selector : MonoBehaviour
 		
 		Vector3 localificator = totalBounds.center - new Vector3(totalBounds.extents.x, totalBounds.extents.y, 0);
 		tempSelection[0] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
-		tempSelection[0].parent = selectionParent as Transform;
+		tempSelection[0].parent = selectionParent;
 		tempSelection[0].gameObject.layer = selectionLayer;
 
 		localificator = totalBounds.center - new Vector3(totalBounds.extents.x, totalBounds.extents.y*-1, 0);
 		tempSelection[1] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
 		tempSelection[1].Rotate(0, 0, 270);
-		tempSelection[1].parent = selectionParent as Transform;
+		tempSelection[1].parent = selectionParent;
 		tempSelection[1].gameObject.layer = selectionLayer;
 		
 
 		localificator = totalBounds.center - new Vector3(totalBounds.extents.x*-1, totalBounds.extents.y*-1, 0);
 		tempSelection[2] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
 		tempSelection[2].Rotate(0, 0, 180);
-		tempSelection[2].parent = selectionParent as Transform;
+		tempSelection[2].parent = selectionParent;
 		tempSelection[2].gameObject.layer = selectionLayer;
 	
 		localificator = totalBounds.center - new Vector3(totalBounds.extents.x*-1, totalBounds.extents.y, 0);
 		tempSelection[3] = (Instantiate(selectionShape, selectionParent.TransformPoint(localificator), selectionParent.rotation) as GameObject).transform;
 		tempSelection[3].Rotate(0, 0, 90);
-		tempSelection[3].parent = selectionParent as Transform;
+		tempSelection[3].parent = selectionParent;
 		tempSelection[3].gameObject.layer = selectionLayer;
 		
 		subSelections.Add(tempSelection);
