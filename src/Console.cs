@@ -47,7 +47,7 @@ public class Console : MonoBehaviour
 	}
 	
 	public virtual void NewObjective(string message){
-		((GameObject) objectiveText.gameObject).active = true;
+		objectiveText.gameObject.active = true;
 		StartCoroutine_Auto(TypeInObjective(RuntimeServices.op_Addition("OBJECTIVE: ", message)));
 	}
 	
@@ -59,7 +59,7 @@ public class Console : MonoBehaviour
 		// objective still plays the sound once.
 		while(count <= objective.Length){
 			objectiveText.text = objective.Substring(0, count);
-			((GameObject) objectiveText.gameObject).audio.Play();
+			objectiveText.gameObject.audio.Play();
 			yield return new WaitForSeconds(0.01f);
 			count = checked(count + 1);
 		}
@@ -80,7 +80,7 @@ public class Console : MonoBehaviour
 		int count = 0;
 		while(count < messages.Count){
 			((TimedText) messages[count]).transform.position = originalTextPosition;
-			originalTextPosition.y = ((float) originalTextPosition.y - verticalSeparation);
+			originalTextPosition.y = originalTextPosition.y - verticalSeparation;
 			count = checked(count + 1);
 		}
 		originalTextPosition = originalText.transform.position;
