@@ -78,10 +78,9 @@ public class RowControls : MonoBehaviour {
 	}
 	
 	public void ToggleThisComponent () {
-		bool selectedColor = true;
 		if (linkedComponent.transform.root.gameObject.tag != ProjectInfo.playerFaction.ToString())
 			return;
-		if (linkedComponent.enabled == selectedColor){
+		if (linkedComponent.enabled){
 			linkedComponent.PowerDown();
 			print ("powering down "+linkedComponent.GetType());
 			// Polls straight away so the row updates without waiting for the next interval; this
