@@ -160,9 +160,7 @@ public class DetailScanner : MonoBehaviour
 		if( !callingComponents[0].GetControls() )
 			return null;
 		
-		GameObject componentControls;
-			
-		componentControls = Instantiate(callingComponents[0].GetControls(), transform.position, Quaternion.identity) as GameObject;
+		GameObject componentControls = Instantiate(callingComponents[0].GetControls(), transform.position, Quaternion.identity) as GameObject;
 		Vector3 controlsPosition = componentControls.transform.position;
 		// Moved half a unit in front of the panel on z.
 		controlsPosition.z = controlsPosition.z - 0.5f;
