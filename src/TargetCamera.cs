@@ -49,7 +49,7 @@ public class TargetCamera : MonoBehaviour {
 			mainSelector.IgnoreThisFrame();
 
 			if (Input.GetButtonDown("Primary")){
-				RaycastHit hit = new RaycastHit();
+				RaycastHit hit;
 				// Only layer 9 is hit, the same layer used for the bounds below.
 				if (Physics.Raycast(camera.ScreenPointToRay(Input.mousePosition), out hit, Mathf.Infinity, 1<<9)){
 					GameObject shipCollider = hit.collider.gameObject;
