@@ -25,7 +25,6 @@ public class TooltipPointer : MonoBehaviour{
 		StartCoroutine(TypeIn());		
 	}
 	public IEnumerator FadeIn(){
-		bool fading = true;
 		Color currentColor = VERTEXCOLORSET.Get(filter);
 		while(currentColor.a < .5f){
 			// Aims past 0.5 at 0.55 so the eased alpha actually crosses the loop's exit threshold
@@ -38,13 +37,11 @@ public class TooltipPointer : MonoBehaviour{
 			currentColor = newColor;
 			yield return null;
 		}
-		fading = false;
 		// FadeIn and FadeOut start each other in turn, so the pulse runs until the object is
 		// destroyed.
 		StartCoroutine("FadeOut");
 	}
 	public IEnumerator FadeOut(){
-		bool fading = true;
 		Color currentColor = VERTEXCOLORSET.Get(filter);
 		while(currentColor.a > .05f){
 			float lerp = Mathf.Lerp(currentColor.a,0,Timer.deltaTime * 3);
@@ -55,7 +52,6 @@ public class TooltipPointer : MonoBehaviour{
 			currentColor = newColor;
 			yield return null;
 		}
-		fading = false;
 		StartCoroutine("FadeIn");
 	}
 	public IEnumerator TypeIn(){
