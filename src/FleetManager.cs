@@ -39,9 +39,7 @@ public class FleetManager : MonoBehaviour
 		curPos.y = curPos.y - textSpacing/2;
 		
 		ShipInfo[] allShipsInSystem = SpaceInfo.FindShipsInScene(ProjectInfo.playerFaction);
-		ShipStatus[] shipStatusObjects = new ShipStatus[allShipsInSystem.Length];
 		
-		int objectCount = 0;
 		for (
 			int shipIndex = 0; 
 			shipIndex < allShipsInSystem.Length; 
@@ -52,7 +50,6 @@ public class FleetManager : MonoBehaviour
 			// Parenting each row to the panel makes it move and be destroyed with the panel.
 			shipStatusObj.transform.parent = transform;
 			shipStatusObj.Initialize(allShipsInSystem[shipIndex]);
-			objectCount++;
 		}
 	}
 }
