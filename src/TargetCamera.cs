@@ -118,9 +118,9 @@ public class TargetCamera : MonoBehaviour {
 		topScanner.enabled = false;
 		emptyLabel.enabled = false;
 		infoButton.active = true;
-		MeshFilter mesh = (MeshFilter)hullTransform.GetComponentInChildren(typeof(MeshFilter));
-		totalBounds = mesh.sharedMesh.bounds;
-		AddChildrenToBounds(mesh.transform);
+		MeshFilter meshFilter = (MeshFilter)hullTransform.GetComponentInChildren(typeof(MeshFilter));
+		totalBounds = meshFilter.sharedMesh.bounds;
+		AddChildrenToBounds(meshFilter.transform);
 
 		float cameraSize;
 		// The view height is half the larger of the bounds' width and height, plus 10%. Example:
