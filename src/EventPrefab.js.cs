@@ -5,7 +5,7 @@ using UnityScript.Lang;
 using System.Runtime.CompilerServices;
 
 [Serializable]
-public class ep : MonoBehaviour
+public class EventPrefab : MonoBehaviour
 {
 	public string textFile;
 

@@ -90,10 +90,10 @@ public class LevelScriptTests
 	public void EventPrefabTellsOfItselfOnceWhenClicked()
 	{
 		Space("space_level_1");
-		ep wreck;
+		EventPrefab wreck;
 		using (Host.Scene())
 		{
-			wreck = (ep)Build.Object("Wreck", null, typeof(BoxCollider), typeof(ep)).GetComponent(typeof(ep));
+			wreck = (EventPrefab)Build.Object("Wreck", null, typeof(BoxCollider), typeof(EventPrefab)).GetComponent(typeof(EventPrefab));
 			wreck.textFile = "Wreck";
 			wreck.transform.position = new Vector3(30, 0, 0);
 		}
