@@ -37,8 +37,8 @@ public class AsteroidDestructor : MonoBehaviour
 		// The explosion is scaled to the larger of width and height plus 20%, e.g. bounds 4 by 5
 		// give a scale of 6.
 		size *= 1.2f;
-		GameObject gameObject = Instantiate(ProjectInfo.shipExplosion, transform.position, transform.rotation) as GameObject;
-		EnergyImpact energyImpact = gameObject.GetComponent(typeof(EnergyImpact)) as EnergyImpact;
+		GameObject explosion = Instantiate(ProjectInfo.shipExplosion, transform.position, transform.rotation) as GameObject;
+		EnergyImpact energyImpact = explosion.GetComponent(typeof(EnergyImpact)) as EnergyImpact;
 		energyImpact.transform.localScale = new Vector3(size, size, size);
 		energyImpact.transform.rotation = Quaternion.identity;
 		// The whole asteroid is destroyed once the effect is spawned, so nothing after this line
