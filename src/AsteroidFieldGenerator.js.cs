@@ -89,9 +89,9 @@ public class AsteroidFieldGenerator : MonoBehaviour
 	{
 		// The asteroid is placed straight up from the centre at a random radius, then swung around
 		// the centre by a random arc angle.
-		GameObject gameObject = Instantiate(asteroidPrefabs[prefabNumber], center.position + Vector3.up * UnityEngine.Random.Range(minRadius, maxRadius), UnityEngine.Random.rotation) as GameObject;
+		GameObject asteroid = Instantiate(asteroidPrefabs[prefabNumber], center.position + Vector3.up * UnityEngine.Random.Range(minRadius, maxRadius), UnityEngine.Random.rotation) as GameObject;
 		float angle = UnityEngine.Random.Range(arcMinimum, arcMaximum);
-		gameObject.transform.RotateAround(center.position, -Vector3.forward, angle);
+		asteroid.transform.RotateAround(center.position, -Vector3.forward, angle);
 		// Tapering applies whenever the arc is short of the full 0 to 360 circle at either end.
 		if (arcMinimum != 0f || arcMaximum != 360f)
 		{
@@ -110,7 +110,7 @@ public class AsteroidFieldGenerator : MonoBehaviour
 			}
 			currentClumpCapacity = clumpCapacity * clumpTaperLevel;
 		}
-		clumpPosition = gameObject.transform.position;
+		clumpPosition = asteroid.transform.position;
 	}
 
 	public virtual void ClumpAsteroid()
@@ -130,8 +130,8 @@ public class AsteroidFieldGenerator : MonoBehaviour
 		}
 		position.x = position.x + offsetX;
 		position.y = position.y + offsetY;
-		GameObject gameObject = Instantiate(asteroidPrefabs[prefabNumber], position, UnityEngine.Random.rotation) as GameObject;
-		clumpPosition = gameObject.transform.position;
+		GameObject asteroid = Instantiate(asteroidPrefabs[prefabNumber], position, UnityEngine.Random.rotation) as GameObject;
+		clumpPosition = asteroid.transform.position;
 	}
 
 	public virtual void Main()
