@@ -48,15 +48,15 @@ public class TheChelseaPursues : MonoBehaviour
     {
         if (this.agent)
         {
-            UnityEngine.Vector3 p = this.agent.transform.position;
+            UnityEngine.Vector3 agentPosition = this.agent.transform.position;
             // Spawning happens on the z = 0 plane.
-            p.z = 0;
+            agentPosition.z = 0;
             // Spawned chelseaDistanceFromTarget units along the agent's negative right axis, e.g.
             // 50 units behind it.
-            UnityEngine.GameObject p1 = ((UnityEngine.GameObject)(UnityEngine.Object.Instantiate(this.theChelsea, p - this.agent.transform.right * this.chelseaDistanceFromTarget, UnityEngine.Quaternion.identity)));
-            this.chelseaInfo = ((ShipInfo)(p1.GetComponent(typeof(ShipInfo))));
-            p1.transform.parent = this.theChelsea.transform.parent;
-            this.chelseaInfo.hull.rotation = Quaternion.FromToRotation(p1.transform.right, this.agent.transform.right);
+            UnityEngine.GameObject chelsea = ((UnityEngine.GameObject)(UnityEngine.Object.Instantiate(this.theChelsea, agentPosition - this.agent.transform.right * this.chelseaDistanceFromTarget, UnityEngine.Quaternion.identity)));
+            this.chelseaInfo = ((ShipInfo)(chelsea.GetComponent(typeof(ShipInfo))));
+            chelsea.transform.parent = this.theChelsea.transform.parent;
+            this.chelseaInfo.hull.rotation = Quaternion.FromToRotation(chelsea.transform.right, this.agent.transform.right);
             ProjectInfo.NewObjective("Run.");
             this.StartCoroutine("CheckForChelseaDamage");
         }
@@ -64,13 +64,13 @@ public class TheChelseaPursues : MonoBehaviour
     
     public virtual IEnumerator CheckForChelseaDamage()
     {
-        Damageable p = ((Damageable)(this.zanzibar.hull.GetComponent(typeof(Damageable))));
-        int originalHealth = p.HitPercentage();
+        Damageable zanzibarHull = ((Damageable)(this.zanzibar.hull.GetComponent(typeof(Damageable))));
+        int originalHealth = zanzibarHull.HitPercentage();
         yield return new WaitForSeconds(4);
         // Waits until the Zanzibar has lost more than 15 percent from its starting value while
         // still being at 20 percent or more; e.g. from 100, anything from 20 up to 84 ends the
         // wait.
-        while ((p.HitPercentage() > checked(originalHealth - 15)) || (p.HitPercentage() < 20))
+        while ((zanzibarHull.HitPercentage() > checked(originalHealth - 15)) || (zanzibarHull.HitPercentage() < 20))
             yield return new WaitForSeconds(ProjectInfo.aiPollingSpeed);
         yield return new WaitForSeconds(5);
         ProjectInfo.SpawnEventDialog("Trouble", this.gameObject, "ChelseaAssault", true);
@@ -81,11 +81,11 @@ public class TheChelseaPursues : MonoBehaviour
         dialog.RendezVous();
         // Switches off every weapon in the whole fleet under the Chelsea's parent, not just its
         // own.
-        var goArray = this.chelseaInfo.transform.parent.GetComponentsInChildren(typeof(component_weapon));
-        foreach (component_weapon goArray_weapon in goArray)
+        var weapons = this.chelseaInfo.transform.parent.GetComponentsInChildren(typeof(component_weapon));
+        foreach (component_weapon weapon in weapons)
         {
             UnityEngine.MonoBehaviour.print("weapon found in the enemy fleet");
-            goArray_weapon.enabled = false;
+            weapon.enabled = false;
         }
         ProjectInfo.NewObjective("Navigate to the Gideon checkpoint");
         this.zanzibar.BroadcastMessage("ResetHealth", SendMessageOptions.DontRequireReceiver);
