@@ -24,13 +24,13 @@ public class UniversalKeystrokes : MonoBehaviour{
 			// Restores normal speed before loading, since the dialog may have changed the time
 			// scale.
 			Time.timeScale = 1;
-			var foo = GameObject.Find("Shipyard");
-			var buns = GameObject.Find("Active Fleet");
+			var shipyard = GameObject.Find("Shipyard");
+			var activeFleet = GameObject.Find("Active Fleet");
 			ProjectInfo.targetCamera.NoTarget();
 			// Shipyard and fleet are moved under a new root so they are unloaded with the scene.
 			var goodbye = new GameObject("Doom Object");
-			if(foo != null)foo.transform.parent = goodbye.transform;
-			if(buns != null)buns.transform.parent = goodbye.transform;
+			if(shipyard != null)shipyard.transform.parent = goodbye.transform;
+			if(activeFleet != null)activeFleet.transform.parent = goodbye.transform;
 			Application.LoadLevel("title");
 		}
 		// Called on either answer so the dialog can close; Escape may ask again.
