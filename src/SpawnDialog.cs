@@ -83,17 +83,17 @@ public class SpawnDialog : MonoBehaviour {
 		endPosition += textFudge;
 		dialogText.transform.position = ProjectInfo.guiCamera.WorldToViewportPoint(endPosition); //40,400
 		
-		// Despite the names, this is the bottom-right corner; width and height come from
+		// This is the bottom-right corner; width and height come from
 		// projecting both corners to screen pixels.
 		Vector3 bottomRight = new Vector3(startPosOriginal.x, startPosOriginal.y,startPosOriginal.z);
 		bottomRight.x += renderer.bounds.size.x;
 		bottomRight.y -= renderer.bounds.size.y;
 		
 		Vector3 screenSpaceTopLeft = ProjectInfo.guiCamera.WorldToScreenPoint(startPosOriginal);
-		Vector3 screenSpaceBottomLeft = ProjectInfo.guiCamera.WorldToScreenPoint(bottomRight); 
+		Vector3 screenSpaceBottomRight = ProjectInfo.guiCamera.WorldToScreenPoint(bottomRight); 
 
-		float width = screenSpaceBottomLeft.x - screenSpaceTopLeft.x;
-		float height = screenSpaceTopLeft.y - screenSpaceBottomLeft.y;
+		float width = screenSpaceBottomRight.x - screenSpaceTopLeft.x;
+		float height = screenSpaceTopLeft.y - screenSpaceBottomRight.y;
 		
 		// Example: a 500 px wide, 300 px tall quad gives lineLength 486 and linesPerPage 16
 		// (300/18 truncated).
@@ -239,15 +239,15 @@ public class SpawnDialog : MonoBehaviour {
 	{
 		int originalPageNumber = pageNumber;
 		
-		string[] words = textToType.Split("\n"[0]);
+		string[] lines = textToType.Split("\n"[0]);
 		dialogText.text = string.Empty;
 		
 		int count = 0;
 		
-		while(count < words.Length)
+		while(count < lines.Length)
 		{
 			if(pageNumber == originalPageNumber)
-				dialogText.text += words[count] + "\n";
+				dialogText.text += lines[count] + "\n";
 			
 			audio.Play();
 			yield return null;
