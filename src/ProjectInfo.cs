@@ -160,25 +160,25 @@ public class ProjectInfo : MonoBehaviour
     /// </summary>
     public static float CheckHit(RaycastHit hit)
     {
-        float rev;
+        float alpha;
         object mainTexture = hit.transform.renderer.sharedMaterial.mainTexture;
         // The exact type is compared, so subclasses of Texture2D, and no texture at all, also fall to
         // the 1 branch.
         if ( mainTexture != null && (RuntimeServices.EqualityOperator(mainTexture.GetType(), typeof(Texture2D))) )
         {
-            Texture2D renderTexture = (Texture2D)RuntimeServices.Coerce(hit.transform.renderer.sharedMaterial.mainTexture, typeof(Texture2D));
+            Texture2D texture = (Texture2D)RuntimeServices.Coerce(hit.transform.renderer.sharedMaterial.mainTexture, typeof(Texture2D));
             Vector2 pixelUV = hit.textureCoord;
             // Texture coordinate 0..1 times size gives the texel; for a 256-wide texture u=0.5
             // gives x=128.
-            int x = checked((int)(pixelUV.x * renderTexture.width));
-            int y = checked((int)(pixelUV.y * renderTexture.height));
-            rev = renderTexture.GetPixel(x, y).a;
+            int x = checked((int)(pixelUV.x * texture.width));
+            int y = checked((int)(pixelUV.y * texture.height));
+            alpha = texture.GetPixel(x, y).a;
         }
         else
         {
-            rev = 1f;
+            alpha = 1f;
         }
-        return rev;
+        return alpha;
     }
     
     public static SpawnDialog SpawnYesNoDialog(string title, GameObject spawnerObject, string method, bool levelIndependent)
@@ -245,37 +245,37 @@ public class ProjectInfo : MonoBehaviour
     public static Color GetFactionColor(string faction)
     {
         Color noColor = default(Color);
-        Color rev;
+        Color color;
         if ( (faction == "provenance") )
         {
-            rev = ProjectInfo.provenanceColor;
+            color = ProjectInfo.provenanceColor;
         }
         else
         {
             if ( (faction == "providence") )
             {
-                rev = ProjectInfo.providenceColor;
+                color = ProjectInfo.providenceColor;
             }
             else
             {
                 if ( (faction == "rebels") )
                 {
-                    rev = ProjectInfo.provenanceColor;
+                    color = ProjectInfo.provenanceColor;
                 }
                 else
                 {
                     if ( (faction == "astrel") )
                     {
-                        rev = ProjectInfo.astrelColor;
+                        color = ProjectInfo.astrelColor;
                     }
                     else
                     {
-                        rev = noColor;
+                        color = noColor;
                     }
                 }
             }
         }
-        return rev;
+        return color;
     }
     
     /// <summary>
@@ -327,9 +327,9 @@ public class ProjectInfo : MonoBehaviour
         System.Collections.IEnumerator persistentObjects = UnityRuntimeServices.GetEnumerator(FindObjectsOfType(typeof(DontDestroyMe)));
         while ( persistentObjects.MoveNext() )
         {
-            Component anklebiter = (Component)RuntimeServices.Coerce(persistentObjects.Current, typeof(Component));
-            Destroy(anklebiter.gameObject);
-            UnityRuntimeServices.Update(persistentObjects, anklebiter);
+            Component persistentObject = (Component)RuntimeServices.Coerce(persistentObjects.Current, typeof(Component));
+            Destroy(persistentObject.gameObject);
+            UnityRuntimeServices.Update(persistentObjects, persistentObject);
         }
         Application.LoadLevel("title");
     }
