@@ -36,7 +36,7 @@ public class DullEventZone : MonoBehaviour
 		}
 	}
 
-	public virtual void RemoveMe(SpawnDialog message)
+	public virtual void RemoveMe(SpawnDialog dialog)
 	{
 		// An empty objective string means keep the current objective.
 		if (changeObjectiveTo != string.Empty)

@@ -44,7 +44,7 @@ public class TheChelseaPursues : MonoBehaviour
         }
     }
     
-    public virtual void TheChelseaPursuesEvent(SpawnDialog message)
+    public virtual void TheChelseaPursuesEvent(SpawnDialog dialog)
     {
         if (this.agent)
         {

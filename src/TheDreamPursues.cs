@@ -30,7 +30,7 @@ public class TheDreamPursues : MonoBehaviour{
 		}
 	}
 	
-	public virtual IEnumerator TheDreamPursuesEvent (SpawnDialog message){
+	public virtual IEnumerator TheDreamPursuesEvent (SpawnDialog dialog){
 		if (agent){
 			Vector3 agentLocation = agent.transform.position;
 			agentLocation.z = 0;
