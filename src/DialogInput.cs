@@ -35,8 +35,8 @@ public class DialogInput : MonoBehaviour
 		if(def.Length > 0){
 			print(RuntimeServices.op_Addition("input text = ", def));
 			input.text = def;
-			float width = (float) (((float) originalCursorPosition.x) + input.renderer.bounds.size.x);
-			inputCursor.position = new Vector3(width, ((float) inputCursor.position.y), ((float) inputCursor.position.z));
+			float width = originalCursorPosition.x + input.renderer.bounds.size.x;
+			inputCursor.position = new Vector3(width, inputCursor.position.y, inputCursor.position.z);
 		}
 	}
 
@@ -54,8 +54,8 @@ public class DialogInput : MonoBehaviour
 			else
 				input.text += typed;
 		}
-		float width = (float) (((float) originalCursorPosition.x) + input.renderer.bounds.size.x);
-		inputCursor.position = new Vector3(width, ((float) inputCursor.position.y), ((float) inputCursor.position.z));
+		float width = originalCursorPosition.x + input.renderer.bounds.size.x;
+		inputCursor.position = new Vector3(width, inputCursor.position.y, inputCursor.position.z);
 		count += Timer.deltaTime;
 		if(count >= blinkInterval){
 			count = 0;
