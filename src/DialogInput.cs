@@ -10,8 +10,8 @@ public class DialogInput : MonoBehaviour
 	public float blinkInterval;
 	private Vector3 originalCursorPosition;
 	
-	private float count;
-	bool state;
+	private float blinkTimer;
+	bool cursorShown;
 	
 	public DialogInput(){ blinkInterval = 0.4f; }
 	//{{--
@@ -35,8 +35,8 @@ public class DialogInput : MonoBehaviour
 		if(def.Length > 0){
 			print(RuntimeServices.op_Addition("input text = ", def));
 			input.text = def;
-			float width = originalCursorPosition.x + input.renderer.bounds.size.x;
-			inputCursor.position = new Vector3(width, inputCursor.position.y, inputCursor.position.z);
+			float cursorX = originalCursorPosition.x + input.renderer.bounds.size.x;
+			inputCursor.position = new Vector3(cursorX, inputCursor.position.y, inputCursor.position.z);
 		}
 	}
 
@@ -54,13 +54,13 @@ public class DialogInput : MonoBehaviour
 			else
 				input.text += typed;
 		}
-		float width = originalCursorPosition.x + input.renderer.bounds.size.x;
-		inputCursor.position = new Vector3(width, inputCursor.position.y, inputCursor.position.z);
-		count += Timer.deltaTime;
-		if(count >= blinkInterval){
-			count = 0;
-			state = !state;
-			inputCursor.gameObject.active = state;
+		float cursorX = originalCursorPosition.x + input.renderer.bounds.size.x;
+		inputCursor.position = new Vector3(cursorX, inputCursor.position.y, inputCursor.position.z);
+		blinkTimer += Timer.deltaTime;
+		if(blinkTimer >= blinkInterval){
+			blinkTimer = 0;
+			cursorShown = !cursorShown;
+			inputCursor.gameObject.active = cursorShown;
 		}
 	}
 
