@@ -45,9 +45,8 @@ public class Combiner : MonoBehaviour {
 		// Filters without a mesh leave empty slots, so the array is trimmed to the filled count.
 		System.Array.Resize(ref combine, ci);
  
-		var target = (nsFilter as MeshFilter);
-		target.mesh = new Mesh();
-		target.mesh.CombineMeshes(combine);
+		nsFilter.mesh = new Mesh();
+		nsFilter.mesh.CombineMeshes(combine);
 
 		obj.transform.position = position;
 		obj.transform.rotation = rotation;
