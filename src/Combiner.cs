@@ -9,10 +9,10 @@ public class Combiner : MonoBehaviour {
 	/// </summary>
 	public static MeshFilter Combine (GameObject obj) {
 	
-		GameObject ns = new GameObject();
-		ns.AddComponent(typeof(MeshFilter));
+		GameObject combined = new GameObject();
+		combined.AddComponent(typeof(MeshFilter));
 	
-		var nsFilter = ns.GetComponent(typeof(MeshFilter)) as MeshFilter;
+		var combinedFilter = combined.GetComponent(typeof(MeshFilter)) as MeshFilter;
 	
 		// The root's own filter comes first. Children count only if they carry ship_component.
 		var bits = new List<MeshFilter>();
@@ -20,8 +20,8 @@ public class Combiner : MonoBehaviour {
 	
 		foreach (Transform component in obj.transform) {
 			if (!component.GetComponent(typeof(ship_component))) continue;
-			var comp = component.GetComponent(typeof(MeshFilter)) as MeshFilter;
-			if (comp) bits.Add(comp);
+			var childFilter = component.GetComponent(typeof(MeshFilter)) as MeshFilter;
+			if (childFilter) bits.Add(childFilter);
 		}
 	
 		var meshFilters = bits.ToArray();
@@ -45,13 +45,13 @@ public class Combiner : MonoBehaviour {
 		// Filters without a mesh leave empty slots, so the array is trimmed to the filled count.
 		System.Array.Resize(ref combine, ci);
  
-		nsFilter.mesh = new Mesh();
-		nsFilter.mesh.CombineMeshes(combine);
+		combinedFilter.mesh = new Mesh();
+		combinedFilter.mesh.CombineMeshes(combine);
 
 		obj.transform.position = position;
 		obj.transform.rotation = rotation;
 
-		return (ns.GetComponent(typeof(MeshFilter)) as MeshFilter);
+		return (combined.GetComponent(typeof(MeshFilter)) as MeshFilter);
 	}
 	
 }
