@@ -9,7 +9,7 @@ public class AudioSources : MonoBehaviour {
 	public void Awake () {
 		// The integer form of Random.Range excludes the max, so every clip can be picked; an empty
 		// array throws.
-		audio.clip = soundEffects[(int)Random.Range(0,soundEffects.Length)];
+		audio.clip = soundEffects[Random.Range(0,soundEffects.Length)];
 		// Shifts pitch by up to plus or minus varyPitchBy from the AudioSource's own value.
 		audio.pitch += Random.Range(-varyPitchBy,varyPitchBy);
 	}

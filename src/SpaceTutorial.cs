@@ -37,7 +37,7 @@ public class SpaceTutorial : MonoBehaviour
             // Only active fleet ships are made visible.
             if (ship.gameObject.active)
             {
-                ship.gameObject.BroadcastMessage("ToggleVisibility", (System.Object)true, SendMessageOptions.DontRequireReceiver);
+                ship.gameObject.BroadcastMessage("ToggleVisibility", true, SendMessageOptions.DontRequireReceiver);
                 UnityRuntimeServices.Update(fleetEnumerator, ship);
             }
         }

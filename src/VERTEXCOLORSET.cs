@@ -58,12 +58,12 @@ public class VERTEXCOLORSET : MonoBehaviour
 	/// the asset keep their colours.
 	/// </summary>
 	public static void Set(MeshFilter meshToChange, Color colorToSet){
-		Mesh hullMesh = (Mesh) meshToChange.mesh;
+		Mesh hullMesh = meshToChange.mesh;
 		Vector3[] vertexPositions = hullMesh.vertices;
 		Color[] colors = new Color[vertexPositions.Length];
 		for(int i = 0; i < vertexPositions.Length; i++)
 			colors[i] = colorToSet;
-		hullMesh.colors = (Color[]) colors;
+		hullMesh.colors = colors;
 		// Keeps the recoloured mesh alive across scene loads.
 		DontDestroyOnLoad(hullMesh);
 	}
