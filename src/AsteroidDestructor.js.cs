@@ -19,13 +19,11 @@ public class AsteroidDestructor : MonoBehaviour
 
 	public virtual void ZeroHealth()
 	{
-		float width = 0f;
-		float height = 0f;
-		float size = 0f;
+		float size;
 		// The collider bounds are read through late-bound property lookups, so a misspelled member
 		// name fails only at runtime.
-		width = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(collider, "bounds"), "size"), "x"));
-		height = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(collider, "bounds"), "size"), "y"));
+		float width = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(collider, "bounds"), "size"), "x"));
+		float height = RuntimeServices.UnboxSingle(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(UnityRuntimeServices.GetProperty(collider, "bounds"), "size"), "y"));
 		if (width > height)
 		{
 			size = width;

@@ -52,10 +52,9 @@ public class AsteroidFieldGenerator : MonoBehaviour
 			// A fractional asteroid count is truncated, e.g. 50.7 gives 50 slots, and checked
 			// arithmetic throws on overflow.
 			asteroids = new Transform[(int)numberOfAsteroids];
-			int level = Application.loadedLevel;
 			// Seeding with the level index makes the same level produce the same field each time
 			// it loads.
-			UnityEngine.Random.seed = level;
+			UnityEngine.Random.seed = Application.loadedLevel;
 			int prefabIndex = 0;
 			int clumpCount = 0;
 			RandomAsteroid();
