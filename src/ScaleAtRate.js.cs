@@ -27,35 +27,35 @@ public class ScaleAtRate : MonoBehaviour
 	{
 		// The target size is 3.5 times the hull renderer's bounds diagonal, multiplied by a random
 		// factor between 1 and the variation.
-		float bounds = 3.5f * Vector3.Distance(hull.renderer.bounds.min, hull.renderer.bounds.max);
-		float scaleToSize = UnityEngine.Random.Range(bounds, bounds * scaleVariation);
-		float currentBounds = transform.localScale.x;
-		float yVelocity = 0f;
-		float lerp;
-		while (currentBounds < scaleToSize)
+		float size = 3.5f * Vector3.Distance(hull.renderer.bounds.min, hull.renderer.bounds.max);
+		float scaleToSize = UnityEngine.Random.Range(size, size * scaleVariation);
+		float currentScale = transform.localScale.x;
+		float scaleVelocity = 0f;
+		float scale;
+		while (currentScale < scaleToSize)
 		{
 			// Aiming 0.02 past the target keeps the smooth approach from stalling just below it,
 			// so the loop ends.
-			lerp = Mathf.SmoothDamp(transform.localScale.x, scaleToSize + 0.02f, ref yVelocity, Time.deltaTime * speed / speedExaggeration * 1.8f);
-			transform.localScale = new Vector3(lerp, lerp, lerp);
+			scale = Mathf.SmoothDamp(transform.localScale.x, scaleToSize + 0.02f, ref scaleVelocity, Time.deltaTime * speed / speedExaggeration * 1.8f);
+			transform.localScale = new Vector3(scale, scale, scale);
 			if (travelDistance > 0f)
 			{
 				transform.Translate(travelDirection * Time.deltaTime * speed * travelDistance);
 			}
-			currentBounds = transform.localScale.x;
+			currentScale = transform.localScale.x;
 			yield return null;
 		}
 		// After growing, the effect shrinks until it is under 0.05, then lingers half a second
 		// before destroying itself.
-		while (currentBounds > 0.05f)
+		while (currentScale > 0.05f)
 		{
-			lerp = Mathf.SmoothDamp(transform.localScale.x, 0f, ref yVelocity, Time.deltaTime * speed * speedExaggeration / 2f);
-			transform.localScale = new Vector3(lerp, lerp, lerp);
+			scale = Mathf.SmoothDamp(transform.localScale.x, 0f, ref scaleVelocity, Time.deltaTime * speed * speedExaggeration / 2f);
+			transform.localScale = new Vector3(scale, scale, scale);
 			if (travelDistance > 0f)
 			{
 				transform.Translate(travelDirection * Time.deltaTime * speed * travelDistance);
 			}
-			currentBounds = transform.localScale.x;
+			currentScale = transform.localScale.x;
 			yield return null;
 		}
 		yield return new WaitForSeconds(0.5f);
