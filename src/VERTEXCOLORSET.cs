@@ -58,14 +58,14 @@ public class VERTEXCOLORSET : MonoBehaviour
 	/// the asset keep their colours.
 	/// </summary>
 	public static void Set(MeshFilter meshToChange, Color colorToSet){
-		Mesh hullMesh = meshToChange.mesh;
-		Vector3[] vertexPositions = hullMesh.vertices;
+		Mesh mesh = meshToChange.mesh;
+		Vector3[] vertexPositions = mesh.vertices;
 		Color[] colors = new Color[vertexPositions.Length];
 		for(int i = 0; i < vertexPositions.Length; i++)
 			colors[i] = colorToSet;
-		hullMesh.colors = colors;
+		mesh.colors = colors;
 		// Keeps the recoloured mesh alive across scene loads.
-		DontDestroyOnLoad(hullMesh);
+		DontDestroyOnLoad(mesh);
 	}
 	
 	/// <summary>
