@@ -186,17 +186,17 @@ public class ProjectInfo : MonoBehaviour
         // Every dialog is built from the "msgwindow" resource placed at the centre of the GUI
         // camera view, 3 units in front; guiCamera must already be set by OnEnable.
         GameObject targetMsgWindow = (GameObject)Instantiate(Resources.Load("msgwindow"), guiCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 3f)), Quaternion.identity);
-        SpawnDialog target = targetMsgWindow.GetComponent(typeof(SpawnDialog)) as SpawnDialog;
-        target.SpawnYesNo(title, spawnerObject, method, levelIndependent);
-        return target;
+        SpawnDialog spawnScript = targetMsgWindow.GetComponent(typeof(SpawnDialog)) as SpawnDialog;
+        spawnScript.SpawnYesNo(title, spawnerObject, method, levelIndependent);
+        return spawnScript;
     }
     
     public static SpawnDialog SpawnInputDialog(string title, GameObject spawnerObject, string method, string defaultText)
     {
         GameObject targetMsgWindow = (GameObject)Instantiate(Resources.Load("msgwindow"), guiCamera.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 3f)), Quaternion.identity);
-        SpawnDialog target = targetMsgWindow.GetComponent(typeof(SpawnDialog)) as SpawnDialog;
-        target.SpawnInputDialog(title, spawnerObject, method, defaultText);
-        return target;
+        SpawnDialog spawnScript = targetMsgWindow.GetComponent(typeof(SpawnDialog)) as SpawnDialog;
+        spawnScript.SpawnInputDialog(title, spawnerObject, method, defaultText);
+        return spawnScript;
     }
     
     public static SpawnDialog SpawnInfoDialog(GameObject target)
