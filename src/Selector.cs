@@ -525,6 +525,14 @@ public class Selector : MonoBehaviour
 	
 	}
 	
+	// The four corners of a mesh box that its two opposite pairs (+ + +, - - -; + - -, - + +) leave out, sent
+	// through the child's transform into the bounds; TargetCamera adds its children's boxes the same way.
+	static readonly Vector3[] otherCorners = { new Vector3(1, 1, -1), new Vector3(-1, -1, 1), new Vector3(1, -1, 1), new Vector3(-1, 1, -1) };
+	public static void EncapsulateOtherCorners(ref Bounds bounds, Transform child, Bounds box){
+		foreach(Vector3 corner in otherCorners)
+			bounds.Encapsulate(child.TransformPoint(box.center + Vector3.Scale(box.extents, corner)));
+	}
+	
 	public virtual void AddChildrenToBounds(Transform child){
 		foreach (Transform childTransform in child){
 			// Only layer 9 children grow the bounds, and recursion stops at any child not on layer
@@ -547,10 +555,7 @@ public class Selector : MonoBehaviour
 					
 					totalBounds.Encapsulate(max2);
 					totalBounds.Encapsulate(min2);
-					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, 1, -1))));
-					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, -1, 1))));
-					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, -1, 1))));
-					totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, 1, -1))));
+					EncapsulateOtherCorners(ref totalBounds, childTransform, mesh.bounds);
 				}
 				
 				AddChildrenToBounds(childTransform);

@@ -92,10 +92,7 @@ public class TargetCamera : MonoBehaviour {
 				totalBounds.Encapsulate(leftBottomFrontCorner);
 				totalBounds.Encapsulate(rightBottomFrontCorner);
 				totalBounds.Encapsulate(leftTopBackCorner);
-				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, 1, -1))));
-				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, -1, 1))));
-				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(1, -1, 1))));
-				totalBounds.Encapsulate(childTransform.TransformPoint(mesh.bounds.center + Vector3.Scale(mesh.bounds.extents, new Vector3(-1, 1, -1))));
+				Selector.EncapsulateOtherCorners(ref totalBounds, childTransform, mesh.bounds);
 			}
 			
 			AddChildrenToBounds(childTransform);
