@@ -185,7 +185,7 @@ public class CameraControl : MonoBehaviour
 		float panThresholdTimer = 0f;
 		// Eases toward the target for up to the threshold of two seconds, then locks onto it every
 		// frame until the target is cleared.
-		while ((bool)panTarget && panThresholdTimer < panThreshold)
+		while (panTarget && panThresholdTimer < panThreshold)
 		{
 			Vector3 position = transform.position;
 			position.x = Mathf.Lerp(transform.position.x, panTarget.position.x, Timer.deltaTime * panningSpeed);
@@ -196,7 +196,7 @@ public class CameraControl : MonoBehaviour
 			yield return null;
 			panThresholdTimer += Time.deltaTime;
 		}
-		while ((bool)panTarget)
+		while (panTarget)
 		{
 			Vector3 position = transform.position;
 			position.x = panTarget.position.x;

@@ -17,7 +17,7 @@ public class FriendlySelect : MonoBehaviour
 
 	public virtual void ClickDown()
 	{
-		if ((bool)representedShip)
+		if (representedShip)
 		{
 			ProjectInfo.selector.ForceSelection(representedShip);
 		}

@@ -22,7 +22,7 @@ public class HostileSelect : MonoBehaviour
 	public virtual void ClickDown()
 	{
 		// Hostile ships cannot be selected while docked or after being marked unselectable.
-		if (!ProjectInfo.docked && (bool)representedShip && selectable)
+		if (!ProjectInfo.docked && representedShip && selectable)
 		{
 			ProjectInfo.selector.ForceSelection(representedShip);
 		}
