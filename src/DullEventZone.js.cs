@@ -20,13 +20,13 @@ public class DullEventZone : MonoBehaviour
 	public virtual void OnTriggerEnter(Collider target)
 	{
 		// Any previous pointer is destroyed on every trigger entry, whatever entered.
-		if ((bool)previousPointer)
+		if (previousPointer)
 		{
 			UnityEngine.Object.Destroy(previousPointer);
 		}
 		// Only a child named "collider" on layer 9 whose parent carries the player faction tag
 		// starts the dialog.
-		if ((bool)target && target.transform.gameObject.layer == 9 && target.transform.gameObject.name == "collider")
+		if (target && target.transform.gameObject.layer == 9 && target.transform.gameObject.name == "collider")
 		{
 			if (target.transform.parent.gameObject.tag != ProjectInfo.playerFaction.ToString())
 			{
@@ -43,12 +43,12 @@ public class DullEventZone : MonoBehaviour
 		{
 			ProjectInfo.NewObjective(changeObjectiveTo);
 		}
-		if ((bool)tutorialPointer)
+		if (tutorialPointer)
 		{
 			tutorialPointer.SetActiveRecursively(true);
 		}
 		// The linked event is flipped, so it is enabled if it was off and disabled if it was on.
-		if ((bool)toggleOtherEvent)
+		if (toggleOtherEvent)
 		{
 			if (toggleOtherEvent.active)
 			{

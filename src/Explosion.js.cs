@@ -31,7 +31,7 @@ public class Explosion : MonoBehaviour
 				continue;
 			}
 			Debug.Log("Hit! " + Time.time);
-			if ((bool)hit.attachedRigidbody && !hit.isTrigger)
+			if (hit.attachedRigidbody && !hit.isTrigger)
 			{
 				hit.attachedRigidbody.AddExplosionForce(power, position, radius, 3f);
 			}

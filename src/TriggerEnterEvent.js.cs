@@ -25,17 +25,17 @@ public class TriggerEnterEvent : MonoBehaviour
 
 	public virtual void OnTriggerEnter(Collider target)
 	{
-		if ((bool)previousPointer)
+		if (previousPointer)
 		{
 			UnityEngine.Object.Destroy(previousPointer);
 		}
 		// Fires once only, for a rigidbody named "hull" on layer 9 tagged with the player faction.
-		if ((bool)target && target.transform.gameObject.layer == 9 && target.attachedRigidbody.gameObject.name == "hull" && !alreadyTriggered && target.attachedRigidbody.gameObject.tag == ProjectInfo.playerFaction.ToString())
+		if (target && target.transform.gameObject.layer == 9 && target.attachedRigidbody.gameObject.name == "hull" && !alreadyTriggered && target.attachedRigidbody.gameObject.tag == ProjectInfo.playerFaction.ToString())
 		{
 			agent = target.attachedRigidbody.gameObject;
 			ProjectInfo.SpawnEventDialog(titleName, gameObject, "Wait", false);
 			alreadyTriggered = true;
-			if ((bool)tutorialPointer)
+			if (tutorialPointer)
 			{
 				tutorialPointer.SetActiveRecursively(true);
 			}
@@ -52,7 +52,7 @@ public class TriggerEnterEvent : MonoBehaviour
 		{
 			gameObject.SendMessage(secondFunction, SendMessageOptions.DontRequireReceiver);
 		}
-		if ((bool)tutorialPointer)
+		if (tutorialPointer)
 		{
 			// The pointer shown on entry is destroyed after the wait.
 			UnityEngine.Object.Destroy(tutorialPointer);

@@ -22,7 +22,7 @@ public class TriggerExitEvent : MonoBehaviour
 	public virtual void OnTriggerExit(Collider target)
 	{
 		// Fires once only, when a hull on layer 9 leaves; hostile-tagged hulls are ignored.
-		if ((bool)target && target.transform.gameObject.layer == 9 && target.attachedRigidbody.gameObject.name == "hull" && !alreadyTriggered)
+		if (target && target.transform.gameObject.layer == 9 && target.attachedRigidbody.gameObject.name == "hull" && !alreadyTriggered)
 		{
 			if (target.attachedRigidbody.gameObject.tag == "hostile")
 			{
